@@ -1,0 +1,89 @@
+using System;
+using Android.Runtime;
+using jalrofen.config;
+using jalrofen.drawing;
+using jalrofen.view;
+using jalrofen.view.hilighting;
+using jalrofen.view.touch;
+using jalrofen.view.modal;
+using jalrofen.view.replaceable;
+using jalrofen.app;
+using jalrofen.view.binding;
+using jalrofen.apps.view;
+using jalrofen.apps.view.shapedesigner;
+using jalrofen.apps.controller;
+using jalrofen.apps.view.component;
+using jalrofen.apps.view.component.text;
+using jalrofen.apps.view.layout;
+using ixtaro.numerics;
+using ixsavo.model.calculation;
+using shafter.controller;
+using shafter.unitsystems;
+using ixsavo.view.startscreen;
+using ixsavo.view.components;
+using adamant;
+using jalrofen.config.tml;
+using shafter.app;
+using ixsavo.model.globalsettings;
+using jalrofen.storage;
+using shafter.importing;
+using jalrofen.drawing.text;
+using System.Diagnostics.CodeAnalysis;
+using AndroidX.ConstraintLayout.Widget;
+using AndroidX.Core.View;
+using AndroidX.Core.View.InputMethods;
+using shafter.shapes.geometry;
+using ixsavo.model.limits;
+using ixsavo.view.design.controller;
+using jalrofen.vectors;
+
+namespace ixsavo.view.design.cards
+{
+    internal class LimitsInputCard : Card
+	{
+        public override void LayoutSubviews()
+        {
+            base.LayoutSubviews();
+
+            rectangle bnds = this.frame.OfSameSize();
+            double labelHeight = Presentation.Current.RowHeight;
+            double margin = this.isMultiColumn ? Presentation.Current.Margin
+                                               : 1.5 * Presentation.Current.RowHeight;
+            Vector desiredSize = Vector.ofValues(
+                                    bnds.Width - 2 * margin,
+                                    labelHeight)
+                               .Rounded;
+            double xPos = Math.Round(0.5 * (bnds.Width - desiredSize.X));
+
+            VerticalStackLayout.layout(this.layoutChildren ?? Array.Empty<IPortableView>(),
+                                       (xPos, this.padding.top),
+                                       desiredSize.X, 0);
+        }
+    }
+
+    internal class ResultsCard : Card
+    {
+        public override void LayoutSubviews()
+        {
+            base.LayoutSubviews();
+
+            rectangle bnds = this.frame.OfSameSize();
+            double labelHeight = Presentation.Current.RowHeight;
+            double margin = this.isMultiColumn ? Presentation.Current.Margin
+                                               : 0.5 * Presentation.Current.RowHeight;
+            Vector desiredSize = Vector.ofValues(
+                                    bnds.Width - 2 * margin,
+                                    labelHeight)
+                               .Rounded;
+            double xPos = Math.Round(0.5 * (bnds.Width - desiredSize.X));
+            VerticalStackLayout.layout(this.layoutChildren ?? Array.Empty<IPortableView>(),
+                                       (xPos, this.padding.top),
+                                       desiredSize.X, 0);
+        }
+
+        public override void paint(IGraphics g)
+        {
+            if (this.isMultiColumn) base.paint(g);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using beamer.model.crosssection;
+using beamer.model.crosssection.binding;
+using beamer.model.render;
+using jalrofen.drawing;
+using jalrofen.util.collections;
+using jalrofen.vectors;
+
+namespace beamer.common.render {
+internal class BeamSprite {
+	public (rasterized_path[],(point,point)[])? rasterized;
+	public label_settings labelSettings { get; set; }
+	public SectionStylesheet stylesheet;
+	public Vector centroid = Vector.dim2;
+	public (CrossSectionModel crossSection,Binding[] bindings) binding;
+	public rasterized_path[]? referenceRasterizedPath;
+	public ((double width,double height) size, (double width,double height) sizeOrNull)? referenceDimensions;
+	public bool drawCenterline;
+	public bool drawAxes;
+	public int degreesClockwise;
+}
+}

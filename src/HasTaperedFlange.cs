@@ -1,0 +1,5 @@
+namespace beamer.model.crosssection {
+	internal interface HasTaperedFlange {
+		double? flangeSlope { get; set; }
+	}
+}

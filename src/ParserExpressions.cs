@@ -1,0 +1,5 @@
+namespace beamer.model.parser {
+	internal struct TokenString {
+		public Token[] tokens;
+	}
+}

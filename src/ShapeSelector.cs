@@ -1,0 +1,9 @@
+namespace beamer.model.material
+{
+  internal enum ShapeSelector
+  {
+    any,
+    sections,
+    bars
+  }
+}

@@ -1,0 +1,13 @@
+using ixsavo.view.design.plot;
+using ixsavo.view.min.diagrams;
+
+namespace ixsavo.view.design.diagrams;
+
+internal class ShearDiagramView : DiagramView
+{
+    public override void create()
+    {
+        this.helper = new ShearDiagramHelper();
+        base.create();
+    }
+}

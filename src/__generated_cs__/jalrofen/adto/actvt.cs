@@ -1,0 +1,6 @@
+namespace jalrofen.adto;
+
+public class actvt
+{
+    public string nm { get; set; }
+}

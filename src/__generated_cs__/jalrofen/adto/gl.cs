@@ -1,0 +1,6 @@
+namespace jalrofen.adto;
+
+public struct gl
+{
+    public long? x { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace jalrofen.adto;
+
+public class insref
+{
+    public string referrerParams { get; set; }
+}

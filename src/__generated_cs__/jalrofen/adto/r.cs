@@ -1,0 +1,6 @@
+namespace jalrofen.adto;
+
+public struct r
+{
+    public string reason { get; set; }
+}

@@ -1,0 +1,44 @@
+using ixtaro.jalrofen.core.app;
+using ixtaro.jalrofen.core.utils;
+using jalrofen.system;
+
+using StringUtils = jalrofen.system.SystemUtils;
+
+namespace jalrofen.app;
+
+/// Class that facilitates identifying the app and performing
+/// OS intents on it (like start an app or invoke a native methmod).
+class AppInfo
+{
+    public string scheme { get; set; }
+    public string appLinkHostname { get; set; }
+}
+
+class IxtaroProduct : AppInfo
+{
+    public static IxtaroProduct current { get; set; }
+
+    public string jalrofenAppCode { get; set; }
+    public string compatJalrofenAppCode { get; set; }
+    public app_tier tier { get; set; }
+    public string package { get; set; }
+    public string appstoreId { get; set; }
+    public string vendor_id { get; set; }
+    public string appstoreUrlFragment { get; set; }
+    public DevicePlatform platform { get; set; }
+
+
+    public override bool
+    Equals(object obj)
+    {
+        if (obj is not IxtaroProduct o)
+            return false;
+        return jalrofenAppCode == o.jalrofenAppCode;
+    }
+
+    public override int
+    GetHashCode()
+    {
+        return jalrofenAppCode.GetHashCode();
+    }
+}

@@ -1,0 +1,30 @@
+using jalrofen.vectors;
+using jalrofen.util.collections;
+using jalrofen.utils;
+using jalrofen.drawing;
+using jalrofen.geometry;
+
+namespace ixsavo.view.beam
+{
+  static class MarkerUtils
+  {
+    public static BindableLabelController getMarkerAtLocation(BindableLabelController[] markers, Vector location)
+    {
+      foreach (
+        var marker in markers)
+      {
+        if (marker.Label.getPrimaryHitRegions().any((a) => a.contains(location)))
+          return marker;
+      }
+
+      foreach (
+        var marker in markers)
+      {
+        if (marker.Label.getSecondaryHitRegions().any((a) => a.contains(location)))
+          return marker;
+      }
+
+      return null;
+    }
+  }
+}

@@ -1,0 +1,98 @@
+using jalrofen.drawing;
+using jalrofen;
+using jalrofen.vectors;
+using ixsavo.view.app;
+using ixsavo.view.model.diagrams;
+using ixsavo.view.view.diagrams;
+using ixsavo.view.min.plot;
+using ixsavo.view.min;
+using ixsavo.view.beam;
+using jalrofen.util.lazy;
+using static jalrofen.util.collections.SystemCollectionsExtensions;
+using ixsavo.model.design.setup;
+using ixsavo.model.design.states;
+using ixtaro.numerics;
+using static ixtaro.numerics.ValueWithUnitsExtensions;
+using ixsavo.model.phase;
+using ixsavo.model.design.loads.springs;
+using ixsavo.model.trial;
+using jalrofen.core.collections.standard.extensions;
+using ixsavo.model.extensions;
+using static jalrofen.app.Presentation;
+using static jalrofen.view.PresentationExtensions;
+using static ixsavo.view.app.ShafterPresentation;
+using jalrofen.utils;
+
+namespace ixsavo.view.design.plot.ruler
+{
+    class RulerView
+    {
+        public rectangle frame;
+        public double rowHeight => jalrofen.app.Presentation.Current.RowHeight;
+        double lengthLabelsTop;
+
+        double selectedLabelHeight => ShafterPresentation.Current.SqueezedRowHeight;
+        internal readonly LengthLabelLayoutView lengthLabelLayoutView = new LengthLabelLayoutView();
+
+        public RulerPseudoModel rulerModel { get; set; }
+        public RulerEditLabelController
+                            leftPositionLabelController { get; set; }
+        public RulerEditLabelController
+                            rightPositionLabelController { get; set; }
+        public double rulerScreenLocation { get; set; }
+
+        double stickyRadius => ShafterPresentation.Current.RowHeight;
+
+        public void draw(IGraphics g)
+        {
+            lengthLabelLayoutView.drawLineMarkers(g);
+
+            foreach (var controller in getPositionMarkers())
+            {
+                controller.Label?.draw(g);
+            }
+        }
+
+        public void layout(rectangle frame)
+        {
+            this.frame = frame;
+            var marginHalf = jalrofen.app.Presentation.Current.MarginHalf;
+
+            lengthLabelsTop = frame.Top + rowHeight - marginHalf - selectedLabelHeight;
+        }
+
+        public void layoutDuringDraw(
+                            IG graphicsFactory,
+                            double xSpan,
+                            ISelectableController preSelection, ISelectableController selection, 
+                            jalrofen.app.number_display_formatting notation, double x, bool enableRulerLabels)
+        {
+            rulerScreenLocation = x;
+
+            lengthLabelLayoutView.layout(graphicsFactory,
+                                         xSpan, lengthLabelsTop, frame.Left, 
+                                         frame.Width,
+                                         labelHeight: selectedLabelHeight, 
+                                         enableRulerLabels: enableRulerLabels ?
+                                                 getPositionMarkers() : new IBindableLabelController[0],
+                                         shouldAntiAliasTextures: true,
+                                         preSelection, selection, notation);
+        }
+
+        public rectangle getHitRegion()
+        {
+            return new rectangle()
+            {
+                A = Vector.ofValues(rulerScreenLocation - stickyRadius, this.frame.Top),
+                B = Vector.ofValues(rulerScreenLocation + stickyRadius, this.frame.Bottom)
+            };
+        }
+
+        public BindableLabelController[] getPositionMarkers()
+            => new BindableLabelController[]
+                {
+                    leftPositionLabelController,
+                    rightPositionLabelController
+                };
+    }
+}

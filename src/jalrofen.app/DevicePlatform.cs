@@ -1,0 +1,12 @@
+namespace jalrofen.app
+{
+    internal enum DevicePlatform
+    {
+        unknown,
+        i,
+        d,
+        o,
+        u,
+        w
+    }
+}

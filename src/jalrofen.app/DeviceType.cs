@@ -1,0 +1,10 @@
+namespace jalrofen.app
+{
+    internal enum DeviceType
+    {
+        unknown,
+        phone,
+        tablet,
+        desktop,
+    }
+}

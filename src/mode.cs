@@ -1,0 +1,7 @@
+namespace frame.view.editor.view {
+	internal enum mode {
+		none,
+		drawing,
+		move,
+	}
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using beamer.model.db;
+using beamer.model.shape;
+
+namespace beamer.db;
+
+internal class ReferenceShapeService {
+    private readonly Dictionary<string, ((double width, double height), (double width, double height))> maxReferenceShapeCache = new();
+
+    public SectionInfoDatabaseService sectionInfoDatabaseService;
+
+    public ((double width, double height), (double width, double height)) getReferenceShapeView(string industryShapeType) {
+        return maxReferenceShapeCache[industryShapeType];
+    }
+
+    public void determineReferenceShapesNonThreadSafe() {
+        foreach (var sectionType in SectionTypes.values) {
+            double width = double.MinValue;
+            double depth = double.MinValue;
+            double minWidth = double.MaxValue;
+            double minDepth = double.MaxValue;
+            foreach (var sectionInfo in sectionInfoDatabaseService.getList(sectionType)) {
+                var w = sectionInfo.get(shape_property_key.width) ?? sectionInfo.getValue(shape_property_key.depth);
+                var d = sectionInfo.getValue(shape_property_key.depth);
+                width = Math.Max(width, (double)w);
+                depth = Math.Max(depth, (double)d);
+                minWidth = Math.Min(minWidth, (double)w);
+                minDepth = Math.Min(minDepth, (double)d);
+            }
+            maxReferenceShapeCache[sectionType] = ((minWidth, width), (minDepth, depth));
+        }
+    }
+}

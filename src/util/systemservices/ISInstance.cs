@@ -1,0 +1,10 @@
+namespace jalrofen.system
+{
+    /// <summary>
+    /// Holds key systems instances
+    /// </summary>
+    static class ISInstance
+    {
+        public static IS current { get; set; }
+    }
+}
