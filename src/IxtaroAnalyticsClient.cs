@@ -56,7 +56,7 @@ namespace jalrofen.services
                 },
             };
 
-            SimpleClient.post(url, payload, new()
+            AsyncClient.post(url, payload, new()
             {
                 headers = getAnalyticsHeaders(userContext).toDictionary(),
             });
@@ -104,7 +104,7 @@ namespace jalrofen.services
                 receipt = device.analyticsAttributes.receipt,
             };
 
-            SimpleClient.post(url, payload, new()
+            AsyncClient.post(url, payload, new()
             {
                 headers = getAnalyticsHeaders(userContext).toDictionary(),
             });

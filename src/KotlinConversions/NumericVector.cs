@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using static ixtaro.numerics.NumericsExtensions;
+using static ixtaro.numerics.NumericValue;
 
 namespace ixtaro.numerics
 {

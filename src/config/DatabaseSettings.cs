@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using jalrofen.core.config;
-using jalrofen.core.config.json_settings;
 using Newtonsoft.Json.Linq;
 using jalrofen.drawing;
-using jalrofen.json;
-using jalrofen.retrieval;
 using jalrofen.system;
 using jalrofen.util;
 using jalrofen.util.collections;

@@ -2,7 +2,7 @@ using jalrofen.system;
 using Newtonsoft.Json;
 using System;
 using System.Runtime.CompilerServices;
-using static jalrofen.system.Conditions.assert;
+using static jalrofen.system.Conditions;
 using static jalrofen.util.logging.LoggingLevel;
 
 namespace jalrofen.vectors
@@ -23,12 +23,12 @@ namespace jalrofen.vectors
 
         [JsonIgnore] public T Single { get
             {
-                @equals(1, Length, "The length of the vector is not exactly 1.", 0, "av-sngl-get", null, null);
+                assert.equals(1, Length, "The length of the vector is not exactly 1.", 0, "av-sngl-get", null, null);
                 return First;
             }
             set
             {
-                @equals(1, Length, "The length of the vector is not exactly 1.", 0, "av-sngl-set", null, null);
+                assert.equals(1, Length, "The length of the vector is not exactly 1.", 0, "av-sngl-set", null, null);
                 First = value;
             }}
 

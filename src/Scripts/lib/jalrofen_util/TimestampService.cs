@@ -13,7 +13,7 @@ namespace jalrofen.util
 		}
 
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
-		internal static long javaTimestampFromUtcDateTime(DateTime utcDate)
+		internal static long javaTimestampFromUtcDateTime(this DateTime utcDate)
 		{
 			return (utcDate.Ticks - (new DateTime(1970, 1, 1)).Ticks) / TimeSpan.TicksPerMillisecond;
 		}

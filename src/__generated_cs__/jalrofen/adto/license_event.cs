@@ -1,5 +1,4 @@
 using jalrofen.util;
-using ixtaro.jalrofen.core;
 
 namespace jalrofen.adto;
 

@@ -57,7 +57,7 @@ namespace jalrofen.apps.persistence
                     remoteKey = iiPath(context) + collection + "/" + obj.id + "/revision/" + obj.revision;
                     executorQueue.push((() => {
                         ExceptionFlow.ui.silence(() => {
-                            SimpleClient.post(endpoint + "/" + remoteKey, data);
+                            AsyncClient.post(endpoint + "/" + remoteKey, data);
                         });
                     }));
                 }

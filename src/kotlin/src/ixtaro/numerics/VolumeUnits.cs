@@ -1,7 +1,4 @@
-using jalrofen.numerics;
-using jalrofen.render;
 using jalrofen.system;
-using jalrofen.utils.console;
 using static jalrofen.config.UnitConfiguration;
 
 namespace ixtaro.numerics

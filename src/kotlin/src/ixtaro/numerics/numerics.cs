@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using jalrofen.config;
-using jalrofen.numerics;
 using jalrofen.system;
 using jalrofen.util.collections;
 using jalrofen.utils;
@@ -149,8 +148,8 @@ namespace ixtaro.numerics
             // conversion factor, in whatever, to a base reference
             RationalNumber conversion,
             string legacyLongId,
-            int? baseNumerator,
-            int? baseDenominator,
+            int? baseNumerator = 1,
+            int? baseDenominator = 1,
             string? legacyShortId = null)
         {
             return create(baseType?.ToString(),
@@ -172,8 +171,8 @@ namespace ixtaro.numerics
             // conversion factor, in whatever, to a base reference
             RationalNumber conversion,
             string legacyLongId,
-            int? baseNumerator,
-            int? baseDenominator,
+            int? baseNumerator = 1,
+            int? baseDenominator = 1,
             string? legacyShortId = null)
         {
             unit_info_data result;

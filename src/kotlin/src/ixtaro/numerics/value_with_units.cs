@@ -1,6 +1,5 @@
 using System;
 using jalrofen.config;
-using jalrofen.numerics;
 using jalrofen.system;
 using jalrofen.utils;
 using Newtonsoft.Json;

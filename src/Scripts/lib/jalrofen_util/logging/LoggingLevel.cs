@@ -1,0 +1,10 @@
+namespace jalrofen.util.logging
+{
+	enum LoggingLevel
+	{
+		DEBUG,
+		INFO,
+		WARN,
+		ERROR,
+	}
+}

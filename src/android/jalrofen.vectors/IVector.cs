@@ -1,0 +1,7 @@
+namespace jalrofen.vectors
+{
+    internal interface IVector
+    {
+        int Length { get; }
+    }
+}

@@ -1,0 +1,83 @@
+using System;
+
+namespace jalrofen.vectors
+{
+    /// <summary>
+    /// A dense matrix of doubles, indexed [row, column]. Vectors multiply it as row vectors.
+    /// </summary>
+    internal class Matrix
+    {
+        public double[,] data;
+
+        public int Width => data.GetLength(1);
+        public int Height => data.GetLength(0);
+
+        public double this[int row, int col]
+        {
+            get => data[row, col];
+            set => data[row, col] = value;
+        }
+
+        public Matrix(double[,] data)
+        {
+            this.data = data;
+        }
+
+        public Matrix(int Width, int Height) : this(new double[Height, Width]) { }
+
+        public static Matrix operator *(Matrix a, Matrix b)
+        {
+            if (a.Width != b.Height) throw new ArgumentException("Invalid Matrix multiplication");
+            var res = new Matrix(b.Width, a.Height);
+            for (var i = 0; i < a.Height; i++)
+                for (var j = 0; j < b.Width; j++)
+                {
+                    double sum = 0;
+                    for (var k = 0; k < a.Width; k++) sum += a[i, k] * b[k, j];
+                    res[i, j] = sum;
+                }
+            return res;
+        }
+
+        /// <summary> The inverse of a square matrix, by Gauss-Jordan elimination with partial pivoting. </summary>
+        public Matrix Inverse
+        {
+            get
+            {
+                int n = Height;
+                if (n != Width) throw new InvalidOperationException("Only a square matrix has an inverse.");
+                var a = (double[,])data.Clone();
+                var inv = new double[n, n];
+                for (var i = 0; i < n; i++) inv[i, i] = 1;
+                for (var col = 0; col < n; col++)
+                {
+                    var pivot = col;
+                    for (var r = col + 1; r < n; r++)
+                        if (Math.Abs(a[r, col]) > Math.Abs(a[pivot, col])) pivot = r;
+                    if (a[pivot, col] == 0) throw new InvalidOperationException("The matrix is singular.");
+                    for (var c = 0; c < n; c++)
+                    {
+                        (a[col, c], a[pivot, c]) = (a[pivot, c], a[col, c]);
+                        (inv[col, c], inv[pivot, c]) = (inv[pivot, c], inv[col, c]);
+                    }
+                    var p = a[col, col];
+                    for (var c = 0; c < n; c++) { a[col, c] /= p; inv[col, c] /= p; }
+                    for (var r = 0; r < n; r++)
+                    {
+                        if (r == col || a[r, col] == 0) continue;
+                        var f = a[r, col];
+                        for (var c = 0; c < n; c++) { a[r, c] -= f * a[col, c]; inv[r, c] -= f * inv[col, c]; }
+                    }
+                }
+                return new Matrix(inv);
+            }
+        }
+
+        public Vector ToRowVector(int row)
+        {
+            var vector = Vector.ofSize(Width);
+            for (var i = 0; i < Width; i++) vector[i] = this[row, i];
+            return vector;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace jalrofen.drawing
+{
+    /// <summary>
+    /// Something that can be drawn as a picture.
+    /// </summary>
+    internal abstract class Image
+    {
+    }
+}

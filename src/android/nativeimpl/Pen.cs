@@ -1,0 +1,17 @@
+namespace jalrofen.drawing
+{
+    /// <summary>
+    /// The colour and width that lines and outlines are stroked with.
+    /// </summary>
+    internal class Pen
+    {
+        public color Color;
+        public double Width;
+
+        public Pen(color color, double width = 1)
+        {
+            Color = color;
+            Width = width;
+        }
+    }
+}

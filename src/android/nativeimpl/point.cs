@@ -1,0 +1,23 @@
+using jalrofen.vectors;
+
+namespace jalrofen.drawing
+{
+    /// <summary>
+    /// A location on a drawing surface, in logical units.
+    /// </summary>
+    internal struct point
+    {
+        public double X;
+        public double Y;
+
+        public point(double x, double y)
+        {
+            X = x;
+            Y = y;
+        }
+
+        public static implicit operator point((double, double) pt) => new point(pt.Item1, pt.Item2);
+
+        public static Vector operator +(point a, Vector b) => (Vector)a + b;
+    }
+}

@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace jalrofen.util.collections
+{
+    /// <summary>
+    /// Collection operations under the names the code uses across platforms (map, filter, flatMap...).
+    /// </summary>
+    static class SystemCollectionsExtensions
+    {
+        public static IEnumerable<R> map<T, R>(this IEnumerable<T> self, Func<T, R> f) => self.Select(f);
+
+        public static IEnumerable<R> map<T, R>(this IEnumerable<T> self, Func<T, int, R> f) => self.Select(f);
+
+        public static IEnumerable<T> filter<T>(this IEnumerable<T> self, Func<T, bool> predicate) => self.Where(predicate);
+
+        public static IEnumerable<R> flatMap<T, R>(this IEnumerable<T> self, Func<T, IEnumerable<R>> f) => self.SelectMany(f);
+
+        public static IEnumerable<T> concat<T>(this IEnumerable<T> self, IEnumerable<T> other) => self.Concat(other);
+
+        public static T[] toArray<T>(this IEnumerable<T> self) => self.ToArray();
+
+        public static void forEach<T>(this IEnumerable<T> self, Action<T> action)
+        {
+            foreach (var item in self)
+            {
+                action(item);
+            }
+        }
+
+        public static bool any<T>(this IEnumerable<T> self, Func<T, bool> predicate) => self.Any(predicate);
+
+        public static T first<T>(this IEnumerable<T> self) => self.First();
+
+        public static IEnumerable<T> notNull<T>(this IEnumerable<T?> self) where T : class => self.Where(a => a != null)!;
+
+        public static IEnumerable<T> notNull<T>(this IEnumerable<T?> self) where T : struct => self.Where(a => a.HasValue).Select(a => a!.Value);
+
+        /// <summary> The value under the key, or null where there is none. </summary>
+        public static V? maybeGet<K, V>(this IDictionary<K, V> self, K key) where V : struct =>
+                key != null && self.TryGetValue(key, out var value) ? value : null;
+
+        /// <summary> The value under the key, or null where there is none. </summary>
+        public static V? tryGet<K, V>(this IDictionary<K, V> self, K key) where V : class =>
+                key != null && self.TryGetValue(key, out var value) ? value : null;
+
+        public static (K, V)[] toTuples<K, V>(this IDictionary<K, V> self) => self.Select(a => (a.Key, a.Value)).ToArray();
+
+        public static Dictionary<K, V> toDictionary<K, V>(this IEnumerable<(K, V)> self) => self.ToDictionary(a => a.Item1, a => a.Item2);
+    }
+}

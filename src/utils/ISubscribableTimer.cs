@@ -1,0 +1,8 @@
+using System;
+
+namespace jalrofen.utils;
+
+internal interface ISubscribableTimer {
+    void subscribe(object key, Action a);
+    void unsubscribe(object key);
+}

@@ -1,0 +1,6 @@
+namespace jalrofen.utils;
+
+internal interface ITransitionController {
+    double Fraction { get; }
+    void stop();
+}

@@ -1,0 +1,22 @@
+using System;
+
+namespace jalrofen.utils;
+
+internal static class MathUtils {
+
+    public static double clamp(this double value, in double min, in double max) => value < min ? min : value > max ? max : value;
+
+    public static int clamp(this int value, int min, int max) => value < min ? min : value > max ? max : value;
+
+    public static bool isANumber(this double value) => !double.IsNaN(value) && !double.IsInfinity(value);
+
+    public static double RoundSignificantFigures(double value, int significantFigures) {
+        if (value == 0 || !value.isANumber()) {
+            return value;
+        }
+        var scale = Math.Pow(10, Math.Floor(Math.Log10(Math.Abs(value))) + 1 - significantFigures);
+        return Math.Round(value / scale) * scale;
+    }
+
+    public static void swap<T>(ref T a, ref T b) => (a, b) = (b, a);
+}
