@@ -1,5 +1,4 @@
 using jalrofen.system;
-using jalrofen.unit;
 using jalrofen.util.collections;
 using ixtaro.numerics;
 

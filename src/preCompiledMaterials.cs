@@ -1,5 +1,5 @@
 using beamer.model.material;
-using ixtaro;
+using strings = ixtaro.strings;
 using ixtaro.numerics;
 
 namespace beamer.material.data {

@@ -1,3 +1,4 @@
+using System;
 using beamer.model.crosssection;
 using jalrofen.utils;
 

@@ -1,3 +1,4 @@
+using System;
 using beamer.model.crosssection;
 
 namespace ixsavo.calculation.properties;

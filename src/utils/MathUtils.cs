@@ -19,4 +19,7 @@ internal static class MathUtils {
     }
 
     public static void swap<T>(ref T a, ref T b) => (a, b) = (b, a);
+
+    /// <summary> The value a fraction t of the way from a to b. </summary>
+    public static double interpolate(double t, double a, double b) => a + (b - a) * t;
 }

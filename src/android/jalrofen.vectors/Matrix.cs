@@ -79,5 +79,21 @@ namespace jalrofen.vectors
             for (var i = 0; i < Width; i++) vector[i] = this[row, i];
             return vector;
         }
+
+        /// <summary> A rotation about the z axis by theta radians (x towards y), for row vectors in homogeneous coordinates. </summary>
+        public static Matrix RotationZ(double theta)
+        {
+            var c = Math.Cos(theta);
+            var s = Math.Sin(theta);
+            return new Matrix(new double[,] { { c, s, 0, 0 }, { -s, c, 0, 0 }, { 0, 0, 1, 0 }, { 0, 0, 0, 1 } });
+        }
+
+        /// <summary> A translation by the vector's components (missing ones are zero), for row vectors in homogeneous coordinates. </summary>
+        public static Matrix Translation(Vector offset)
+        {
+            var m = new Matrix(new double[,] { { 1, 0, 0, 0 }, { 0, 1, 0, 0 }, { 0, 0, 1, 0 }, { 0, 0, 0, 1 } });
+            for (var i = 0; i < Math.Min(3, offset.Length); i++) m[3, i] = offset[i];
+            return m;
+        }
     }
 }

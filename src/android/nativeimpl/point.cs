@@ -19,5 +19,7 @@ namespace jalrofen.drawing
         public static implicit operator point((double, double) pt) => new point(pt.Item1, pt.Item2);
 
         public static Vector operator +(point a, Vector b) => (Vector)a + b;
+
+        public Vector asVector() => new Vector(X, Y);
     }
 }

@@ -5,7 +5,6 @@ using beamer.model.db;
 using jalrofen.util;
 using jalrofen.util.collections;
 using ixtaro.numerics;
-using File = Java.IO.File;
 
 namespace beamer.model.shape
 {

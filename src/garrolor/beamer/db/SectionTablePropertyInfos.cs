@@ -4,7 +4,7 @@ using model.db;
 
 using ixtaro.drawing.structuredtext;
 using ixtaro.numerics;
-using ixtaro.numerics.CustomUnits;
+using static ixtaro.numerics.CustomUnits;
 
 using static model.db.NLPropertyDescription;
 

@@ -1,7 +1,6 @@
 using beamer.model.crosssection;
 using beamer.model.db;
 using beamer.model.shape;
-using jalrofen.numerics;
 using jalrofen.util.collections;
 using ixtaro.numerics;
 using System;

@@ -5,7 +5,7 @@ namespace ixsavo.crosssection.serialization.serializers;
 
 internal class TBeamSerializer : CrossSectionSerializer<TBeamCrossSection>
 {
-    public override (string param, value_with_units value)[] readValues() {
+    public override (string, value_with_units)[] readValues() {
         return new[] {
             ("total-height", model.totalHeight),
             ("middle-section-thickness", model.middleSectionThickness),

@@ -31,7 +31,7 @@ namespace jalrofen.util.collections
 
         public static bool any<T>(this IEnumerable<T> self, Func<T, bool> predicate) => self.Any(predicate);
 
-        public static T first<T>(this IEnumerable<T> self) => self.First();
+        public static T? first<T>(this IEnumerable<T> self) where T : class => self.FirstOrDefault();
 
         public static IEnumerable<T> notNull<T>(this IEnumerable<T?> self) where T : class => self.Where(a => a != null)!;
 
@@ -48,5 +48,42 @@ namespace jalrofen.util.collections
         public static (K, V)[] toTuples<K, V>(this IDictionary<K, V> self) => self.Select(a => (a.Key, a.Value)).ToArray();
 
         public static Dictionary<K, V> toDictionary<K, V>(this IEnumerable<(K, V)> self) => self.ToDictionary(a => a.Item1, a => a.Item2);
+
+        /// <summary> The first element, or null where there is none. (The unused parameter only tells this overload from the one for classes.) </summary>
+        public static T? first<T>(this IEnumerable<T> self, T? _ = null) where T : struct
+        {
+            foreach (var item in self) return item;
+            return null;
+        }
+
+        public static bool any<T>(this IEnumerable<T> self) => self.Any();
+
+        /// <summary> The value of f for a value that is there, else null. </summary>
+        public static R? map<T, R>(this T? self, Func<T, R> f) where T : struct where R : struct => self.HasValue ? f(self.Value) : null;
+
+        public static R let<T, R>(this T self, Func<T, R> f) => f(self);
+
+        /// <summary> The elements of every inner array, in order. </summary>
+        public static IEnumerable<T> flatMap<T>(this IEnumerable<T[]> self) => self.SelectMany(a => a);
+
+        /// <summary> The values that are there, the nulls left out. </summary>
+        public static IEnumerable<T> flatMap<T>(this IEnumerable<T?> self) where T : struct => self.Where(a => a.HasValue).Select(a => a!.Value);
+
+        /// <summary> The values of f that are there, the nulls left out. </summary>
+        public static IEnumerable<R> flatMap<T, R>(this IEnumerable<T> self, Func<T, R?> f) where R : struct => self.Select(f).flatMap();
+
+        public static IEnumerable<T> sort<T, K>(this IEnumerable<T> self, Func<T, K> key, bool increasing = true) =>
+                increasing ? self.OrderBy(key) : self.OrderByDescending(key);
+
+        /// <summary> The largest element, or null where there is none. </summary>
+        public static T? max<T>(this IEnumerable<T> self) where T : struct, IComparable<T> =>
+                self.Any() ? self.Max() : null;
+
+        /// <summary> The equal elements together, in order of first appearance. </summary>
+        public static IEnumerable<(T key, T[] list)> group<T>(this IEnumerable<T> self) => self.groupBy(a => a);
+
+        /// <summary> The elements by their key, in order of the keys' first appearance. </summary>
+        public static IEnumerable<(K key, T[] list)> groupBy<T, K>(this IEnumerable<T> self, Func<T, K> key) =>
+                self.GroupBy(key).Select(a => (a.Key, a.ToArray()));
     }
 }

@@ -2,7 +2,6 @@ using System;
 
 using beamer.model.calculation;
 
-using jalrofen.common;
 using jalrofen.drawing;
 using jalrofen.system;
 using jalrofen.utils;

@@ -1,7 +1,5 @@
-using beamer.common.render;
 using beamer.model.crosssection;
 
-using jalrofen.common;
 using jalrofen.config;
 using jalrofen.util.collections;
 
