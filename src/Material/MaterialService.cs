@@ -10,7 +10,7 @@ internal static class MaterialService
 {
     public static void loadSync()
     {
-        MaterialInfoDatabase.add(MaterialFileDbLoader.loadAll(true));
+        MaterialInfoDatabase.add(MaterialFileDbLoader.loadAll(false));
     }
 
     public static material_db_record? maybeGetById(string id)

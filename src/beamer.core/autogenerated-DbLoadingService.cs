@@ -89,7 +89,7 @@ namespace beamer.db
         public string[] listDbFilesInDirectory()
         {
             return ISInstance.current.listAssets(sectionDbPath)
-                .filter(f => f.EndsWith(".bin", StringComparison.Ordinal))
+                .filter(f => f.EndsWith(".csv", StringComparison.Ordinal))
                 .map(jalrofen.util.FileSystem.getPathFilename)
                 .toArray();
         }

@@ -84,7 +84,7 @@ namespace ixsavo.calculation.properties
         public double? shear_center_y0 => General.shear_center_y0(this);
         public double? polar_radius_of_gyration => General.polar_radius_of_gyration(this);
         public double? flexural_constant => General.flexural_constant(this);
-        public double? torsional_constant_J => db(shape_property_key.torsional_constant) ?? Torsion.torsional_constant(model);
+        public double? torsional_constant_J => db(shape_property_key.torsional_moment_of_inertia) ?? Torsion.torsional_constant(model);
         public double? warping_constant => db(shape_property_key.warping_constant) ?? Warping.warping_constant(model);
 
         /// <summary> Overall depth; for rectangular sections, the extent across the bending axis as loaded. </summary>
