@@ -1,0 +1,10 @@
+// Stand-in for the Android API (Xamarin.Android names): not the platform, only what the app calls.
+using System;
+
+namespace Android.Content.PM;
+
+[Flags]
+public enum PackageInfoFlags
+{
+    Activities = 1,
+}

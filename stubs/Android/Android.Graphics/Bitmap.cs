@@ -1,0 +1,17 @@
+// Stand-in for the Android API (Xamarin.Android names): not the platform, only what the app calls.
+using SkiaSharp;
+
+namespace Android.Graphics;
+
+public sealed class Bitmap : Java.Lang.Object
+{
+    internal readonly SKBitmap SK;
+
+    internal Bitmap(SKBitmap bitmap)
+    {
+        SK = bitmap;
+    }
+
+    public int Width => SK.Width;
+    public int Height => SK.Height;
+}

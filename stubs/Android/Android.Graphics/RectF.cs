@@ -1,0 +1,24 @@
+// Stand-in for the Android API (Xamarin.Android names): not the platform, only what the app calls.
+namespace Android.Graphics;
+
+public class RectF : Java.Lang.Object
+{
+    public RectF()
+    {
+    }
+
+    public RectF(float left, float top, float right, float bottom)
+    {
+        Left = left;
+        Top = top;
+        Right = right;
+        Bottom = bottom;
+    }
+
+    public float Left { get; set; }
+    public float Top { get; set; }
+    public float Right { get; set; }
+    public float Bottom { get; set; }
+
+    internal SkiaSharp.SKRect ToSK() => new(Left, Top, Right, Bottom);
+}

@@ -1,0 +1,6 @@
+// Stand-in for the Android API (Xamarin.Android names): not the platform, only what the app calls.
+namespace Android.OS;
+
+public class Binder : Java.Lang.Object, IBinder
+{
+}

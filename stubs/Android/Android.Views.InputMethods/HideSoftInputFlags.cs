@@ -1,0 +1,7 @@
+// Stand-in for the Android API (Xamarin.Android names): not the platform, only what the app calls.
+namespace Android.Views.InputMethods;
+
+public enum HideSoftInputFlags
+{
+    None = 0,
+}
