@@ -48,5 +48,8 @@ namespace jalrofen.util.collections
         public static (K, V)[] toTuples<K, V>(this IDictionary<K, V> self) => self.Select(a => (a.Key, a.Value)).ToArray();
 
         public static Dictionary<K, V> toDictionary<K, V>(this IEnumerable<(K, V)> self) => self.ToDictionary(a => a.Item1, a => a.Item2);
+
+        /// <summary> Flattening a sequence of single items: each item stands for itself. </summary>
+        public static IEnumerable<T> flatMap<T>(this IEnumerable<T> self) => self.SelectMany(a => new[] { a });
     }
 }

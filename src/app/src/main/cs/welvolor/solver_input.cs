@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using ixtaro.numerics;
-using ixsavo.model.elements;
 
 namespace ixsavo.model.solver
 {

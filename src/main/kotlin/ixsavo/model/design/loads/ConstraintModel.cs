@@ -1,8 +1,5 @@
 using ixtaro;
 using ixtaro.numerics;
-using ixsavo.model.library;
-using static ixsavo.Empty;
-using sw = ixsavo.model.design.StringWithDependencies;
 namespace ixsavo.model.design.loads;
 
 using JsonIgnoreAttribute = Newtonsoft.Json.JsonIgnoreAttribute;

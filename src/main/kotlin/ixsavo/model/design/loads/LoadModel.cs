@@ -1,11 +1,5 @@
 using ixtaro;
 using ixtaro.numerics;
-using ixsavo.app;
-using ixsavo.i18n;
-using ixsavo.imperial;
-using ixsavo.model.library;
-using S = ixsavo.i18n.Strings;
-using sw = ixsavo.model.design.StringWithDependencies;
 namespace ixsavo.model.design.loads;
 using JsonIgnoreAttribute = Newtonsoft.Json.JsonIgnoreAttribute;
 using EmptyObjectHandling = Newtonsoft.Json.NullValueHandling;

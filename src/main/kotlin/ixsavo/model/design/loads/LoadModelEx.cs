@@ -1,12 +1,8 @@
 using ixtaro;
 using ixtaro.numerics;
-using ixsavo.app;
-using ixsavo.i18n;
-using ixsavo.imperial;
 namespace ixsavo.model.design.loads;
 
 using unit_info = ixtaro.numerics.unit_info;
-using sprint = ixsavo.app.Tools;
 using JsonIgnoreAttribute = Newtonsoft.Json.JsonIgnoreAttribute;
 
 internal class LoadModelEx : IThingOnABeam, ILoad, HasAngle {

@@ -1,9 +1,5 @@
 using ixtaro;
-using ixsavo.app;
-using ixsavo.i18n;
-using ixsavo.imperial;
 using ixtaro.numerics;
-using S = ixsavo.i18n.Strings;
 namespace ixsavo.model.design.loads;
 
 internal static class LoadType {

@@ -7,7 +7,7 @@ namespace ixtaro.frame.solver {
     internal partial class solver {
         public static frame_solution? solve(frame_input model) {
             var nodes = model.nodes;
-            var computed = model.beams.map(beam => beam.calculateValues()).toArray();
+            var computed = model.beams.map(beam => beam.calculateValues(nodes)).toArray();
             var state = model.beams.map((beam, i) => stiffness_matrix.initialize(beam, model.getBeamType(i), computed[i])).toArray();
             var stiffnessMatrix = buildStiffnessMatrix(in model, in state);
             var nodeLoads = computeNodeLoads(in model);

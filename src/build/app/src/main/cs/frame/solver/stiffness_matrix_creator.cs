@@ -2,7 +2,7 @@ using ixtaro.numerics;
 using frame.model.solver;
 
 namespace ixtaro.frame.solver {
-    internal static class stiffness_matrix {
+    internal static partial class stiffness_matrix {
         public static NumericValue[][] createSpringMatrix(in beam_input beam, bool isLast) {
             var matrix = new NumericValue[][] {
                 new NumericValue[]{0, 0, 0, 0, 0, 0.pure()},

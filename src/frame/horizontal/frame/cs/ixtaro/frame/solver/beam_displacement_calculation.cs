@@ -217,7 +217,7 @@ internal static class beam_displacement_calculation
     {
         jalrofen.system.Conditions.assert
             .equals(6, coefficients.Length,
-                        "Expected {0} but found {1}{2}", id: "ce-ea-115");
+                        "Expected {0} but found {1}{2}", code: "ce-ea-115");
 
         var beta = coefficients[0];
         var gamma = coefficients[1];

@@ -1,4 +1,4 @@
-using System.Diagnostics.CodeAnalysis;
+using System.Diagnostics.Contracts;
 using ixtaro.frame.model;
 using ixtaro.numerics;
 using frame.model.solver;
