@@ -83,7 +83,7 @@ namespace jalrofen.services
                 product_code = Platform.Current.product.jalrofenAppCode,
                 product_version = Platform.Current.productVersion,
 
-                product_compatibility_version = Constants.Version.v5_8_0.toPrettyVersion(),
+                product_compatibility_version = Constants.toPrettyVersion(Constants.Version.v5_8_0),
 
                 client_timezone = localTimeOffset(DateTime.Now),
                 screen_width = (int) Math.Round(device.MainScreenWidth),

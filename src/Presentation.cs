@@ -1,9 +1,7 @@
 using System;
-using beamer.unit;
 using jalrofen.app;
 using jalrofen.core.config;
 using jalrofen.drawing;
-using ixtaro.imaging;
 
 namespace jalrofen.app {
 	internal abstract class Presentation {

@@ -1,11 +1,6 @@
-using werk;
-using beamer.unit;
-using beamer.unit.numeric;
 using jalrofen.adto;
 using jalrofen.app;
 using jalrofen.config;
-using jalrofen.iframework;
-using jalrofen.json;
 using jalrofen.localization;
 using jalrofen.system;
 using jalrofen.util;

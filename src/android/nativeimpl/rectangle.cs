@@ -24,5 +24,30 @@ namespace jalrofen.drawing
         public double Bottom => Top + Height;
 
         public static rectangle atLocationWithSize(Vector location, Vector size) => new rectangle(location.X, location.Y, size.X, size.Y);
+
+        public static rectangle emptyAtOrigin => new rectangle(0, 0, 0, 0);
+
+        public double X => Left;
+        public double Y => Top;
+        public Vector A => new Vector(Left, Top);
+        public Vector Dimensions => new Vector(Width, Height);
+        public Vector Center => new Vector(Left + 0.5 * Width, Top + 0.5 * Height);
+
+        /// The rectangle of the same size at the origin.
+        public rectangle OfSameSize() => new rectangle(0, 0, Width, Height);
+
+        public rectangle Inset(double inset) => new rectangle(Left + inset, Top + inset, Width - 2 * inset, Height - 2 * inset);
+
+        public rectangle Inset(jalrofen.view.Padding padding) => new rectangle(Left + padding.left, Top + padding.top, Width - padding.Horizontal, Height - padding.Vertical);
+
+        public bool contains(Vector p) => p.X >= Left && p.X <= Right && p.Y >= Top && p.Y <= Bottom;
+
+        /// The scale that fits the other rectangle inside this one, keeping its aspect.
+        public double fitScale(rectangle other) => System.Math.Min(Width / other.Width, Height / other.Height);
+
+        public static bool operator ==(rectangle a, rectangle b) => a.Left == b.Left && a.Top == b.Top && a.Width == b.Width && a.Height == b.Height;
+        public static bool operator !=(rectangle a, rectangle b) => !(a == b);
+        public override bool Equals(object obj) => obj is rectangle r && r == this;
+        public override int GetHashCode() => System.HashCode.Combine(Left, Top, Width, Height);
     }
 }

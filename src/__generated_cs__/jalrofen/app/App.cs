@@ -1,7 +1,6 @@
 using System;
 using jalrofen.adto;
 using jalrofen.apps.persistence;
-using jalrofen.apps.persistence.remote;
 using jalrofen.localization;
 using jalrofen.services;
 using jalrofen.shafter;
@@ -9,10 +8,7 @@ using jalrofen.system;
 using jalrofen.util;
 using jalrofen.util.collections;
 using jalrofen.util.logging;
-using ixtaro.jalrofen.core.app;
-using shafter.formats;
-
-using StringUtils = jalrofen.util.StringUtils;
+using jalrofen.core.app;
 
 namespace jalrofen.app;
 

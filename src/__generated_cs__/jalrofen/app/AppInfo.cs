@@ -1,8 +1,5 @@
-using ixtaro.jalrofen.core.app;
-using ixtaro.jalrofen.core.utils;
+using jalrofen.core.app;
 using jalrofen.system;
-
-using StringUtils = jalrofen.system.SystemUtils;
 
 namespace jalrofen.app;
 

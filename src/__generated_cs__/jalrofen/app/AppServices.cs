@@ -1,6 +1,5 @@
 using jalrofen.config;
 using jalrofen.services;
-using jalrofen.system.threading;
 
 namespace jalrofen.app;
 

@@ -1,6 +1,6 @@
 using System.Linq;
 using jalrofen.util.collections;
-using ixtaro.jalrofen.core.app;
+using jalrofen.core.app;
 
 namespace jalrofen.app;
 

@@ -1,7 +1,4 @@
 using jalrofen.core.app;
-using ixtaro.jalrofen.core.app;
-using ixtaro.jalrofen.core.system;
-using shafter.util;
 
 namespace jalrofen.app;
 

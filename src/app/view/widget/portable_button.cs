@@ -3,7 +3,6 @@ using jalrofen.app;
 using jalrofen.config;
 using jalrofen.drawing;
 using jalrofen.utils;
-using static jalrofen.utils.VectorUtils;
 
 namespace jalrofen.view
 {

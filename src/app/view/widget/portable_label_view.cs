@@ -1,6 +1,5 @@
 using jalrofen.drawing;
 using jalrofen.vectors;
-using static jalrofen.utils.VectorUtils;
 
 namespace jalrofen.view
 {

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using jalrofen.system;
 
-using Utils = jalrofen.system.SystemUtils;
-
 namespace jalrofen.apps.diagnostics;
 
 class Accumulator

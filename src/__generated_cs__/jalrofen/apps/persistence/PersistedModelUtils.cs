@@ -44,7 +44,7 @@ static class PersistedModelUtils
 	{
 		var rev = value.revision;
 		value.revision = null;
-		var json = JsonUtils.serialize(value, format: false);
+		var json = JsonUtils.serialize(value, false);
 		value.revision = rev;
 		return UuidService.toBase64(UuidService.generateHash(json));
 	}

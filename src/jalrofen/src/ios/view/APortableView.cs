@@ -6,7 +6,6 @@ namespace jalrofen.view
 	using System.Threading.Tasks;
 	using jalrofen.app;
 	using jalrofen.drawing;
-	using jalrofen.foundation;
 	using jalrofen.system;
 	using jalrofen.util;
 	using jalrofen.util.collections;

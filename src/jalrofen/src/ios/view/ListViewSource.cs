@@ -83,7 +83,7 @@ namespace jalrofen.view
 				data
 					.map(categoryList =>
 						(categoryList.Key,
-							(categoryList.Key != targetEntry.category)
+							(!Equals(categoryList.Key, targetEntry.category))
 								? categoryList.Value
 								: categoryList.Value.prepend(entry))
 					)

@@ -48,5 +48,17 @@ namespace jalrofen.util.collections
         public static (K, V)[] toTuples<K, V>(this IDictionary<K, V> self) => self.Select(a => (a.Key, a.Value)).ToArray();
 
         public static Dictionary<K, V> toDictionary<K, V>(this IEnumerable<(K, V)> self) => self.ToDictionary(a => a.Item1, a => a.Item2);
+
+        public static IEnumerable<T> filter<T>(this IEnumerable<T> self, Func<T, int, bool> predicate) => self.Where(predicate);
+
+        public static IEnumerable<T> sort<T>(this IEnumerable<T> self, bool increasing) => increasing ? self.OrderBy(a => a) : self.OrderByDescending(a => a);
+
+        public static IEnumerable<(K category, T[] list)> groupBy<T, K>(this IEnumerable<T> self, Func<T, K> key) => self.GroupBy(key).Select(g => (g.Key, g.ToArray()));
+
+        public static IEnumerable<T> distinct<T>(this IEnumerable<T> self) => self.Distinct();
+
+        public static IEnumerable<T> appended<T>(this IEnumerable<T> self, T item) => self.Append(item);
+
+        public static T[] prepend<T>(this IEnumerable<T> self, T item) => self.Prepend(item).ToArray();
     }
 }

@@ -1,0 +1,6 @@
+namespace jalrofen.view
+{
+    internal class PortablePageControl : APortableView<INativePageControl>
+    {
+    }
+}
