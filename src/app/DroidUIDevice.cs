@@ -8,7 +8,7 @@ using Android.OS;
 using Android.Provider;
 using jalrofen.adto;
 using jalrofen.app;
-using jalrofen.ixsavo.droid.view;
+using jalrofen.shafter.droid.view;
 using jalrofen.system;
 using jalrofen.util.collections;
 using jalrofen.vectors;

@@ -9,7 +9,7 @@ using Android.OS;
 using jalrofen.analytics;
 using jalrofen.app;
 using jalrofen.core.config;
-using jalrofen.ixsavo.droid.view;
+using jalrofen.shafter.droid.view;
 using jalrofen.system;
 using jalrofen.util;
 using jalrofen.util.collections;
@@ -20,7 +20,7 @@ using Application = Android.App.Application;
 using Context = Android.Content.Context;
 using Exception = System.Exception;
 using View = Android.Views.View;
-using NativeViewFactoryArguments = jalrofen.ixsavo.droid.view.NativeDroidViewFactoryArguments;
+using NativeViewFactoryArguments = jalrofen.shafter.droid.view.NativeDroidViewFactoryArguments;
 
 namespace jalrofen.core.droid.app;
 

@@ -79,5 +79,41 @@ namespace jalrofen.vectors
             for (var i = 0; i < Width; i++) vector[i] = this[row, i];
             return vector;
         }
+
+        public static Matrix Identity => Scaling(Vector.ofValues(1, 1, 1));
+
+        /// <summary> A 4x4 translation, for row vectors (the offset in the last row). </summary>
+        public static Matrix Translation(double x, double y, double z)
+        {
+            var m = Identity;
+            m[3, 0] = x;
+            m[3, 1] = y;
+            m[3, 2] = z;
+            return m;
+        }
+
+        /// <summary> A 4x4 rotation about the z axis, for row vectors. </summary>
+        public static Matrix RotationZ(double radians)
+        {
+            var m = Identity;
+            var c = Math.Cos(radians);
+            var s = Math.Sin(radians);
+            m[0, 0] = c;
+            m[0, 1] = s;
+            m[1, 0] = -s;
+            m[1, 1] = c;
+            return m;
+        }
+
+        /// <summary> A 4x4 scaling by the three factors of the vector. </summary>
+        public static Matrix Scaling(Vector factors)
+        {
+            var m = new Matrix(4, 4);
+            m[0, 0] = factors[0];
+            m[1, 1] = factors[1];
+            m[2, 2] = factors[2];
+            m[3, 3] = 1;
+            return m;
+        }
     }
 }

@@ -3,7 +3,9 @@ namespace jalrofen.drawing
     /// <summary>
     /// A shape outline, built up by its subclasses and replayed on a graphics back-end.
     /// </summary>
-    internal abstract class GraphicsPath
+    internal class GraphicsPath : IGraphicsPath
     {
+        public System.Collections.Generic.List<point> points { get; } = new System.Collections.Generic.List<point>();
+        public bool isClosed { get; set; }
     }
 }

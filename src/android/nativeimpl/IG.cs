@@ -6,5 +6,8 @@ namespace jalrofen.drawing
     internal interface IG
     {
         IGraphics CreateScratchGraphics();
+        Bitmap LoadFromFile(string path);
+        string FontFamily { get; }
+        string FontFamilyBold { get; }
     }
 }

@@ -13,5 +13,8 @@ namespace jalrofen.drawing
             Color = color;
             Width = width;
         }
+
+        public LineJoin LineJoin = LineJoin.Round;
+        public LineCap StartCap = LineCap.Round;
     }
 }

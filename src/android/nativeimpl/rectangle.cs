@@ -49,5 +49,8 @@ namespace jalrofen.drawing
         public static bool operator !=(rectangle a, rectangle b) => !(a == b);
         public override bool Equals(object obj) => obj is rectangle r && r == this;
         public override int GetHashCode() => System.HashCode.Combine(Left, Top, Width, Height);
+
+        /// The square around a centre, the radius away on each side.
+        public static rectangle around(Vector center, double radius) => new rectangle(center.X - radius, center.Y - radius, 2 * radius, 2 * radius);
     }
 }

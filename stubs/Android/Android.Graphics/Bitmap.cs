@@ -14,4 +14,11 @@ public sealed class Bitmap : Java.Lang.Object
 
     public int Width => SK.Width;
     public int Height => SK.Height;
+
+    public static Bitmap CreateBitmap(int width, int height, Config config) => new(new SKBitmap(width, height));
+
+    public sealed class Config : Java.Lang.Object
+    {
+        public static readonly Config Argb8888 = new();
+    }
 }

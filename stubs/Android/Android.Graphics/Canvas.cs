@@ -13,6 +13,10 @@ public class Canvas : Java.Lang.Object
         SK = canvas;
     }
 
+    public Canvas(Bitmap bitmap) : this(new SKCanvas(bitmap.SK))
+    {
+    }
+
     public Matrix Matrix => new(SK.TotalMatrix);
 
     public int Save() => SK.Save();

@@ -7,7 +7,7 @@ using jalrofen.util.collections;
 using jalrofen.utils;
 using jalrofen.view;
 using static jalrofen.analytics.AnalyticsUtils;
-using static jalrofen.system.Conditions.assert;
+using static jalrofen.system.Conditions;
 
 namespace jalrofen.shafter.droid.view {
 	class NativeListViewAdapter<CATEGORY, T> : RecyclerView.Adapter {
@@ -113,7 +113,7 @@ namespace jalrofen.shafter.droid.view {
 				case ReusableRowType.Footer:
 					return createFooter((CATEGORY)entry);
 				default:
-					return thisNeverReturns<IPortableStrongReferenceView>("This never happens, seriously.");
+					return assert.thisNeverReturns<IPortableStrongReferenceView>("This never happens, seriously.");
 			}
 		}
 
@@ -158,7 +158,7 @@ namespace jalrofen.shafter.droid.view {
 		}
 
 		public void deleteRow_UIThreadUnsafe(string key) {
-			var index = shadowViewRows.map((r, index) => (r.Item1, index)).filter(a => a.Item1 == key).map(a => a.Item2).first()
+			var index = shadowViewRows.map((r, index) => (r.Item1, index)).filter(a => a.Item1 == key).map(a => (int?)a.Item2).first()
 				;
 			if (index == null) return;
 			shadowViewRows.RemoveAt(index.Value);

@@ -7,7 +7,6 @@ using ixtaro.droid.view;
 using ixsavo.view.app;
 using static jalrofen.analytics.AnalyticsUtils;
 using static jalrofen.core.droid.app.DroidUIDevice;
-using static jalrofen.system.ExceptionFlow.ui;
 using static jalrofen.view.UIFramework;
 
 namespace jalrofen.shafter.droid.view {
@@ -19,7 +18,7 @@ namespace jalrofen.shafter.droid.view {
 		protected override void OnCreate(Bundle savedInstanceState) {
 			wrapEntryPoint(() => {
 				base.OnCreate(savedInstanceState);
-				silence(setupSplashView, "unexpected error caught", "sa-oc-23", null);
+				jalrofen.system.ExceptionFlow.ui.silence(setupSplashView, "unexpected error caught", "sa-oc-23", null);
 				registerDelayedExecution();
 				SetTheme(_isDarkMode ? Resource.Style.ThemeDark : Resource.Style.ThemeLight);
 			});
@@ -59,7 +58,7 @@ namespace jalrofen.shafter.droid.view {
 		}
 
 		public void pushInitialActivity() {
-			wrapInterfacePoint(() => { Current.pushp<MAIN_ACTIVITY>(App.Current.mobileApp.userContext, null, ShafterPresentation.Current.activityProps); });
+			wrapInterfacePoint(() => { UIFramework.Current.pushp<MAIN_ACTIVITY>(App.Current.mobileApp.userContext, null, ShafterPresentation.Current.activityProps); });
 		}
 	}
 }

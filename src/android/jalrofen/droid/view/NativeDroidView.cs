@@ -1,0 +1,143 @@
+using System.Collections.Generic;
+using Android.Content;
+using Android.Graphics;
+using Android.Util;
+using Android.Views;
+using jalrofen.app;
+using jalrofen.drawing;
+using jalrofen.droid.drawing;
+using jalrofen.vectors;
+using jalrofen.view;
+
+namespace jalrofen.shafter.droid.view {
+	/// <summary>
+	/// The Android view of a portable view: it takes its frame (in logical units) from the portable view,
+	/// has it lay out its subviews and paint itself, and hands it the touches.
+	/// </summary>
+	class NativeDroidView : ViewGroup, IPlainNativeView {
+		public NativeDroidView(Context context, IAttributeSet attributeSet) : base(context, attributeSet) {
+		}
+
+		public IPortableView portableView { get; set; }
+
+		readonly List<INativeView> _subviews = new();
+		public IEnumerable<INativeView> subviews => _subviews;
+
+		protected static float density => Platform.Current.Device.DeviceScreenScale;
+
+		rectangle _frame;
+		public rectangle frame {
+			get => _frame;
+			set {
+				_frame = value;
+				Layout(px(value.Left), px(value.Top), px(value.Right), px(value.Bottom));
+			}
+		}
+
+		static int px(double logical) => (int)System.Math.Round(logical * density);
+
+		public double alpha { get; set; } = 1;
+
+		public bool hidden {
+			get => Visibility != ViewStates.Visible;
+			set => Visibility = value ? ViewStates.Invisible : ViewStates.Visible;
+		}
+
+		public color backgroundColor { get; set; } = colors.Transparent;
+
+		public virtual void create() {
+		}
+
+		public virtual void destroy() {
+			(Parent as ViewGroup)?.RemoveView(this);
+			portableView = null;
+		}
+
+		public void wireEvents() => NativeViewHelper.wireEvents(this);
+
+		public void unwireEvents() => NativeViewHelper.unwireEvents(this);
+
+		public void addSubviews(params INativeView[] views) {
+			foreach (var v in views) {
+				_subviews.Add(v);
+				AddView(asView(v));
+			}
+		}
+
+		public void removeSubview(INativeView view) {
+			_subviews.Remove(view);
+			RemoveView(asView(view));
+		}
+
+		static View asView(INativeView v) => v as View ?? (View)((IWannaBeNativeView)v).wrappedNativeView;
+
+		public void invalidate() => Invalidate();
+
+		public void relayout() => RequestLayout();
+
+		// The stand-in host has no vibrator.
+		public void performHapticFeedback(HapticFeedback strength) {
+		}
+
+		public virtual void captureAllPanning() => capturePanning = true;
+
+		public void enableGestures() {
+		}
+
+		protected bool capturePanning;
+
+		protected override void OnLayout(bool changed, int l, int t, int r, int b) {
+			if (px(_frame.Left) != l || px(_frame.Top) != t || px(_frame.Right) != r || px(_frame.Bottom) != b)
+				_frame = new rectangle(l / density, t / density, (r - l) / density, (b - t) / density);
+			var p = portableView;
+			p?.layoutListeners.listenersWrapperFromMainThread(p.onLayoutSubviews);
+		}
+
+		protected override void OnDraw(Canvas canvas) {
+			var g = DroidGraphics.create(canvas);
+			if (backgroundColor.A > 0)
+				g.FillRectangle(backgroundColor.asBrush(), 0, 0, _frame.Width, _frame.Height);
+			paint(g);
+		}
+
+		protected virtual void paint(IGraphics g) => portableView?.onPaint(g);
+
+		Vector lastLocation;
+		long lastTime;
+
+		public override bool OnTouchEvent(MotionEvent e) {
+			var p = portableView;
+			if (p == null)
+				return false;
+			var location = Vector.ofValues(e.GetX() / density, e.GetY() / density);
+			var dt = System.Math.Max(1, e.EventTime - lastTime);
+			var velocity = lastLocation == null || e.ActionMasked == MotionEventActions.Down ? Vector.ofValues(0, 0) : (location - lastLocation) / dt;
+			lastLocation = location;
+			lastTime = e.EventTime;
+			var args = new touch_args { location = location, velocity = velocity, isMouse = false };
+			switch (e.ActionMasked) {
+				case MotionEventActions.Down:
+					if (p is LabelView)
+						return false;
+					if (capturePanning)
+						Parent?.RequestDisallowInterceptTouchEvent(true);
+					p.TouchesBegan(args);
+					return true;
+				case MotionEventActions.Move:
+					p.TouchesMoved(args);
+					return true;
+				case MotionEventActions.Up:
+					p.TouchesEnded(args);
+					onTapped();
+					return true;
+				case MotionEventActions.Cancel:
+					p.TouchesCancelled(args);
+					return true;
+			}
+			return false;
+		}
+
+		protected virtual void onTapped() {
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace jalrofen.drawing
+{
+    /// <summary>
+    /// A path that a graphics back-end can stroke or fill.
+    /// </summary>
+    internal interface IGraphicsPath
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace jalrofen.drawing
+{
+    internal enum LineCap
+    {
+        Flat,
+        Round
+    }
+}

@@ -1,0 +1,7 @@
+namespace jalrofen.drawing
+{
+    internal enum LineJoin
+    {
+        Round
+    }
+}
