@@ -24,5 +24,5 @@ internal class DroidPlatform : Platform
         jalrofen.drawing.IGInstance.current = new DroidIndependentGraphicsService();
     }
 
-    public override platform_configuration configuration => default;
+    public override platform_configuration configuration => new() { appDataPath = NativeDroidUIFramework.currentApplication?.FilesDir?.AbsolutePath };
 }

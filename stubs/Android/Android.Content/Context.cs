@@ -24,6 +24,17 @@ public class Context : Java.Lang.Object
     public virtual Resources? Resources => Host.Resources;
     public virtual PackageManager? PackageManager => Host.PackageManager;
     public virtual string? PackageName => Host.PackageName;
+
+    // The app's private files folder: "files" in the host's data folder.
+    public virtual Java.IO.File? FilesDir
+    {
+        get
+        {
+            var path = System.IO.Path.Combine(Host.DataPath, "files");
+            System.IO.Directory.CreateDirectory(path);
+            return new Java.IO.File(path);
+        }
+    }
     public virtual ContentResolver? ContentResolver => Host.ContentResolver;
 
     public virtual Java.Lang.Object? GetSystemService(string name) =>
