@@ -49,7 +49,22 @@ namespace jalrofen.util.collections
 
         public static Dictionary<K, V> toDictionary<K, V>(this IEnumerable<(K, V)> self) => self.ToDictionary(a => a.Item1, a => a.Item2);
 
-        /// <summary> Flattening a sequence of single items: each item stands for itself. </summary>
-        public static IEnumerable<T> flatMap<T>(this IEnumerable<T> self) => self.SelectMany(a => new[] { a });
+        /// <summary> Flattens a sequence of optional values into the values that are there. </summary>
+        public static IEnumerable<T> flatMap<T>(this IEnumerable<T?> self) where T : struct => self.Where(a => a.HasValue).Select(a => a!.Value);
+
+        /// <summary> Flattens a sequence of optional values into the values that are there. </summary>
+        public static IEnumerable<T> flatMap<T>(this IEnumerable<T> self) => self.Where(a => a != null);
+
+        public static IEnumerable<T> filter<T>(this IEnumerable<T> self, Func<T, int, bool> predicate) => self.Where(predicate);
+
+        public static IEnumerable<T> sort<T>(this IEnumerable<T> self, bool increasing) => increasing ? self.OrderBy(a => a) : self.OrderByDescending(a => a);
+
+        public static IEnumerable<(K category, T[] list)> groupBy<T, K>(this IEnumerable<T> self, Func<T, K> key) => self.GroupBy(key).Select(g => (g.Key, g.ToArray()));
+
+        public static IEnumerable<T> distinct<T>(this IEnumerable<T> self) => self.Distinct();
+
+        public static IEnumerable<T> appended<T>(this IEnumerable<T> self, T item) => self.Append(item);
+
+        public static T[] prepend<T>(this IEnumerable<T> self, T item) => self.Prepend(item).ToArray();
     }
 }
