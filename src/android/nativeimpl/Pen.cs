@@ -8,6 +8,10 @@ namespace jalrofen.drawing
         public color Color;
         public double Width;
 
+        public Pen()
+        {
+        }
+
         public Pen(color color, double width = 1)
         {
             Color = color;
@@ -16,5 +20,15 @@ namespace jalrofen.drawing
 
         public LineJoin LineJoin = LineJoin.Round;
         public LineCap StartCap = LineCap.Round;
+        public LineCap EndCap = LineCap.Round;
+        public DashStyle DashStyle = DashStyle.Solid;
+        public float[] DashLineLengths;
+
+        public Pen WithColor(color color)
+        {
+            var pen = (Pen)MemberwiseClone();
+            pen.Color = color;
+            return pen;
+        }
     }
 }

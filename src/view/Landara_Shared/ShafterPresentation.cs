@@ -1,7 +1,6 @@
 using jalrofen.config;
 using jalrofen.core.config;
 using jalrofen.drawing;
-using jalrofen.generics;
 using jalrofen.app;
 using jalrofen.utils;
 using Newtonsoft.Json;

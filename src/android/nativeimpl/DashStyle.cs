@@ -1,0 +1,8 @@
+namespace jalrofen.drawing
+{
+    internal enum DashStyle
+    {
+        Solid,
+        Dash,
+    }
+}
