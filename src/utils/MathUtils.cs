@@ -19,4 +19,6 @@ internal static class MathUtils {
     }
 
     public static void swap<T>(ref T a, ref T b) => (a, b) = (b, a);
+
+    public static bool isNotANumber(this double value) => !value.isANumber();
 }

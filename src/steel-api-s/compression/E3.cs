@@ -1,7 +1,6 @@
 namespace ixsavo.steelaisc.compression;
 
 using System;
-using m = ixsavo.model.math;
 
 /// <summary>
 ///     Flexural buckling of members without slender elements

@@ -1,7 +1,6 @@
 namespace ixsavo.steelaisc.flexure;
 
 using System;
-using m = ixsavo.model.math;
 using ixsavo.steelaisc.slenderness;
 
 static class F8

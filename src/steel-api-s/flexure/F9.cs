@@ -2,7 +2,6 @@ namespace ixsavo.steelaisc.flexure;
 
 using System;
 using System.Linq;
-using m = ixsavo.model.math;
 using a = ixsavo.model.calculation;
 using ixsavo.model.calculation;
 using ixsavo.steelaisc.slenderness;

@@ -51,5 +51,47 @@ namespace jalrofen.util.collections
 
         /// <summary> Flattening a sequence of single items: each item stands for itself. </summary>
         public static IEnumerable<T> flatMap<T>(this IEnumerable<T> self) => self.SelectMany(a => new[] { a });
+
+        /// <summary> The function of the value where there is one, else null. </summary>
+        public static R? map<T, R>(this T? self, Func<T, R> f) where T : struct where R : struct =>
+                self.HasValue ? f(self.Value) : null;
+
+        /// <summary> The function of the value as a sequence of one item where there is a value, else of none. </summary>
+        public static IEnumerable<R> map2<T, R>(this T? self, Func<T, R> f) where T : struct =>
+                self.HasValue ? new[] { f(self.Value) } : Enumerable.Empty<R>();
+
+        /// <summary> The values of the items that have one; the nulls are dropped. </summary>
+        public static IEnumerable<T> flatMap<T>(this IEnumerable<T?> self) where T : struct =>
+                self.Where(a => a.HasValue).Select(a => a!.Value);
+
+        /// <summary> The greatest item, or null where there is none. </summary>
+        public static T? max<T>(this IEnumerable<T> self) where T : struct, IComparable<T>
+        {
+            T? result = null;
+            foreach (var item in self)
+            {
+                if (result == null || item.CompareTo(result.Value) > 0) result = item;
+            }
+            return result;
+        }
+
+        /// <summary> The least item, or null where there is none. </summary>
+        public static T? min<T>(this IEnumerable<T> self) where T : struct, IComparable<T>
+        {
+            T? result = null;
+            foreach (var item in self)
+            {
+                if (result == null || item.CompareTo(result.Value) < 0) result = item;
+            }
+            return result;
+        }
+
+        public static IEnumerable<T> distinct<T>(this IEnumerable<T> self) => self.Distinct();
+
+        public static IEnumerable<T> sort<T>(this IEnumerable<T> self, bool increasing) =>
+                increasing ? self.OrderBy(a => a) : self.OrderByDescending(a => a);
+
+        public static IEnumerable<T> sort<T, K>(this IEnumerable<T> self, Func<T, K> key, bool increasing = true) =>
+                increasing ? self.OrderBy(key) : self.OrderByDescending(key);
     }
 }
