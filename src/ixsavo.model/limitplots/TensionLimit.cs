@@ -24,7 +24,7 @@ namespace ixsavo.model.limitplots {
 				yielding = nominalStrengths.yielding?.withSafetyFactor(tension.yieldingSafetyFactor),
 				rupture = nominalStrengths.rupture?.withSafetyFactor(tension.ruptureSafetyFactor)
 			};
-			var minimumTensileStrength = new[] { strengths.yielding?.value, strengths.rupture?.value }.notNull().map(a => a.Value).min();
+			var minimumTensileStrength = new[] { strengths.yielding?.value, strengths.rupture?.value }.notNull().min();
 			if (minimumTensileStrength == null) return null;
 			var flatLineModel = LimitPlots.maybeFlatLine(partitioned, (NumericValue?)minimumTensileStrength);
 			return new tension_limit {

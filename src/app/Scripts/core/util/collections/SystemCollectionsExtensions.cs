@@ -93,5 +93,7 @@ namespace jalrofen.util.collections
 
         public static IEnumerable<T> sort<T, K>(this IEnumerable<T> self, Func<T, K> key, bool increasing = true) =>
                 increasing ? self.OrderBy(key) : self.OrderByDescending(key);
+
+        public static IEnumerable<R> flatMap<T, R>(this IEnumerable<T> self, Func<T, int, IEnumerable<R>> f) => self.SelectMany(f);
     }
 }

@@ -4,7 +4,6 @@ using ixsavo.model.calculation;
 using ixsavo.model.limits;
 using ixsavo.model.plots;
 using ixsavo.model.solver;
-using shafter.util;
 using ixsavo.view.min.diagrams.model;
 
 namespace ixsavo.limitchecks
@@ -21,7 +20,7 @@ namespace ixsavo.limitchecks
                 limits.displacementYBySpan != null
                 ? resultantsBySpan.map((a, index) =>
                 {
-                    var A = a.plots.deltas.SignedMaxAbs.Abs();
+                    var A = a.plots.Value.deltas.SignedMaxAbs.Abs();
                     var B = limits.displacementYBySpan[index].limit;
                     var limit = (A, B, ratio: A / B, limits.displacementYBySpan[index].status);
                     return limit;
