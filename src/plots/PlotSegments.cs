@@ -1,13 +1,13 @@
 using System;
 using System.Linq;
 using jalrofen.util.collections;
-using jalrofen.util.ext.primitives;
 using jalrofen.vectors;
 using ixtaro.numerics;
 using ixsavo.model.plots;
 using ixsavo.model.solver;
-using assert = jalrofen.system.Conditions.assert;
+using static jalrofen.system.Conditions;
 using Math = System.Math;
+using Range = ixsavo.model.solver.Range;
 
 namespace ixsavo.plots {
     static class PlotSegments {

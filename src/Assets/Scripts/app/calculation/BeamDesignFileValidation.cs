@@ -13,15 +13,15 @@ internal static class BeamDesignFileValidation
     {
         if (!(model.beamLength.value > 0.0) || 
             !model.distributedLoads.map((LoadModelEx loadModelEx) =>
-                loadModelEx.magnitude1.UserUnits.measurementType == MeasurementType.DISTRIBUTED_FORCE
-                && loadModelEx.magnitude2.UserUnits.measurementType == MeasurementType.DISTRIBUTED_FORCE
-                && loadModelEx.position1.UserUnits.measurementType == MeasurementType.LENGTH
-                && loadModelEx.position2.UserUnits.measurementType == MeasurementType.LENGTH).All((a) => a) || 
+                loadModelEx.magnitude1.UserUnits.measurementType == MeasurementType.ForceDensity
+                && loadModelEx.magnitude2.UserUnits.measurementType == MeasurementType.ForceDensity
+                && loadModelEx.position1.UserUnits.measurementType == MeasurementType.Length
+                && loadModelEx.position2.UserUnits.measurementType == MeasurementType.Length).All((a) => a) || 
             !model.pointLoads.concat((model.maybeComputedLoads ?? Array.Empty<LoadModel>())).map((LoadModel loadModel) =>
-                loadModel.magnitude.UserUnits.measurementType == (loadModel.type == "force" ? MeasurementType.FORCE : MeasurementType.MOMENT)
-                && loadModel.position.UserUnits.measurementType == MeasurementType.LENGTH).All((a) => a) || 
+                loadModel.magnitude.UserUnits.measurementType == (loadModel.type == "force" ? MeasurementType.Force : MeasurementType.Moment)
+                && loadModel.position.UserUnits.measurementType == MeasurementType.Length).All((a) => a) || 
             !model.supports.map((ConstraintModel constraintModel) =>
-                constraintModel.position.UserUnits.measurementType == MeasurementType.LENGTH).All((a) => a) )
+                constraintModel.position.UserUnits.measurementType == MeasurementType.Length).All((a) => a) )
             return false;
         return true;
     }
