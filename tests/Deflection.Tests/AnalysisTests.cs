@@ -10,6 +10,14 @@ using ixtaro.frame.solver;
 using ixtaro.numerics;
 using limitstate;
 using limitstate.eurocode;
+using ixsavo.limitchecks;
+using ixsavo.model.calculation;
+using ixsavo.model.limits;
+using ixsavo.model.plots;
+using ixsavo.plots;
+using ixsavo.steelaisc.compression;
+using ixsavo.steelaisc.flexure;
+using ixsavo.steelaisc.slenderness;
 using Xunit;
 
 namespace Deflection.Tests;
@@ -132,5 +140,74 @@ public class AnalysisTests
         var terms = uls[0].loadCaseTerms.ToDictionary(t => t.loadGroup.loadId, t => t.gamma * t.psi);
         Assert.Equal(1.35, terms["G"], 9);
         Assert.Equal(1.5, terms["Q"], 9);
+    }
+
+    // Steel checks of AISC 360 that need no section model: column buckling (E3), Table B4.1b limits
+    // with flange (F6) and round-HSS wall (F8) local buckling.
+
+    [Fact]
+    public void ColumnBucklingStressIsInelasticThenElasticPastFyOverFeOf225()
+    {
+        const double Fy = 345e6;
+        Assert.Equal(166.003, E3.F_cr(Fy, E, 100) / 1e6, 3);   // Fy/Fe = 1.75: 0.658^(Fy/Fe)·Fy
+        Assert.Equal(43.278, E3.F_cr(Fy, E, 200) / 1e6, 3);    // Fy/Fe = 6.99: 0.877·Fe
+    }
+
+    [Fact]
+    public void FlangeLocalBucklingFollowsCompactNoncompactSlenderLimits()
+    {
+        const double Fy = 345e6, Zy = 1.5e-4, Sy = 1.0e-4;
+        table_b4_1b_result flange(double b_over_t) => new() { lambda = b_over_t, lambda_p = 0.38 * Math.Sqrt(E / Fy), lambda_r = 1.0 * Math.Sqrt(E / Fy) };
+
+        Assert.Equal(flexure_limiting_ratio.compact, flange(8).ratio);
+        Assert.Null(F6.flangeLocalBuckling(E, Fy, Zy, Sy, 8, 1, flange(8)));
+        Assert.Equal(flexure_limiting_ratio.noncompact, flange(16).ratio);
+        Assert.Equal(39083.8, F6.flangeLocalBuckling(E, Fy, Zy, Sy, 16, 1, flange(16))!.Value, 1);
+        Assert.Equal(flexure_limiting_ratio.slender, flange(30).ratio);
+        Assert.Equal(15333.3, F6.flangeLocalBuckling(E, Fy, Zy, Sy, 30, 1, flange(30))!.Value, 1);
+        Assert.Equal(51750, F6.yielding_Mp(Fy, Zy, Sy), 6);
+
+        // round HSS, D/t = 100 between λp = 0.07E/Fy and λr = 0.31E/Fy: (0.021E/(D/t) + Fy)·S
+        var wall = new table_b4_1b_result { lambda = 100, lambda_p = 0.07 * E / Fy, lambda_r = 0.31 * E / Fy };
+        Assert.Equal(387e6 * 1e-5, F8.localBuckling(wall.ratio, Fy, E, 1e-5, 0.3, 0.003)!.Value, 3);
+    }
+
+    // Load checks: the greatest demand along the beam over the allowed force.
+
+    [Fact]
+    public void LoadRatiosTakeTheGreatestDemandOverTheAllowedForce()
+    {
+        var resultants = new shear_moment_deflection_plots
+        {
+            Forces = NumericVector.approx(10, -60, 30),
+            ForcesX = NumericVector.approx(-20, 50, 0)
+        };
+        var limits = new limit_plot_vectors
+        {
+            shearLimit = new shear_limit { allowed = 100 },
+            tensionLimit = new tension_limit { allowed = 40 },
+            compressionLimit = new compression_limit { allowed = 100 }
+        };
+        var flags = new solver_output_flags { displayShear = true, displayTensile = true };
+
+        var ratios = LimitChecks.limitRatios(resultants, new span_description[0], flags, limits);
+
+        Assert.Equal(60, ratios.shear!.Value.maxAbsolute.value, 9);
+        Assert.Equal(0.6, ratios.shear.Value.ratio!.Value.value, 9);
+        Assert.Equal(0.5, ratios.tensile!.Value.ratio!.Value.value, 9);
+        Assert.Equal(0.5, ratios.compressive!.Value.ratio!.Value.value, 9);
+        Assert.Null(ratios.deflection);
+    }
+
+    [Fact]
+    public void DiagramSamplingHitsEverySpanBoundary()
+    {
+        var spans = new[] { new equation_source { left = 0, right = 1.3 }, new equation_source { left = 1.3, right = 4 } };
+        var x = PlotSegments.generateXVectorForDiagrams(spans, 50);
+
+        Assert.Equal(50, x.Length);
+        Assert.Equal(0, x.First);
+        Assert.Equal(4, x.Last, 12);
+        Assert.Contains(1.3, Enumerable.Range(0, x.Length).Select(i => x[i]));
     }
 }
