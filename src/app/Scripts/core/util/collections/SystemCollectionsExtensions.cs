@@ -66,5 +66,40 @@ namespace jalrofen.util.collections
         public static IEnumerable<T> appended<T>(this IEnumerable<T> self, T item) => self.Append(item);
 
         public static T[] prepend<T>(this IEnumerable<T> self, T item) => self.Prepend(item).ToArray();
+
+        /// <summary> The function of the value where there is one, else null. </summary>
+        public static R? map<T, R>(this T? self, Func<T, R> f) where T : struct where R : struct =>
+                self.HasValue ? f(self.Value) : null;
+
+        /// <summary> The function of the value as a sequence of one item where there is a value, else of none. </summary>
+        public static IEnumerable<R> map2<T, R>(this T? self, Func<T, R> f) where T : struct =>
+                self.HasValue ? new[] { f(self.Value) } : Enumerable.Empty<R>();
+
+        /// <summary> The greatest item, or null where there is none. </summary>
+        public static T? max<T>(this IEnumerable<T> self) where T : struct, IComparable<T>
+        {
+            T? result = null;
+            foreach (var item in self)
+            {
+                if (result == null || item.CompareTo(result.Value) > 0) result = item;
+            }
+            return result;
+        }
+
+        /// <summary> The least item, or null where there is none. </summary>
+        public static T? min<T>(this IEnumerable<T> self) where T : struct, IComparable<T>
+        {
+            T? result = null;
+            foreach (var item in self)
+            {
+                if (result == null || item.CompareTo(result.Value) < 0) result = item;
+            }
+            return result;
+        }
+
+        public static IEnumerable<T> sort<T, K>(this IEnumerable<T> self, Func<T, K> key, bool increasing = true) =>
+                increasing ? self.OrderBy(key) : self.OrderByDescending(key);
+
+        public static IEnumerable<R> flatMap<T, R>(this IEnumerable<T> self, Func<T, int, IEnumerable<R>> f) => self.SelectMany(f);
     }
 }
