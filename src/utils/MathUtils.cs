@@ -20,6 +20,8 @@ internal static class MathUtils {
 
     public static void swap<T>(ref T a, ref T b) => (a, b) = (b, a);
 
+    public static bool isNotANumber(this double value) => !value.isANumber();
+
     /// <summary> The value a fraction t of the way from a to b. </summary>
     public static double interpolate(double t, double a, double b) => a + (b - a) * t;
 }

@@ -1,18 +1,16 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using beamer.crosssection;
-using beamer.crosssection.controller;
 using beamer.db;
 using beamer.material;
 using beamer.model.crosssection;
-using beamer.model.crosssection.raster;
 using beamer.model.material;
 using ixsavo.calculation.properties;
 using ixsavo.crosssection.serialization;
 using ixsavo.material;
+using ixsavo.model.design;
 using ixtaro.numerics;
+using jalrofen.core.droid.app;
 using jalrofen.system;
 using jalrofen.util;
 using jalrofen.util.collections;
@@ -22,36 +20,14 @@ namespace Deflection.Tests;
 
 public class SectionsMaterialsTests
 {
-    /// <summary>
-    /// The app's system services live in its Android back end, not built here yet: this one only reads
-    /// the app's shipped assets folder (copied beside the tests) and keeps stored strings in memory.
-    /// </summary>
-    class AssetFolderSystemServices : IS
+    /// <summary> The app's own system services (Android back end, on the stand-in), reading the shipped assets folder. </summary>
+    static void useTheAppsSystemServices()
     {
-        static readonly string root = Path.Combine(AppContext.BaseDirectory, "assets");
-        readonly Dictionary<string, string> store = new();
-
-        public Stream OpenAssetFileStream(string path) => File.OpenRead(Path.Combine(root, path));
-
-        public bool tryOpenAssetFileStream(string path, out Stream stream)
-        {
-            stream = File.Exists(Path.Combine(root, path)) ? OpenAssetFileStream(path) : null!;
-            return stream != null;
-        }
-
-        public string[] listAssets(string path) =>
-            Directory.Exists(Path.Combine(root, path)) ? Directory.GetFiles(Path.Combine(root, path)).Select(Path.GetFileName).ToArray()! : Array.Empty<string>();
-
-        public string json(object o) => JsonUtils.serialize(o);
-        public void Sleep(int milliseconds) { }
-        public T LoadObject<T>(string key) => store.TryGetValue(key, out var s) ? JsonUtils.deserialize<T>(s) : default!;
-        public string StoreObject<T>(string key, T serializableObject) => store[key] = JsonUtils.serialize(serializableObject!);
-        public string[] listStoreKeys() => store.Keys.ToArray();
-        public void StoreString(string key, string value) => store[key] = value;
-        public string LoadString(string key) => store.TryGetValue(key, out var s) ? s : null!;
+        NativeDroidUIFramework.currentApplication ??= new Android.App.Application();
+        ISInstance.current = new DroidSystemService();
     }
 
-    static double inches(double value, unit_info_data units) => new value_with_units(value, units).ValueInDefaultUnits;
+    static double internalUnits(double value, unit_info_data units) => value.withUnitsOf(units.key).ValueInDefaultUnits;
 
     static IBeamCrossSection iBeam(double d, double bf, double tf, double tw) => new IBeamCrossSection
     {
@@ -72,12 +48,12 @@ public class SectionsMaterialsTests
         // d = 10, bf = 5, tf = 0.5, tw = 0.25 (in), square corners
         var props = new properties_source(null, iBeam(10, 5, 0.5, 0.25), 0);
 
-        assertClose(inches(2 * 5 * 0.5 + 9 * 0.25, AreaUnits.Inch), props.area);                              // 7.25 in²
-        assertClose(inches((5 * 1000 - 4.75 * 729) / 12.0, InertiaUnits.Inch), props.inertia_xx);           // 128.10 in⁴
-        assertClose(inches(2 * 0.5 * 125 / 12.0 + 9 * Math.Pow(0.25, 3) / 12, InertiaUnits.Inch), props.inertia_yy);
-        assertClose(inches((5 * 1000 - 4.75 * 729) / 12.0 / 5, VolumeUnits.Inch), props.elastic_section_modulus_xx);
-        assertClose(inches(5 * 0.5 * 9.5 + 0.25 * 81 / 4.0, VolumeUnits.Inch), props.plastic_section_modulus_xx, 1e-4); // 28.81 in³
-        assertClose(inches(5, LengthUnits.Inch), props.centroid_y);
+        assertClose(internalUnits(2 * 5 * 0.5 + 9 * 0.25, AreaUnits.Inch), props.area);                              // 7.25 in²
+        assertClose(internalUnits((5 * 1000 - 4.75 * 729) / 12.0, InertiaUnits.Inch), props.inertia_xx);           // 128.10 in⁴
+        assertClose(internalUnits(2 * 0.5 * 125 / 12.0 + 9 * Math.Pow(0.25, 3) / 12, InertiaUnits.Inch), props.inertia_yy);
+        assertClose(internalUnits((5 * 1000 - 4.75 * 729) / 12.0 / 5, VolumeUnits.Inch), props.elastic_section_modulus_xx);
+        assertClose(internalUnits(5 * 0.5 * 9.5 + 0.25 * 81 / 4.0, VolumeUnits.Inch), props.plastic_section_modulus_xx, 1e-4); // 28.81 in³
+        assertClose(internalUnits(5, LengthUnits.Inch), props.centroid_y);
         Assert.Equal(ixsavo.model.calculation.symmetry.doubly_symmetric, props.symmetry);
         Assert.True(props.loadedAboutXXAxis);
 
@@ -93,18 +69,18 @@ public class SectionsMaterialsTests
 
         var area = Math.PI / 4 * (Math.Pow(4.5, 2) - Math.Pow(4.058, 2));    // 2.97 in²
         var inertia = Math.PI / 64 * (Math.Pow(4.5, 4) - Math.Pow(4.058, 4)); // 6.82 in⁴
-        assertClose(inches(area, AreaUnits.Inch), results.area_props.area, 1e-4);
-        assertClose(inches(inertia, InertiaUnits.Inch), results.total.Ix, 1e-4);
-        assertClose(inches(inertia, InertiaUnits.Inch), results.total.Iy, 1e-4);
+        assertClose(internalUnits(area, AreaUnits.Inch), results.area_props.area, 1e-4);
+        assertClose(internalUnits(inertia, InertiaUnits.Inch), results.total.Ix, 1e-4);
+        assertClose(internalUnits(inertia, InertiaUnits.Inch), results.total.Iy, 1e-4);
 
         var props = new properties_source(null, pipe, 0);
-        assertClose(inches(2 * inertia, InertiaUnits.Inch), props.torsional_constant_J!.Value, 1e-9);
-        assertClose(inches((Math.Pow(4.5, 3) - Math.Pow(4.058, 3)) / 6, VolumeUnits.Inch), props.plastic_section_modulus_xx, 1e-3);
+        assertClose(internalUnits(2 * inertia, InertiaUnits.Inch), props.torsional_constant_J!.Value, 1e-9);
+        assertClose(internalUnits((Math.Pow(4.5, 3) - Math.Pow(4.058, 3)) / 6, VolumeUnits.Inch), props.plastic_section_modulus_xx, 1e-3);
     }
 
     static SectionSearchService loadSectionLibrary()
     {
-        ISInstance.current = new AssetFolderSystemServices();
+        useTheAppsSystemServices();
         var service = new SectionSearchService().wireUp();
         service.loadSync(service.dataServices.DataLoadingService.listDbFilesInDirectory());
         return service;
@@ -152,14 +128,18 @@ public class SectionsMaterialsTests
         Assert.Equal(345, strength.yieldStrength!.Value.resultingValue.expressInUnits(PressureUnits.Mpa.key), 9);
 
         // the shipped material files: a 2x10 of No. 2 Douglas fir-larch bends at Fb·CF = 900 × 1.1 psi
-        ISInstance.current = new AssetFolderSystemServices();
+        useTheAppsSystemServices();
         MaterialService.loadSync();
         var lumber = MaterialService.maybeGetById("1X0iqMAhT4OTV8uBOoBv4Q")!;
         Assert.Equal(1.6e6, lumber.elasticModulus.expressInUnits(PressureUnits.Psi.key), 6);
         var joist = new RectangularSolidCrossSection { width = 1.5 * LengthUnits.Inch, height = 9.25 * LengthUnits.Inch };
-        var fiber = MaterialStrength.determineValues(joist, lumber, 0, null).fiberStrength!.Value.effectivePositiveExtremeFiberStrength!.Value;
+        var joistStrength = MaterialStrength.determineValues(joist, lumber, 0, null);
+        var fiber = joistStrength.fiberStrength!.Value.effectivePositiveExtremeFiberStrength!.Value;
         Assert.Equal(990, fiber.Item1.expressInUnits(PressureUnits.Psi.key), 6);
         Assert.True(fiber.Item2);
+        var design = ixsavo.dao.MaterialTransform.create(lumber, joistStrength, new jalrofen.config.LightweightUserUnitsFacade(), true);
+        Assert.Equal(990, design.bendingStrength!.Value.expressInUnits(PressureUnits.Psi.key), 6);
+        Assert.Equal("1X0iqMAhT4OTV8uBOoBv4Q", design.reference!.Value.id);
 
         Assert.Null(MaterialService.maybeGetById("no-such-material"));
     }
@@ -172,21 +152,15 @@ public class SectionsMaterialsTests
             new RoundPipeCrossSection { outerDiameter = 4.5 * LengthUnits.Inch, innerDiameter = 4.058 * LengthUnits.Inch },
         })
         {
-            var serializer = CrossSectionSerializer.create(model.renderHint);
-            serializer.setModel(model);
-            var written = new serialized_section
-            {
-                paths = CrossSectionRaster.create(model.renderHint).getDescriptionPath(model),
-                units = serializer.readValues().filter(a => a.Item2.displayUnits.HasValue).map(a => (a.Item1, a.Item2.displayUnits!.Value)).toDictionary()
-            };
-            var json = JsonUtils.serialize(written);
+            var json = JsonUtils.serialize(CrossSectionSerialization.serialize(model));
+            var read = CrossSectionSerialization.deserialize(JsonUtils.deserialize<PersistedCrossSectionModel>(json));
 
-            var read = CrossSectionModelFactory.createModel(model.renderHint);
-            var reader = CrossSectionSerializer.create(model.renderHint);
-            reader.setModel(read);
-            reader.setValues(JsonUtils.deserialize<serialized_section>(json));
-
-            reader.readValues().Zip(serializer.readValues(), (a, b) => (a, b)).forEach(pair =>
+            Assert.Equal(model.renderHint, read.renderHint);
+            var original = CrossSectionSerializer.create(model.renderHint);
+            original.setModel(model);
+            var readBack = CrossSectionSerializer.create(read.renderHint);
+            readBack.setModel(read);
+            readBack.readValues().Zip(original.readValues(), (a, b) => (a, b)).forEach(pair =>
             {
                 Assert.Equal(pair.b.Item1, pair.a.Item1);
                 assertClose(pair.b.Item2.ValueInDefaultUnits, pair.a.Item2.ValueInDefaultUnits, 1e-9);

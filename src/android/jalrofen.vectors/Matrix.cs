@@ -80,19 +80,47 @@ namespace jalrofen.vectors
             return vector;
         }
 
-        /// <summary> A rotation about the z axis by theta radians (x towards y), for row vectors in homogeneous coordinates. </summary>
-        public static Matrix RotationZ(double theta)
-        {
-            var c = Math.Cos(theta);
-            var s = Math.Sin(theta);
-            return new Matrix(new double[,] { { c, s, 0, 0 }, { -s, c, 0, 0 }, { 0, 0, 1, 0 }, { 0, 0, 0, 1 } });
-        }
-
-        /// <summary> A translation by the vector's components (missing ones are zero), for row vectors in homogeneous coordinates. </summary>
+        /// <summary> A 4x4 translation by the vector's components (missing ones are zero), for row vectors. </summary>
         public static Matrix Translation(Vector offset)
         {
-            var m = new Matrix(new double[,] { { 1, 0, 0, 0 }, { 0, 1, 0, 0 }, { 0, 0, 1, 0 }, { 0, 0, 0, 1 } });
+            var m = Identity;
             for (var i = 0; i < Math.Min(3, offset.Length); i++) m[3, i] = offset[i];
+            return m;
+        }
+
+        public static Matrix Identity => Scaling(Vector.ofValues(1, 1, 1));
+
+        /// <summary> A 4x4 translation, for row vectors (the offset in the last row). </summary>
+        public static Matrix Translation(double x, double y, double z)
+        {
+            var m = Identity;
+            m[3, 0] = x;
+            m[3, 1] = y;
+            m[3, 2] = z;
+            return m;
+        }
+
+        /// <summary> A 4x4 rotation about the z axis, for row vectors. </summary>
+        public static Matrix RotationZ(double radians)
+        {
+            var m = Identity;
+            var c = Math.Cos(radians);
+            var s = Math.Sin(radians);
+            m[0, 0] = c;
+            m[0, 1] = s;
+            m[1, 0] = -s;
+            m[1, 1] = c;
+            return m;
+        }
+
+        /// <summary> A 4x4 scaling by the three factors of the vector. </summary>
+        public static Matrix Scaling(Vector factors)
+        {
+            var m = new Matrix(4, 4);
+            m[0, 0] = factors[0];
+            m[1, 1] = factors[1];
+            m[2, 2] = factors[2];
+            m[3, 3] = 1;
             return m;
         }
     }

@@ -8,10 +8,27 @@ namespace jalrofen.drawing
         public color Color;
         public double Width;
 
+        public Pen()
+        {
+        }
+
         public Pen(color color, double width = 1)
         {
             Color = color;
             Width = width;
+        }
+
+        public LineJoin LineJoin = LineJoin.Round;
+        public LineCap StartCap = LineCap.Round;
+        public LineCap EndCap = LineCap.Round;
+        public DashStyle DashStyle = DashStyle.Solid;
+        public float[] DashLineLengths;
+
+        public Pen WithColor(color color)
+        {
+            var pen = (Pen)MemberwiseClone();
+            pen.Color = color;
+            return pen;
         }
     }
 }

@@ -1,11 +1,9 @@
 namespace jalrofen.apps.nls
 {
-    /// <summary>
-    /// The app's strings together with the user they are localized for.
-    /// </summary>
+    /// <summary>The app's strings together with the user whose language they are looked up in.</summary>
     class NLStringsForUser
     {
-        public NLStrings nl;
-        public app.user_context user;
+        public NLStrings nl { get; set; }
+        public app.user_context user { get; set; }
     }
 }

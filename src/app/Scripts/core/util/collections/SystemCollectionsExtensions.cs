@@ -49,6 +49,54 @@ namespace jalrofen.util.collections
 
         public static Dictionary<K, V> toDictionary<K, V>(this IEnumerable<(K, V)> self) => self.ToDictionary(a => a.Item1, a => a.Item2);
 
+        /// <summary> Flattens a sequence of optional values into the values that are there. </summary>
+        public static IEnumerable<T> flatMap<T>(this IEnumerable<T?> self) where T : struct => self.Where(a => a.HasValue).Select(a => a!.Value);
+
+        /// <summary> Flattens a sequence of optional values into the values that are there. </summary>
+        public static IEnumerable<T> flatMap<T>(this IEnumerable<T> self) => self.Where(a => a != null);
+
+        public static IEnumerable<T> filter<T>(this IEnumerable<T> self, Func<T, int, bool> predicate) => self.Where(predicate);
+
+        public static IEnumerable<T> sort<T>(this IEnumerable<T> self, bool increasing) => increasing ? self.OrderBy(a => a) : self.OrderByDescending(a => a);
+
+        public static IEnumerable<(K category, T[] list)> groupBy<T, K>(this IEnumerable<T> self, Func<T, K> key) => self.GroupBy(key).Select(g => (g.Key, g.ToArray()));
+
+        public static IEnumerable<T> distinct<T>(this IEnumerable<T> self) => self.Distinct();
+
+        public static IEnumerable<T> appended<T>(this IEnumerable<T> self, T item) => self.Append(item);
+
+        public static T[] prepend<T>(this IEnumerable<T> self, T item) => self.Prepend(item).ToArray();
+
+        /// <summary> The function of the value where there is one, else null. </summary>
+        public static R? map<T, R>(this T? self, Func<T, R> f) where T : struct where R : struct =>
+                self.HasValue ? f(self.Value) : null;
+
+        /// <summary> The function of the value as a sequence of one item where there is a value, else of none. </summary>
+        public static IEnumerable<R> map2<T, R>(this T? self, Func<T, R> f) where T : struct =>
+                self.HasValue ? new[] { f(self.Value) } : Enumerable.Empty<R>();
+
+        /// <summary> The greatest item, or null where there is none. </summary>
+        public static T? max<T>(this IEnumerable<T> self) where T : struct, IComparable<T>
+        {
+            T? result = null;
+            foreach (var item in self)
+            {
+                if (result == null || item.CompareTo(result.Value) > 0) result = item;
+            }
+            return result;
+        }
+
+        /// <summary> The least item, or null where there is none. </summary>
+        public static T? min<T>(this IEnumerable<T> self) where T : struct, IComparable<T>
+        {
+            T? result = null;
+            foreach (var item in self)
+            {
+                if (result == null || item.CompareTo(result.Value) < 0) result = item;
+            }
+            return result;
+        }
+
         /// <summary> The first element, or null where there is none. (The unused parameter only tells this overload from the one for classes.) </summary>
         public static T? first<T>(this IEnumerable<T> self, T? _ = null) where T : struct
         {
@@ -56,18 +104,15 @@ namespace jalrofen.util.collections
             return null;
         }
 
-        public static bool any<T>(this IEnumerable<T> self) => self.Any();
+        /// <summary> The first element, or null where there is none. </summary>
+        public static T? first<T>(this IEnumerable<T?> self) where T : struct => self.FirstOrDefault();
 
-        /// <summary> The value of f for a value that is there, else null. </summary>
-        public static R? map<T, R>(this T? self, Func<T, R> f) where T : struct where R : struct => self.HasValue ? f(self.Value) : null;
+        public static bool any<T>(this IEnumerable<T> self) => self.Any();
 
         public static R let<T, R>(this T self, Func<T, R> f) => f(self);
 
         /// <summary> The elements of every inner array, in order. </summary>
         public static IEnumerable<T> flatMap<T>(this IEnumerable<T[]> self) => self.SelectMany(a => a);
-
-        /// <summary> The values that are there, the nulls left out. </summary>
-        public static IEnumerable<T> flatMap<T>(this IEnumerable<T?> self) where T : struct => self.Where(a => a.HasValue).Select(a => a!.Value);
 
         /// <summary> The values of f that are there, the nulls left out. </summary>
         public static IEnumerable<R> flatMap<T, R>(this IEnumerable<T> self, Func<T, R?> f) where R : struct => self.Select(f).flatMap();
@@ -75,15 +120,9 @@ namespace jalrofen.util.collections
         public static IEnumerable<T> sort<T, K>(this IEnumerable<T> self, Func<T, K> key, bool increasing = true) =>
                 increasing ? self.OrderBy(key) : self.OrderByDescending(key);
 
-        /// <summary> The largest element, or null where there is none. </summary>
-        public static T? max<T>(this IEnumerable<T> self) where T : struct, IComparable<T> =>
-                self.Any() ? self.Max() : null;
+        public static IEnumerable<R> flatMap<T, R>(this IEnumerable<T> self, Func<T, int, IEnumerable<R>> f) => self.SelectMany(f);
 
         /// <summary> The equal elements together, in order of first appearance. </summary>
-        public static IEnumerable<(T key, T[] list)> group<T>(this IEnumerable<T> self) => self.groupBy(a => a);
-
-        /// <summary> The elements by their key, in order of the keys' first appearance. </summary>
-        public static IEnumerable<(K key, T[] list)> groupBy<T, K>(this IEnumerable<T> self, Func<T, K> key) =>
-                self.GroupBy(key).Select(a => (a.Key, a.ToArray()));
+        public static IEnumerable<(T, T[])> group<T>(this IEnumerable<T> self) => self.GroupBy(a => a).Select(g => (g.Key, g.ToArray()));
     }
 }

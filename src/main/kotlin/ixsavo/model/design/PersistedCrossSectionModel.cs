@@ -2,19 +2,7 @@ using System;
 using System.Collections.Generic;
 using ixtaro;
 using ixtaro.numerics;
-using ixsavo.actions;
-using ixsavo.app;
-using ixsavo.dialog;
-using ixsavo.dialog.people;
-using ixsavo.imperial;
 using ixsavo.model.design.loads;
-using ixsavo.model.design.notes;
-using ixsavo.model.design.xsection;
-using ixsavo.model.library;
-using ixsavo.model.section;
-using ixsavo.visitor;
-using static ixsavo.Empty;
-using static ixsavo.error;
 namespace ixsavo.model.design;
 
 internal struct material_reference {

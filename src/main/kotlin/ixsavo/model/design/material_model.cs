@@ -6,6 +6,8 @@ namespace ixsavo.model.design;
 /// The material of a design: the values the analysis and the checks use, in the user's units.
 /// </summary>
 internal struct material_model {
+    /// <summary> The library material the values come from; none once the user edits them. </summary>
+    public material_reference? reference { get; set; }
     public string? renderHint { get; set; }
 
     public value_with_units elasticModulus { get; set; }

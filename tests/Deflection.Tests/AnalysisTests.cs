@@ -1,0 +1,213 @@
+using System;
+using System.Linq;
+using frame.model.solver;
+using ixsavo.equations;
+using ixsavo.model.equations;
+using ixsavo.model.solver;
+using ixsavo.solver;
+using ixtaro.frame.model;
+using ixtaro.frame.solver;
+using ixtaro.numerics;
+using limitstate;
+using limitstate.eurocode;
+using ixsavo.limitchecks;
+using ixsavo.model.calculation;
+using ixsavo.model.limits;
+using ixsavo.model.plots;
+using ixsavo.plots;
+using ixsavo.steelaisc.compression;
+using ixsavo.steelaisc.flexure;
+using ixsavo.steelaisc.slenderness;
+using Xunit;
+
+namespace Deflection.Tests;
+
+public class AnalysisTests
+{
+    const double E = 200e9;      // Pa
+    const double I = 8.0e-6;     // m^4
+    const double A = 5.0e-3;     // m^2
+    const double EI = E * I;
+
+    /// <summary>
+    /// A beam through the app's chain: partitions (SolverInputUtils, Partitioner), the frame stiffness solver,
+    /// and the span equations (FrameToEquationAdapter, EquationPartitions).
+    /// </summary>
+    static (frame_input input, frame_solution solution, EquationPartition[] equations) solveBeam(double length, ConstraintPrimitive[] constraints, LoadPrimitive[] loads)
+    {
+        var solverInput = new solver_input { beamLength = length, E = E, I = I, A = A, constraints = constraints, loads = loads };
+        var partitions = Partitioner.createSolutionSetup(SolverInputUtils.generateMatrixMethodInput(solverInput));
+
+        (bool, bool, bool) restraints(string type) => type switch
+        {
+            "fixed" => (true, true, true),
+            "pin" => (true, true, false),
+            "horizontal_roller" => (false, true, false),
+            _ => (false, false, false)
+        };
+        var nodeConstraints = partitions.Select(p => p.leftConstraint).Append(partitions[^1].rightConstraint).ToArray();
+        var input = new frame_input
+        {
+            nodes = nodeConstraints.Select(c =>
+            {
+                var (rx, ry, rz) = restraints(c.ConstraintType);
+                return new node { x = c.Location, y = 0, restraintX = rx, restraintY = ry, restraintZRotation = rz };
+            }).ToArray(),
+            beams = partitions.Select((p, i) => new beam_input { E = p.E, I = p.I, area = p.A, node0 = i, node1 = i + 1 }).ToArray(),
+            loads = partitions.Select(p => p.loads.Select(l => l.loadType == "force"
+                ? (FrameLoad)new beam_force_load { angle = Math.PI / 2, magnitude = l._magnitude, position = l.Position - p.left }
+                : new beam_distributed_load { angle = Math.PI / 2, magnitude = l._magnitude, magnitude2 = l._magnitude2, position = l.Position - p.left, position2 = l.PositionB - p.left }).ToArray()).ToArray()
+        };
+        var solution = solver.solve(input);
+        Assert.NotNull(solution);
+
+        var eqs = FrameToEquationAdapter.getEquations(partitions, solution.Value);
+        var sources = partitions.Select((p, i) => new equation_source { left = p.left, right = p.right, E = p.E, I = p.I, L = p.L, isLast = p.isLast, eqs = eqs[i] }).ToArray();
+        var equations = EquationPartitions.partitionAndCombineEquations(sources).SelectMany(a => a.Item2).ToArray();
+        return (input, solution.Value, equations);
+    }
+
+    static NumericValue at(EquationPartition[] equations, double x, Func<coefficient_equations, NumericVector?> pick)
+    {
+        var partition = equations.First(p => p.left.value <= x && x <= p.right.value);
+        return CoefficientEquationsUtils.evaluateAt(pick(partition.aggregate), x.approx());
+    }
+
+    static ConstraintPrimitive support(string type, double location) => new ConstraintPrimitive { constraintId = type + location, ConstraintType = type, Location = location };
+
+    static LoadPrimitive force(double position, double value) => new LoadPrimitive { loadId = "P", loadType = "force", Position = position, Value = value.approx(), _magnitude = value.approx() };
+
+    static LoadPrimitive uniform(double a, double b, double w) => new LoadPrimitive { loadId = "w", loadType = "distributed", Position = a, PositionB = b, Value = w.approx(), ValueB = w.approx(), _magnitude = w.approx(), _magnitude2 = w.approx() };
+
+    [Fact]
+    public void SimplySupportedBeamWithPointLoadMatchesPL3Over48EI()
+    {
+        double L = 6, P = 10e3;
+        var (input, solution, equations) = solveBeam(L, new[] { support("pin", 0), support("horizontal_roller", L) }, new[] { force(L / 2, P) });
+
+        var delta = at(equations, L / 2, e => e.deltaCoefficients).value;
+        var moment = at(equations, L / 2, e => e.momentCoefficients).value;
+        Assert.Equal(P * L * L * L / (48 * EI), Math.Abs(delta), 9);
+        Assert.Equal(P * L / 4, Math.Abs(moment), 6);
+
+        // the frame's own deflection curve agrees
+        var beam = solution.beams[0];
+        var (_, dy) = beam_displacement_calculation.calculateDisplacement(input.beams[0], input.loads[0], beam.computed, beam.results, NumericVector.approx(L / 2));
+        Assert.Equal(P * L * L * L / (48 * EI), Math.Abs(dy[0].value), 9);
+        Assert.Equal(-P / 2, solution.nodes[0].reactions.fy.value, 6);
+    }
+
+    [Fact]
+    public void CantileverWithDistributedLoadMatchesWL4Over8EI()
+    {
+        double L = 3, w = 2e3;
+        var (input, solution, equations) = solveBeam(L, new[] { support("fixed", 0) }, new[] { uniform(0, L, w) });
+
+        var tip = at(equations, L, e => e.deltaCoefficients).value;
+        var rootMoment = at(equations, 0, e => e.momentCoefficients).value;
+        Assert.Equal(w * Math.Pow(L, 4) / (8 * EI), Math.Abs(tip), 9);
+        Assert.Equal(w * L * L / 2, Math.Abs(rootMoment), 6);
+        Assert.Equal(w * L * L / 2, Math.Abs(solution.nodes[0].reactions.mz.value), 6);
+        Assert.Equal(w * Math.Pow(L, 4) / (8 * EI), Math.Abs(solution.nodes[1].displacements[1].value), 9);
+    }
+
+    [Fact]
+    public void ContinuousBeamOverThreeSupportsGivesThreeEighthsTenEighthsThreeEighths()
+    {
+        double L = 4, w = 5e3;
+        var (input, solution, equations) = solveBeam(2 * L, new[] { support("pin", 0), support("horizontal_roller", L), support("horizontal_roller", 2 * L) }, new[] { uniform(0, 2 * L, w) });
+
+        var reactions = solution.nodes.Select(n => -n.reactions.fy.value).ToArray();
+        Assert.Equal(3.0 / 8 * w * L, reactions[0], 6);
+        Assert.Equal(10.0 / 8 * w * L, reactions[1], 6);
+        Assert.Equal(3.0 / 8 * w * L, reactions[2], 6);
+        // hogging moment over the middle support: wL²/8
+        Assert.Equal(w * L * L / 8, Math.Abs(at(equations, L, e => e.momentCoefficients).value), 6);
+    }
+
+    [Fact]
+    public void EurocodeFundamentalCombinationOfDeadAndLiveLoad()
+    {
+        var groups = new[]
+        {
+            new load_group { loadId = "G", category = ActionCategory.structural_self_weight },
+            new load_group { loadId = "Q", category = ActionCategory.category_a }
+        };
+        var combinations = LoadCombinationsGenerator.generateDesignSituations(groups, new ActionCombinationFactorsTable(), new ActionDesignValuesUlsTable(), new int[0]);
+
+        var uls = combinations.Where(c => c.limitStateType == LimitStateType.uls && c.loadCaseTerms.Length == 2).ToArray();
+        Assert.NotEmpty(uls);
+        var terms = uls[0].loadCaseTerms.ToDictionary(t => t.loadGroup.loadId, t => t.gamma * t.psi);
+        Assert.Equal(1.35, terms["G"], 9);
+        Assert.Equal(1.5, terms["Q"], 9);
+    }
+
+    // Steel checks of AISC 360 that need no section model: column buckling (E3), Table B4.1b limits
+    // with flange (F6) and round-HSS wall (F8) local buckling.
+
+    [Fact]
+    public void ColumnBucklingStressIsInelasticThenElasticPastFyOverFeOf225()
+    {
+        const double Fy = 345e6;
+        Assert.Equal(166.003, E3.F_cr(Fy, E, 100) / 1e6, 3);   // Fy/Fe = 1.75: 0.658^(Fy/Fe)·Fy
+        Assert.Equal(43.278, E3.F_cr(Fy, E, 200) / 1e6, 3);    // Fy/Fe = 6.99: 0.877·Fe
+    }
+
+    [Fact]
+    public void FlangeLocalBucklingFollowsCompactNoncompactSlenderLimits()
+    {
+        const double Fy = 345e6, Zy = 1.5e-4, Sy = 1.0e-4;
+        table_b4_1b_result flange(double b_over_t) => new() { lambda = b_over_t, lambda_p = 0.38 * Math.Sqrt(E / Fy), lambda_r = 1.0 * Math.Sqrt(E / Fy) };
+
+        Assert.Equal(flexure_limiting_ratio.compact, flange(8).ratio);
+        Assert.Null(F6.flangeLocalBuckling(E, Fy, Zy, Sy, 8, 1, flange(8)));
+        Assert.Equal(flexure_limiting_ratio.noncompact, flange(16).ratio);
+        Assert.Equal(39083.8, F6.flangeLocalBuckling(E, Fy, Zy, Sy, 16, 1, flange(16))!.Value, 1);
+        Assert.Equal(flexure_limiting_ratio.slender, flange(30).ratio);
+        Assert.Equal(15333.3, F6.flangeLocalBuckling(E, Fy, Zy, Sy, 30, 1, flange(30))!.Value, 1);
+        Assert.Equal(51750, F6.yielding_Mp(Fy, Zy, Sy), 6);
+
+        // round HSS, D/t = 100 between λp = 0.07E/Fy and λr = 0.31E/Fy: (0.021E/(D/t) + Fy)·S
+        var wall = new table_b4_1b_result { lambda = 100, lambda_p = 0.07 * E / Fy, lambda_r = 0.31 * E / Fy };
+        Assert.Equal(387e6 * 1e-5, F8.localBuckling(wall.ratio, Fy, E, 1e-5, 0.3, 0.003)!.Value, 3);
+    }
+
+    // Load checks: the greatest demand along the beam over the allowed force.
+
+    [Fact]
+    public void LoadRatiosTakeTheGreatestDemandOverTheAllowedForce()
+    {
+        var resultants = new shear_moment_deflection_plots
+        {
+            Forces = NumericVector.approx(10, -60, 30),
+            ForcesX = NumericVector.approx(-20, 50, 0)
+        };
+        var limits = new limit_plot_vectors
+        {
+            shearLimit = new shear_limit { allowed = 100 },
+            tensionLimit = new tension_limit { allowed = 40 },
+            compressionLimit = new compression_limit { allowed = 100 }
+        };
+        var flags = new solver_output_flags { displayShear = true, displayTensile = true };
+
+        var ratios = LimitChecks.limitRatios(resultants, new span_description[0], flags, limits);
+
+        Assert.Equal(60, ratios.shear!.Value.maxAbsolute.value, 9);
+        Assert.Equal(0.6, ratios.shear.Value.ratio!.Value.value, 9);
+        Assert.Equal(0.5, ratios.tensile!.Value.ratio!.Value.value, 9);
+        Assert.Equal(0.5, ratios.compressive!.Value.ratio!.Value.value, 9);
+        Assert.Null(ratios.deflection);
+    }
+
+    [Fact]
+    public void DiagramSamplingHitsEverySpanBoundary()
+    {
+        var spans = new[] { new equation_source { left = 0, right = 1.3 }, new equation_source { left = 1.3, right = 4 } };
+        var x = PlotSegments.generateXVectorForDiagrams(spans, 50);
+
+        Assert.Equal(50, x.Length);
+        Assert.Equal(0, x.First);
+        Assert.Equal(4, x.Last, 12);
+        Assert.Contains(1.3, Enumerable.Range(0, x.Length).Select(i => x[i]));
+    }
+}
