@@ -210,4 +210,26 @@ public class AnalysisTests
         Assert.Equal(4, x.Last, 12);
         Assert.Contains(1.3, Enumerable.Range(0, x.Length).Select(i => x[i]));
     }
+
+    /// <summary> The app's own system services (Android back end, on the stand-in), reading the shipped assets folder. </summary>
+    static void useTheAppsSystemServices()
+    {
+        jalrofen.core.droid.app.NativeDroidUIFramework.currentApplication ??= new Android.App.Application();
+        jalrofen.system.ISInstance.current = new jalrofen.core.droid.app.DroidSystemService();
+    }
+
+    [Fact]
+    public void TheStartsClientCallsLoadTheShippedSectionsAndMaterials()
+    {
+        useTheAppsSystemServices();
+
+        ixsavo.view.client.CrossSectionApi.initMaterialDb(false);
+        var builtIn = beamer.material.MaterialInfoDatabase.data.Length;
+        ixsavo.view.client.CrossSectionApi.loadSync();
+        ixsavo.view.client.MaterialApi.loadSync();
+
+        Assert.Equal("W8X10", ixsavo.view.client.CrossSectionApi.findByBase64Uuid("TGlB67rTTgyu0dMNIJ_wlw").designationFPS);
+        Assert.True(beamer.material.MaterialInfoDatabase.data.Length > builtIn);
+        Assert.Contains(beamer.material.MaterialInfoDatabase.data, m => m.country == "us" && m.standardCode == "A36");
+    }
 }

@@ -50,7 +50,7 @@ public class AppStartTests
         }
     }
 
-    [Fact(Skip = "com.callatec.deflection.full.Application is not built yet: its bootstrap (DeflectionMobileApp) waits on the parts that hold SHConfigurations, ShafterPresentation, DeflectionApp and ixsavo.view.client")]
+    [Fact]
     public void StartingTheApplicationRunsTheBootstrap()
     {
         var appAssembly = typeof(App).Assembly;
