@@ -19,14 +19,26 @@ var types = LoadableTypes(Assembly.Load(AppAssembly));
 var applicationType = types.Single(t => t.IsSubclassOf(typeof(Application)) && !t.IsAbstract);
 var activityType = args.Length > 0
     ? types.FirstOrDefault(t => t.FullName == args[0]) ?? types.Single(t => t.Name == args[0])
-    : types.Single(t => t.IsSubclassOf(typeof(Activity)) && !t.IsAbstract && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+    : types.SingleOrDefault(t => t.IsSubclassOf(typeof(Activity)) && !t.IsAbstract && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
 
 Looper.PrepareMainLooper();
 Host.WidthPixels = WidthPx;
 Host.HeightPixels = HeightPx;
 Host.Density = Density;
 var application = Host.CreateApplication(applicationType);
-Host.StartActivity(new Intent(application, activityType), null, -1);
+if (activityType == null)
+{
+    Console.WriteLine("no launcher activity in the app: name one on the command line");
+}
+else if (activityType.IsSubclassOf(typeof(Activity)))
+{
+    Host.StartActivity(new Intent(application, activityType), null, -1);
+}
+else
+{
+    Host.Settle();
+    Host.StartActivity(PushIntent(activityType), null, -1);
+}
 Host.Settle();
 Console.WriteLine("start: " + Top());
 
@@ -127,6 +139,18 @@ void Shot(string file)
     }
     using var png = File.Create(file);
     bitmap.Encode(png, SKEncodedImageFormat.Png, 100);
+}
+
+// A portable controller opens as the app's pushp opens it: in the app's pushable activity, which the intent's
+// extras tell which controller to create and for which user.
+Intent PushIntent(Type controller)
+{
+    var framework = typeof(jalrofen.core.droid.app.NativeDroidUIFramework);
+    string Key(string name) => (string)framework.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)!.GetRawConstantValue()!;
+    var intent = new Intent(application, typeof(jalrofen.shafter.droid.view.NativeDroidPushableActivityController));
+    intent.PutExtra(Key("controllerKey"), controller.FullName);
+    intent.PutExtra(Key("userContextKey"), jalrofen.util.JsonUtils.serialize(jalrofen.app.App.Current.mobileApp.userContext, false));
+    return intent;
 }
 
 static Type[] LoadableTypes(Assembly assembly)
