@@ -1,7 +1,6 @@
 using System.Linq;
 using jalrofen.system;
 using jalrofen.util.collections;
-using jalrofen.util.regex;
 using ixtaro.numerics;
 using ixsavo.model.calculation;
 using ixsavo.model.design;

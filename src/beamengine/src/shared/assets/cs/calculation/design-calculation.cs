@@ -1,7 +1,6 @@
 using System;
 
 using beamer;
-using frame.model.shapes;
 using beamer.model.calculation;
 using beamer.model.crosssection;
 using beamer.model.render;
@@ -18,20 +17,15 @@ using ixsavo.model.limitplots;
 using ixsavo.model.plots;
 using ixsavo.model.solver;
 using ixsavo.plots;
-using shafter.services;
 using ixsavo.solver;
 using ixsavo.limitchecks;
 using ixsavo.calculation.properties;
 
 using jalrofen.vectors;
 using ixtaro.numerics;
-using jalrofen.physics;
 using System.Linq;
 using jalrofen.util;
 using jalrofen.util.collections;
-using frame.model.display;
-using frame.model.load;
-using duna.backend.model.input;
 using frame.model.integration;
 using ixsavo.model.material;
 

@@ -6,7 +6,6 @@ using ixsavo.model.calculation;
 using ixsavo.model.design;
 using ixsavo.model.material;
 using ixsavo.model.solver;
-using shafter.services;
 using frame.model.integration;
 using jalrofen.util;
 using jalrofen.util.collections;

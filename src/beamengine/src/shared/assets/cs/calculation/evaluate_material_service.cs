@@ -3,7 +3,6 @@ using beamer.model.crosssection;
 using beamer.model.material;
 using beamer.model.shape;
 using jalrofen.config;
-using jalrofen.units;
 using ixsavo.api;
 using ixsavo.material;
 using ixsavo.model.material;
