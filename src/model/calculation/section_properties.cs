@@ -4,7 +4,7 @@ namespace ixsavo.model.calculation;
 /// The section and material properties the steel design checks (AISC 360 chapters D to G) read, in
 /// internal units, for a section in its orientation. Values a section type does not have are null.
 /// </summary>
-internal struct section_properties
+internal class section_properties
 {
     public string type { get; set; }
     public symmetry symmetry { get; set; }
