@@ -12,6 +12,9 @@ using limitstate;
 using limitstate.eurocode;
 using ixsavo.limitchecks;
 using ixsavo.model.calculation;
+using ixsavo.calculation;
+using ixsavo.model.design;
+using ixsavo.model.design.loads;
 using ixsavo.model.limits;
 using ixsavo.model.plots;
 using ixsavo.plots;
@@ -30,12 +33,20 @@ public class AnalysisTests
     const double EI = E * I;
 
     /// <summary>
-    /// A beam through the app's chain: partitions (SolverInputUtils, Partitioner), the frame stiffness solver,
-    /// and the span equations (FrameToEquationAdapter, EquationPartitions).
+    /// A beam through the app's chain: the design's setup turned into solver input (BeamSolverModelAdapter), partitions
+    /// (SolverInputUtils, Partitioner), the frame stiffness solver, and the span equations (FrameToEquationAdapter,
+    /// EquationPartitions).
     /// </summary>
-    static (frame_input input, frame_solution solution, EquationPartition[] equations) solveBeam(double length, ConstraintPrimitive[] constraints, LoadPrimitive[] loads)
+    static (frame_input input, frame_solution solution, EquationPartition[] equations) solveBeam(double length, ConstraintModel[] supports, LoadModel[] pointLoads, LoadModelEx[] distributedLoads)
     {
-        var solverInput = new solver_input { beamLength = length, E = E, I = I, A = A, constraints = constraints, loads = loads };
+        var setup = new minimal_beam_setup_model
+        {
+            beamLength = length.withUnitsOf(MeasurementType.Length),
+            material = new material_model { elasticModulus = E.withUnitsOf(MeasurementType.Pressure) },
+            crossSection = new geometry_model { momentOfInertia = I.withUnitsOf(MeasurementType.Inertia), area = A.withUnitsOf(MeasurementType.Area) },
+            supports = supports, pointLoads = pointLoads, distributedLoads = distributedLoads
+        };
+        var solverInput = BeamSolverModelAdapter.transform(setup);
         var partitions = Partitioner.createSolutionSetup(SolverInputUtils.generateMatrixMethodInput(solverInput));
 
         (bool, bool, bool) restraints(string type) => type switch
@@ -73,17 +84,17 @@ public class AnalysisTests
         return CoefficientEquationsUtils.evaluateAt(pick(partition.aggregate), x.approx());
     }
 
-    static ConstraintPrimitive support(string type, double location) => new ConstraintPrimitive { constraintId = type + location, ConstraintType = type, Location = location };
+    static ConstraintModel support(string type, double location) => new ConstraintModel { id = type + location, type = type, position = location.withUnitsOf(MeasurementType.Length) };
 
-    static LoadPrimitive force(double position, double value) => new LoadPrimitive { loadId = "P", loadType = "force", Position = position, Value = value.approx(), _magnitude = value.approx() };
+    static LoadModel force(double position, double value) => new LoadModel { id = "P", type = "force", position = position.withUnitsOf(MeasurementType.Length), magnitude = value.withUnitsOf(MeasurementType.Force) };
 
-    static LoadPrimitive uniform(double a, double b, double w) => new LoadPrimitive { loadId = "w", loadType = "distributed", Position = a, PositionB = b, Value = w.approx(), ValueB = w.approx(), _magnitude = w.approx(), _magnitude2 = w.approx() };
+    static LoadModelEx uniform(double a, double b, double w) => new LoadModelEx { id = "w", type = "distributed", position1 = a.withUnitsOf(MeasurementType.Length), position2 = b.withUnitsOf(MeasurementType.Length), magnitude1 = w.withUnitsOf(MeasurementType.ForceDensity), magnitude2 = w.withUnitsOf(MeasurementType.ForceDensity) };
 
     [Fact]
     public void SimplySupportedBeamWithPointLoadMatchesPL3Over48EI()
     {
         double L = 6, P = 10e3;
-        var (input, solution, equations) = solveBeam(L, new[] { support("pin", 0), support("horizontal_roller", L) }, new[] { force(L / 2, P) });
+        var (input, solution, equations) = solveBeam(L, new[] { support("pin", 0), support("horizontal_roller", L) }, new[] { force(L / 2, P) }, new LoadModelEx[0]);
 
         var delta = at(equations, L / 2, e => e.deltaCoefficients).value;
         var moment = at(equations, L / 2, e => e.momentCoefficients).value;
@@ -101,7 +112,7 @@ public class AnalysisTests
     public void CantileverWithDistributedLoadMatchesWL4Over8EI()
     {
         double L = 3, w = 2e3;
-        var (input, solution, equations) = solveBeam(L, new[] { support("fixed", 0) }, new[] { uniform(0, L, w) });
+        var (input, solution, equations) = solveBeam(L, new[] { support("fixed", 0) }, new LoadModel[0], new[] { uniform(0, L, w) });
 
         var tip = at(equations, L, e => e.deltaCoefficients).value;
         var rootMoment = at(equations, 0, e => e.momentCoefficients).value;
@@ -115,7 +126,7 @@ public class AnalysisTests
     public void ContinuousBeamOverThreeSupportsGivesThreeEighthsTenEighthsThreeEighths()
     {
         double L = 4, w = 5e3;
-        var (input, solution, equations) = solveBeam(2 * L, new[] { support("pin", 0), support("horizontal_roller", L), support("horizontal_roller", 2 * L) }, new[] { uniform(0, 2 * L, w) });
+        var (input, solution, equations) = solveBeam(2 * L, new[] { support("pin", 0), support("horizontal_roller", L), support("horizontal_roller", 2 * L) }, new LoadModel[0], new[] { uniform(0, 2 * L, w) });
 
         var reactions = solution.nodes.Select(n => -n.reactions.fy.value).ToArray();
         Assert.Equal(3.0 / 8 * w * L, reactions[0], 6);
@@ -231,5 +242,25 @@ public class AnalysisTests
         Assert.Equal("W8X10", ixsavo.view.client.CrossSectionApi.findByBase64Uuid("TGlB67rTTgyu0dMNIJ_wlw").designationFPS);
         Assert.True(beamer.material.MaterialInfoDatabase.data.Length > builtIn);
         Assert.Contains(beamer.material.MaterialInfoDatabase.data, m => m.country == "us" && m.standardCode == "A36");
+    }
+
+    [Fact]
+    public void ADesignSavedToTheDesignStoreIsReadBackUnchanged()
+    {
+        useTheAppsSystemServices();
+        jalrofen.apps.persistence.PersistenceServiceInstance.current = new jalrofen.apps.persistence.AppPersistenceService();
+        var user = new jalrofen.app.user_context { installIdBase64 = "analysis-tests" };
+
+        var design = new BeamAnalysisFile { version = "6.1", id = jalrofen.util.UuidService.randomBase64Uuid(), title = "Lintel", beamLength = 4.0.withUnitsOf(MeasurementType.Length), limits = new limits_model { deflectionLimitDenominator = 360 } };
+        design.supports.Add(support("pin", 0));
+        design.pointLoads.Add(force(2, -5e3));
+        design = jalrofen.apps.persistence.PersistedModelUtils.commit(design);
+        ixsavo.dao.BeamDesignStore.save("beam-analysis", design, user);
+
+        var (loaded, section) = ixsavo.dao.BeamDesignLoad.maybeLoadBeamAndSection(("beam-analysis", design.id), null, user)!.Value;
+        Assert.Null(section);
+        Assert.Equal(Newtonsoft.Json.JsonConvert.SerializeObject(design), Newtonsoft.Json.JsonConvert.SerializeObject(loaded));
+        Assert.Equal(design.revision, loaded.revision);
+        Assert.Equal(-5e3, loaded.pointLoads.Single().magnitude.ValueInDefaultUnits);
     }
 }
