@@ -222,17 +222,10 @@ public class AnalysisTests
         Assert.Contains(1.3, Enumerable.Range(0, x.Length).Select(i => x[i]));
     }
 
-    /// <summary> The app's own system services (Android back end, on the stand-in), reading the shipped assets folder. </summary>
-    static void useTheAppsSystemServices()
-    {
-        jalrofen.core.droid.app.NativeDroidUIFramework.currentApplication ??= new Android.App.Application();
-        jalrofen.system.ISInstance.current = new jalrofen.core.droid.app.DroidSystemService();
-    }
-
     [Fact]
     public void TheStartsClientCallsLoadTheShippedSectionsAndMaterials()
     {
-        useTheAppsSystemServices();
+        TestPlatform.start();
 
         ixsavo.view.client.CrossSectionApi.initMaterialDb(false);
         var builtIn = beamer.material.MaterialInfoDatabase.data.Length;
@@ -247,7 +240,7 @@ public class AnalysisTests
     [Fact]
     public void ADesignSavedToTheDesignStoreIsReadBackUnchanged()
     {
-        useTheAppsSystemServices();
+        TestPlatform.start();
         jalrofen.apps.persistence.PersistenceServiceInstance.current = new jalrofen.apps.persistence.AppPersistenceService();
         var user = new jalrofen.app.user_context { installIdBase64 = "analysis-tests" };
 

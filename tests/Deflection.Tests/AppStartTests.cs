@@ -14,50 +14,16 @@ namespace Deflection.Tests;
 
 // The app's start on the Android stand-in, as the device runner does it: the host (Android.App.Host, internal to
 // the stand-in) is reached by reflection, the way only the runner may call it directly.
-[Collection("app start")]
 public class AppStartTests
 {
-    static readonly string dataDir = Path.Combine(Path.GetTempPath(), "deflection-tests-" + Guid.NewGuid().ToString("N"));
-    static readonly Type host = typeof(Android.App.Application).Assembly.GetType("Android.App.Host", true)!;
-    static readonly object gate = new();
-    static bool hostStarted;
-
-    // The host's data (shared preferences) and the app's documents go to a fresh folder.
-    static AppStartTests()
-    {
-        Directory.CreateDirectory(dataDir);
-        Environment.SetEnvironmentVariable("DEFLECTION_DATA", dataDir);
-        Environment.SetEnvironmentVariable("HOME", dataDir);
-        Environment.SetEnvironmentVariable("DEFLECTION_ASSETS", Path.Combine(AppContext.BaseDirectory, "assets"));
-    }
-
-    static object? callHost(string method, params object[] args) =>
-        host.GetMethod(method, BindingFlags.Static | BindingFlags.Public)!.Invoke(null, args);
-
-    // The first step of IxtaroApplication.OnCreate: the platform for the product, on the host's application.
-    static void startPlatform()
-    {
-        lock (gate)
-        {
-            if (hostStarted)
-                return;
-            Android.OS.Looper.PrepareMainLooper();
-            var application = (Android.App.Application)callHost("CreateApplication", typeof(Android.App.Application))!;
-            NativeDroidUIFramework.currentApplication = application;
-            DroidPlatform.init(IxtaroProducts.XtructFullDroid, application);
-            DroidUIDevice.updateCache();
-            hostStarted = true;
-        }
-    }
-
     [Fact]
     public void StartingTheApplicationRunsTheBootstrap()
     {
         var appAssembly = typeof(App).Assembly;
         var applicationType = appAssembly.GetTypes().Single(t => t.IsSubclassOf(typeof(Android.App.Application)) && !t.IsAbstract);
         Android.OS.Looper.PrepareMainLooper();
-        callHost("CreateApplication", applicationType);
-        callHost("Settle");
+        TestPlatform.callHost("CreateApplication", applicationType);
+        TestPlatform.callHost("Settle");
 
         Assert.NotNull(Configuration.Current);
         Assert.NotNull(App.Current);
@@ -73,7 +39,7 @@ public class AppStartTests
     [Fact]
     public void SettingsStoredAtOneStartAreReadBackAtTheNext()
     {
-        startPlatform();
+        TestPlatform.start();
 
         var first = new MobileApp().loadSettings();
         first.UserSettings.persistedSettings.significantFigures = 5;
@@ -90,7 +56,7 @@ public class AppStartTests
     [Fact]
     public void ANewInstallHasTheDefaultSettingsAndTheProductTierOfItsPlatform()
     {
-        startPlatform();
+        TestPlatform.start();
 
         Assert.IsType<DroidPlatform>(Platform.Current);
         Assert.Equal("SHFD", Platform.Current.product.jalrofenAppCode);
@@ -104,7 +70,7 @@ public class AppStartTests
     [Fact]
     public void StringsAreLookedUpFromTheShippedStringFilesThroughNLLoader()
     {
-        startPlatform();
+        TestPlatform.start();
 
         NLLoader.readFromFile(NLStrings.Current, "strings/deflection_ctas.json", false);
         NLLoader.readFromFile(NLStrings.Current, "strings/deflection_symbols.json", false);

@@ -20,13 +20,6 @@ namespace Deflection.Tests;
 
 public class SectionsMaterialsTests
 {
-    /// <summary> The app's own system services (Android back end, on the stand-in), reading the shipped assets folder. </summary>
-    static void useTheAppsSystemServices()
-    {
-        NativeDroidUIFramework.currentApplication ??= new Android.App.Application();
-        ISInstance.current = new DroidSystemService();
-    }
-
     static double internalUnits(double value, unit_info_data units) => value.withUnitsOf(units.key).ValueInDefaultUnits;
 
     static IBeamCrossSection iBeam(double d, double bf, double tf, double tw) => new IBeamCrossSection
@@ -80,7 +73,7 @@ public class SectionsMaterialsTests
 
     static SectionSearchService loadSectionLibrary()
     {
-        useTheAppsSystemServices();
+        TestPlatform.start();
         var service = new SectionSearchService().wireUp();
         service.loadSync(service.dataServices.DataLoadingService.listDbFilesInDirectory());
         return service;
@@ -128,7 +121,7 @@ public class SectionsMaterialsTests
         Assert.Equal(345, strength.yieldStrength!.Value.resultingValue.expressInUnits(PressureUnits.Mpa.key), 9);
 
         // the shipped material files: a 2x10 of No. 2 Douglas fir-larch bends at Fb·CF = 900 × 1.1 psi
-        useTheAppsSystemServices();
+        TestPlatform.start();
         MaterialService.loadSync();
         var lumber = MaterialService.maybeGetById("1X0iqMAhT4OTV8uBOoBv4Q")!;
         Assert.Equal(1.6e6, lumber.elasticModulus.expressInUnits(PressureUnits.Psi.key), 6);
