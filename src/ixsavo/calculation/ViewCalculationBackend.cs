@@ -9,26 +9,18 @@ using ixsavo.limitchecks;
 using ixsavo.model.calculation;
 using ixsavo.model.design;
 using ixsavo.model.design.loads;
-using ixsavo.model.design.importing.staad;
 using ixsavo.model.equations;
 using ixsavo.model.limitchecks;
 using ixsavo.model.solver;
 using ixsavo.view.design.controller;
 using ixsavo.view.min;
 using ixsavo.view.min.diagrams.model;
-using ixsavo.view.settings;
-using ixtaro.databank.design.framing;
-using ixtaro.databank.design.loads;
-using ixtaro.databank.design.plans;
 using ixtaro.numerics;
-using ixsavo.view.design.sections;
-using fadoi;
-using ixtaro.databank.design;
-using ixtaro.databank.institutions;
 using beamer.model.crosssection;
 using jalrofen.config;
-using ixsavo.model.design.importing.staad.staad_models;
 using frame.model.@file;
+using frame.model.integration;
+using jalrofen.util.collections;
 
 namespace ixsavo.calculation
 {
@@ -46,7 +38,7 @@ namespace ixsavo.calculation
             if (frame is not null && result is null) return new full_computation_update() { fullResults = new full_results() { outputFlags = new solver_output_flags() { fatalError = true } } };
             var _design = merge(design, result);
 
-            var (partitions, internal_output, combinationResults) = DesignSituations.calculateAll(_design, maybeCrossSectionModel, combined_with_combos: false, isFrameBeam: frame is not null, result?.solution);
+            var (partitions, internal_output, combinationResults) = DesignSituations.calculateAll(_design, maybeCrossSectionModel, fast: false, isFrameBeam: frame is not null, result?.solution);
             var solver_input = partitions.solverInput;
             var equations = partitions.equations ?? Array.Empty<(equation_source, EquationPartition[])>();
 
@@ -83,7 +75,7 @@ namespace ixsavo.calculation
         {
             // NOTE: in this case we ignore horizontal ruler evaluation since they don't exist for card selection connections
             // == load results ==
-            var (partitions, defl, _) = DesignSituations.calculateAll(design, maybeCrossSectionModel, combined_with_combos: true, isFrameBeam: false, null);
+            var (partitions, defl, _) = DesignSituations.calculateAll(design, maybeCrossSectionModel, fast: true, isFrameBeam: false, null);
 
             var inputs = defl is not null ? ConstraintResults.transform(defl.Value, units) : null;
 
@@ -101,7 +93,7 @@ namespace ixsavo.calculation
         {
 
 
-            var partitions = DesignSituations.calculateAll(design, maybeSection, combined_with_combos: true, isFrameBeam, integration).Item1;
+            var partitions = DesignSituations.calculateAll(design, maybeSection, fast: true, isFrameBeam, integration).Item1;
             var loadResults = partitions.loadRatios;
             var crosssectionResults = partitions.stressRatios;
             double? shear_demand_capacity = new NumericValue?[] { loadResults?.shear?.ratio }.notNull().flatMap().map(a => a.Abs().cleanValue()).max();

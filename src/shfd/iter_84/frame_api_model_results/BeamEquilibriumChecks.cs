@@ -2,8 +2,6 @@ using jalrofen.util.collections;
 using ixtaro.numerics;
 using ixsavo.calculation;
 using ixsavo.common.dao;
-using shafter.extensions;
-using ixsavo.model.common;
 using ixsavo.model.design;
 using ixsavo.model.design.loads;
 using ixsavo.model.solver;

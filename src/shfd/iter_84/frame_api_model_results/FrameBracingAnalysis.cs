@@ -4,7 +4,6 @@ using frame.model.solver;
 using jalrofen.util.collections;
 using ixtaro.frame.model;
 using ixtaro.numerics;
-using shafter.extensions;
 using ixsavo.steelaisc.compression;
 
 namespace frame.service.api;

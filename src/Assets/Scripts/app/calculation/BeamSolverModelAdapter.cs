@@ -46,7 +46,7 @@ internal static class BeamSolverModelAdapter
           };
       }
 
-      public static LoadPrimitive? copyAsLoad(in LoadModel loadModel, in double beamLength)
+      public static LoadPrimitive? copyAsLoad(this LoadModel loadModel, in double beamLength)
       {
           double? clampedPosition1 = clampedPositionOrNull(loadModel.position.ValueInDefaultUnits, beamLength);
           if (!clampedPosition1.HasValue)
@@ -70,7 +70,7 @@ internal static class BeamSolverModelAdapter
       /// <summary>
       /// Convert a load with more than one value into separate X and Y load components.
       /// </summary>
-      public static LoadPrimitive? copyAsLoad(in LoadModelEx loadModelEx, in double beamLength)
+      public static LoadPrimitive? copyAsLoad(this LoadModelEx loadModelEx, in double beamLength)
       {
           double? clampedPosition1 = clampedPositionOrNull(loadModelEx.position1.ValueInDefaultUnits, beamLength);
           double? clampedPosition2 = clampedPositionOrNull(loadModelEx.position2.ValueInDefaultUnits, beamLength);

@@ -1,4 +1,3 @@
-using beamer.model.loading;
 
 using frame.model.api;
 using frame.model.file;
@@ -6,20 +5,15 @@ using frame.model.solver;
 
 using jalrofen.app;
 using jalrofen.config;
-using jalrofen.collections;
-using jalrofen.numerics;
 using jalrofen.util.collections;
-using tupled;
 
 using ixtaro.numerics;
-using ixtaro.numerics.units;
 
 using ixtaro.frame.model;
 
 using ixsavo.model;
 using ixsavo.model.design;
 using ixsavo.model.design.loads;
-using ixsavo.model.design.results;
 
 using ixsavo.view.client.dao;
 
@@ -35,7 +29,7 @@ internal static class FrameResultsTransform {
         frame_solution _solution)
     {
 
-        (var units, _, _) = FormatModelController.readFormatting(frame.format);
+        (var units, _) = FormatModelController.readFormatting(frame.format);
 
         return new frame_results() {
             nodes = modelNodes.map((node, index) => {
@@ -54,7 +48,7 @@ internal static class FrameResultsTransform {
                 var absResults =
                     ReactionResultsAbsTransform.create(frame, index, _solution);
 
-                return (c.id, absResults, null!);
+                return (c.id, absResults, (frame_beam_plots?)null);
             }).toArray()
         };
     }

@@ -4,8 +4,6 @@ using System.Linq;
 using jalrofen.app;
 using jalrofen.config;
 using ixtaro.numerics;
-using ixsavo.model.design.results;
-using tupled;
 
 using jalrofen.util;
 using ixsavo.api;
@@ -14,12 +12,10 @@ using ixtaro.frame.model;
 using ixtaro.frame.solver;
 using ixsavo.model;
 using ixsavo.model.design;
-using ixsavo.model.design.dims;
 
 using frame.model.file;
 using frame.model.api;
 using frame.model.solver;
-using frame.model.utils;
 
 using ixsavo.view.client.dao;
 using jalrofen.system;
@@ -28,8 +24,6 @@ using ixsavo.framebeam;
 using ixsavo.dao;
 using jalrofen.apps.persistence;
 using jalrofen.util.collections;
-using shafter.controller;
-using ixsavo.api.plot;
 
 namespace frame.service.api {
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using jalrofen.collections;
 using jalrofen.util.collections;
 
 using ixtaro.numerics;
@@ -9,7 +8,6 @@ using ixtaro.frame.model;
 using frame.model.file;
 using frame.model.solver;
 
-using tupled;
 
 namespace frame.service.api {
 internal static class NodeEquilibriumChecks {

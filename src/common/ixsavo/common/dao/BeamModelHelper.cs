@@ -10,7 +10,7 @@ namespace ixsavo.common.dao;
 internal static class BeamModelHelper
 {
   public static LoadModelEx maybeDistributedBeamWeight(
-    minimal_beam_setup_model problemModel,
+    this minimal_beam_setup_model problemModel,
     jalrofen.config.LightweightUserUnitsFacade? units = null)
   {
     if (!problemModel.applyBeamWeight)

@@ -9,8 +9,8 @@ namespace ixsavo.common.dao;
 
 internal static class MinimalBeamSetupModelHelper
 {
-  public static minimal_beam_setup_model shallowCopy(IBeamSetupModel src, value_with_units? beamLength,
-    value_with_units? beamAngle, LoadModel[]? computedLoads)
+  public static minimal_beam_setup_model shallowCopy(this IBeamSetupModel src, value_with_units? beamLength = null,
+    value_with_units? beamAngle = null, LoadModel[]? computedLoads = null)
   {
     var linearWeightDensity = src.crossSection.area.ValueInDefaultUnits *
                               src.material.weightDensity.ValueInDefaultUnits;

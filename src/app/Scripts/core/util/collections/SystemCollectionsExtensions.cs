@@ -124,5 +124,16 @@ namespace jalrofen.util.collections
 
         /// <summary> The equal elements together, in order of first appearance. </summary>
         public static IEnumerable<(T, T[])> group<T>(this IEnumerable<T> self) => self.GroupBy(a => a).Select(g => (g.Key, g.ToArray()));
+
+        /// <summary> The value where there is one, else the value of f. </summary>
+        public static T getOrElse<T>(this T? self, Func<T> f) where T : struct => self ?? f();
+
+        /// <summary> The function of the value where there is one (itself maybe null), else null. </summary>
+        public static R? flatMap<T, R>(this T? self, Func<T, R?> f) where T : struct where R : struct =>
+                self.HasValue ? f(self.Value) : null;
+
+        /// <summary> The function of the value where there is one, else null. (The unused parameter only tells this overload from the one for structs.) </summary>
+        public static R? map<T, R>(this T? self, Func<T, R> f, R? _ = null) where T : struct where R : class =>
+                self.HasValue ? f(self.Value) : null;
     }
 }

@@ -9,7 +9,6 @@ using ixsavo.model.design;
 using ixsavo.model.design.loads;
 using ixsavo.framebeam;
 using frame.model.file;
-using shafter.wireframeship.domains;
 
 namespace frame.service.api
 {

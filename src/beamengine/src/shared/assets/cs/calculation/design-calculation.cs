@@ -46,7 +46,7 @@ namespace ixsavo.calculation
 
             var computedCrossSection = crossSection.map(a =>
             {
-                var quality = fast ? RasterQuality.Fast : RasterQuality.Medium;
+                var quality = fast ? RasterQuality.fast_calculation : RasterQuality.calculation;
 
                 var computedCrossSectionProps = CrossSectionUtils.computeProperties((a.Item1, a.Item3), quality);
                 var computedPlasticResults = PlasticSectionModulusUtils.compute(a.Item1, quality);
@@ -119,7 +119,7 @@ namespace ixsavo.calculation
 
             var max_stress_plots_h = (internal_stress_horizontal_plots?)intermediateResults.flatMap(a =>
             {
-                return CrossSectionStress.computeMaxStressPlotsHorizontal(a.intermediateResultHorizontal, spans.Select(b => b.plots.forces).ToArray(), spans.Select(b => b.plots.moments).ToArray());
+                return CrossSectionStress.computeMaxStressPlotsHorizontal(a.intermediateResultHorizontal, spans.Select(b => b.plots.Value.forces).ToArray(), spans.Select(b => b.plots.Value.moments).ToArray());
             });
 
             var loadRatios = LimitChecks.limitRatios(resultantPlots, spans, outputFlags, limitPlots);

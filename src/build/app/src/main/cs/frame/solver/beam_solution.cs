@@ -1,6 +1,6 @@
 namespace frame.model.solver {
     /// <summary> A solved beam: the end forces at a (node0) and b (node1) in local coordinates. </summary>
-    internal struct beam_solution {
+    internal class beam_solution {
         public node_reaction_results a { get; set; }
         public node_reaction_results b { get; set; }
         public beam_computed computed { get; set; }
