@@ -256,4 +256,50 @@ public class AnalysisTests
         Assert.Equal(design.revision, loaded.revision);
         Assert.Equal(-5e3, loaded.pointLoads.Single().magnitude.ValueInDefaultUnits);
     }
+    // AISC 360 checks of a library W-shape, and design files through the clients the screens call.
+
+    [Fact]
+    public void W8x10InA36UnderUniformLoadHasTheFlexureRatioOfF2Yielding()
+    {
+        TestPlatform.start();
+        ixsavo.view.client.CrossSectionApi.initMaterialDb(false);
+        ixsavo.view.client.CrossSectionApi.loadSync();
+        var shape = ixsavo.view.client.CrossSectionApi.findByBase64Uuid("TGlB67rTTgyu0dMNIJ_wlw")!;
+        var A36 = beamer.material.MaterialInfoDatabase.A36;
+        const double L = 4.0, w = 5e3;   // m, N/m
+        var material = ixsavo.dao.MaterialTransform.create(A36, ixsavo.material.MaterialStrength.determineValues(shape.createModel(), A36, 0, L), jalrofen.config.LightweightUserUnitsFacade._default);
+
+        const int n = 101;
+        var moments = NumericVector.approx(Enumerable.Range(0, n).Select(i => { var x = L * i / (n - 1); return w * x * (L - x) / 2; }).ToArray());
+        var profile = ixsavo.calculation.properties.SteelProfile.create(material, shape, shape.createModel(), 0, moments);
+        var spans = new[] { new span_description { left = 0.0.approx(), right = L.approx(), spanLength = L.approx(), dataPointCount = n } };
+        var flexure = ixsavo.model.limitplots.FlexureLimit.preCalc(profile, new limits_model(), spans);
+        var limit = ixsavo.model.limitplots.FlexureLimit.maybeLimits(profile, spans, flexure);
+        var ratios = LimitChecks.limitRatios(new shear_moment_deflection_plots { Moments = moments }, spans, new solver_output_flags { displayMoment = true }, new limit_plot_vectors { flexureLimit = limit });
+
+        // F2: Lb = Lp (no bracing given), so Mn = Mp = Fy Zx = 36 ksi x 8.87 in^3; ASD allowed Mn / 1.67; demand wL^2/8.
+        var Mp = 36 * 6.894757e6 * 8.87 * Math.Pow(0.0254, 3);
+        Assert.Equal(Mp, (double)ratios.flexure!.Value.allowedBreakdown!.yielding!.value! * 1.67, Mp * 0.005);
+        Assert.Equal(w * L * L / 8 / (Mp / 1.67), ratios.flexure.Value.ratio!.Value.value, 3);
+    }
+
+    [Fact]
+    public void ADesignFileCreatedThroughTheClientsIsSavedReadBackAndCopied()
+    {
+        TestPlatform.startApp();
+        jalrofen.apps.persistence.PersistenceServiceInstance.current = new jalrofen.apps.persistence.AppPersistenceService();
+        var user = new jalrofen.app.user_context { installIdBase64 = "design-file-tests" };
+
+        var design = ixsavo.view.client.DesignFileClient.saveNewBeamAnalyisisFile(ixsavo.view.client.DesignFileClient.createBlankDesign(), user);
+        var (loaded, section) = ixsavo.view.client.DesignFileLoadClient.maybeLoadBeamAndSection(user, ("beam-analysis", design.id), null)!.Value;
+
+        Assert.Null(section);
+        Assert.Equal(Newtonsoft.Json.JsonConvert.SerializeObject(design), Newtonsoft.Json.JsonConvert.SerializeObject(loaded));
+        Assert.Equal("IPE 200", loaded.crossSection.reference!.Value.designationSI);
+        Assert.Contains(ixsavo.view.client.DesignFileLoadClient.maybeLoadAllDesigns(user), a => a.Item1 == design.id);
+
+        var copy = ixsavo.view.client.DesignFileClient.copyFile(design.id, user).Item1;
+        Assert.NotEqual(design.id, copy.id);
+        Assert.Equal(loaded.beamLength!.Value.value, ixsavo.view.client.DesignFileLoadClient.maybeLoadBeamDesign(user, ("beam-analysis", copy.id))!.beamLength!.Value.value);
+    }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using jalrofen.app;
 using jalrofen.core.droid.app;
@@ -43,5 +44,17 @@ static class TestPlatform
         DroidPlatform.init(IxtaroProducts.XtructFullDroid, application);
         DroidUIDevice.updateCache();
         started = true;
+    }
+
+    // The whole start, as the device runner does it (the app's Application subclass created and settled), once:
+    // for the code that reads the app (App.Current, its user settings).
+    public static void startApp()
+    {
+        start();
+        if (jalrofen.app.App.Current != null)
+            return;
+        var applicationType = typeof(jalrofen.app.App).Assembly.GetTypes().Single(t => t.IsSubclassOf(typeof(Android.App.Application)) && !t.IsAbstract);
+        callHost("CreateApplication", applicationType);
+        callHost("Settle");
     }
 }

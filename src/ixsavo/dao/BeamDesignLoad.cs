@@ -26,11 +26,26 @@ namespace ixsavo.dao
             if (design is null)
                 return null;
 
-            var reference = design.crossSection.reference;
-            var section = reference?.id is not null && reference.Value.revision is not null
-                ? persistence.loadObject<PersistedCrossSectionModel>(userContext, $"{designId.Item1}/{design.id}/cross-section", reference.Value.id, reference.Value.revision)
-                : null;
+            var section = maybeLoadCrossSection($"{designId.Item1}/{design.id}/cross-section", userContext, design.crossSection);
             return (design, section);
+        }
+
+        /// <summary>
+        /// The stored custom cross-section the design's cross-section refers to (by id and revision) in the
+        /// collection; null when it refers to a library section or none.
+        /// </summary>
+        public static PersistedCrossSectionModel? maybeLoadCrossSection(string collection, user_context userContext, geometry_model crossSection)
+        {
+            var reference = crossSection.reference;
+            return reference?.id is not null && reference.Value.revision is not null
+                ? persistence.loadObject<PersistedCrossSectionModel>(userContext, collection, reference.Value.id, reference.Value.revision)
+                : null;
+        }
+
+        /// <summary> The ids and revisions of the stored beam designs. </summary>
+        public static (string, long)[] maybeLoadAllDesigns(user_context userContext)
+        {
+            return persistence.listAllKeys(userContext, "beam-analysis");
         }
     }
 }

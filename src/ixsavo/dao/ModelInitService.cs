@@ -3,15 +3,12 @@ using beamer.model.material;
 using beamer.model.shape;
 using jalrofen.app;
 using jalrofen.config;
-using jalrofen.data;
 using jalrofen.util.collections;
 using ixtaro.numerics;
 using ixsavo.material;
 using ixsavo.model;
 using ixsavo.model.design;
-using ixsavo.model.load;
 using ixsavo.model.material;
-using ixsavo.model.support;
 using ixsavo.view.design.controller;
 using System;
 
@@ -81,7 +78,7 @@ namespace ixsavo.dao
 
         public static (string, Func<BeamAnalysisModel>)[] createTemplates(bool reusable, bool crossSection)
         {
-            return new[] {
+            return new (string, Func<BeamAnalysisModel>)[] {
                 ("empty", () => createEmptySetup(reusable, crossSection)),
                 ("cantilever-with-point-load", () => {
                     var model = createEmptySetup(reusable, crossSection);

@@ -21,6 +21,8 @@ internal class BeamAnalysisFile : BeamAnalysisModel {
     public string description { get; set; }
     public string notes { get; set; }
     public report_formatting? format { get; set; }
+    /// <summary> The units of designs written before <see cref="format"/>; migrated into format.units. </summary>
+    public Dictionary<string, unit_info> preferredUnits { get; set; }
     public bool isReusable { get; set; }
     public bool isDeleted { get; set; }
 

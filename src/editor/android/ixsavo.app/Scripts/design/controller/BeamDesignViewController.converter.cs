@@ -1,37 +1,13 @@
 using jalrofen.app;
-using jalrofen.drawing.vector;
 using jalrofen.structure;
 using ixtaro.numerics;
-using ixsavo.model.analysis.shapes;
-using ixsavo.model.analysis.shapes.construct;
 using ixsavo.model.calculation;
-using ixsavo.model.calculation.converter;
 using ixsavo.model.design;
 using ixsavo.model.design.loads;
-using ixsavo.model.impl;
 using ixsavo.model.limits;
-using ixsavo.view.analysis.moment;
 using ixsavo.model.solver;
-using ixsavo.view.design.file;
-using ixsavo.view.design.inputs;
-using ixsavo.view.design.inputs.editor;
-using ixsavo.view.design.inputs.material.editor;
-using ixsavo.view.design.inputs.rolled_shapes.editor;
-using ixsavo.view.design.inputs.sections;
-using ixsavo.view.design.inputs.sections.editor;
 using ixsavo.view.min.diagrams.model;
-using ixsavo.view.min.plot;
-using ixsavo.view.setup;
 using System.Collections.Generic;
-using static ixtaro.plot.GenericPlotVectors;
-using static ixsavo.model.design.file.BeamAnalysisFileManager;
-using static ixsavo.model.calculation.converter.BeamModelConversion;
-using static ixsavo.view.design.file.FilePreferences;
-using static ixsavo.view.analysis.moment.BeamLoadUpdateHandler;
-using design_work_saving = ixsavo.view.limitstate.design.design_work_saving;
-using ixsavo.model.analysis.forces;
-using ixsavo.view.inputmessages;
-using ixtaro.analysis.forces;
 
 namespace ixsavo.view.design.controller
 {

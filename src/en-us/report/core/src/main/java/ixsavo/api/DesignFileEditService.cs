@@ -49,7 +49,7 @@ namespace ixsavo.api {
         public static void setMaterial(jalrofen.app.user_context userContext, (string, string) designId, material_db_record material) 
 	{
             var record = BeamDesignLoad.maybeLoadBeamAndSection(designId, maybeRevision:null, userContext);
-            Conditions.assert.notNull(record, "Expected not null", logId:"dfes-sm-99");
+            Conditions.assert.notNull(record, "Expected not null", code:"dfes-sm-99");
             (BeamAnalysisFile model, PersistedCrossSectionModel section) = record.Value;
 
             ApplyMaterialService.applyMaterial(material, section, model, model.beamLength, model.format.Value.units);

@@ -1,13 +1,11 @@
 using System.Linq;
 using jalrofen.config;
-using jalrofen.number_displays;
 using ixsavo.model.design;
 using ixsavo.model.equations;
 using jalrofen.app;
 using jalrofen.system;
 using jalrofen.util.collections;
 using ixtaro.drawing.structuredtext;
-using ixtaro.drawing.structuredtext_v2.surface;
 using jalrofen.utils;
 using ixtaro.numerics;
 

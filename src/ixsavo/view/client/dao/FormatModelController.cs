@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using jalrofen.app;
+using jalrofen.config;
+using ixsavo.model.design;
+
+namespace ixsavo.view.client.dao;
+
+/// <summary>
+/// Reads and writes the report formatting (units, number notation, moment-diagram direction) stored with a design.
+/// </summary>
+internal static class FormatModelController
+{
+    /// <summary>
+    /// The formatting with the given settings written over it; a null setting keeps the stored one.
+    /// </summary>
+    public static report_formatting writeFormatting(report_formatting? format, LightweightUserUnitsFacade? units, number_display_formatting? notation, bool? flipMoment)
+    {
+        var result = format ?? new report_formatting();
+        if (units != null)
+        {
+            result.units = new Dictionary<string, ixtaro.numerics.unit_info>(units.dataRef);
+        }
+        if (notation.HasValue)
+        {
+            result.notation = notation.Value.type;
+            result.significantFigures = notation.Value.significantFigures;
+        }
+        if (flipMoment.HasValue)
+        {
+            result.flipMomentDiagram = flipMoment.Value;
+        }
+        return result;
+    }
+}
