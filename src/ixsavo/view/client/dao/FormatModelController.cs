@@ -11,6 +11,14 @@ namespace ixsavo.view.client.dao;
 internal static class FormatModelController
 {
     /// <summary>
+    /// The units and number notation a design is shown in; what the design does not store falls back to the
+    /// defaults of the user settings (3 significant figures, engineering notation).
+    /// </summary>
+    public static (LightweightUserUnitsFacade units, number_display_formatting notation) readFormatting(report_formatting format) =>
+        (new LightweightUserUnitsFacade(format.units ?? new Dictionary<string, ixtaro.numerics.unit_info>()),
+         new number_display_formatting { significantFigures = format.significantFigures ?? 3, type = format.notation ?? "engineering" });
+
+    /// <summary>
     /// The formatting with the given settings written over it; a null setting keeps the stored one.
     /// </summary>
     public static report_formatting writeFormatting(report_formatting? format, LightweightUserUnitsFacade? units, number_display_formatting? notation, bool? flipMoment)
