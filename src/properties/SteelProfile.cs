@@ -15,7 +15,7 @@ internal static class SteelProfile
 		ShapeInfo shape,
 		CrossSectionModel model,
 		int degreesClockwise,
-		NumericVector? moments)
+		NumericVector? moments = null)
 	{
 		var (hasPositiveBending, hasNegativeBending) = analyzeBending(moments);
 		var source = new properties_source(shape, model, degreesClockwise);

@@ -12,6 +12,17 @@ namespace jalrofen.drawing
         {
         }
 
+        public Pen(Pen pen)
+        {
+            Color = pen.Color;
+            Width = pen.Width;
+            LineJoin = pen.LineJoin;
+            StartCap = pen.StartCap;
+            EndCap = pen.EndCap;
+            DashStyle = pen.DashStyle;
+            DashLineLengths = pen.DashLineLengths;
+        }
+
         public Pen(color color, double width = 1)
         {
             Color = color;

@@ -10,6 +10,7 @@ using ixsavo.dao;
 using ixsavo.material;
 using ixsavo.model;
 using ixsavo.model.calculation;
+using ixsavo.model.design;
 using ixsavo.model.material;
 using ixsavo.model.strength;
 using ixsavo.steelaisc;

@@ -2,9 +2,7 @@ using Android.Content;
 using beamer.common.render;
 using beamer.model.material;
 using jalrofen.app;
-using jalrofen.common.dim;
 using jalrofen.drawing;
-using jalrofen.model.presentation;
 using jalrofen.util;
 
 namespace beamer.view.drawing

@@ -1,7 +1,6 @@
 using beamer.common.render;
 using beamer.model.material;
 using jalrofen.app;
-using jalrofen.common.dim;
 using jalrofen.drawing;
 using jalrofen.util;
 
