@@ -6,7 +6,7 @@ namespace ixtaro.shafter.view
 {
 	internal static class EvaluateMaterialClient
 	{
-		public static material_model maybeReevaluateMaterialProps(material_model initial, PersistedCrossSectionModel? maybeCrossSection, global::ixsavo.model.design.geometry_model designCrossSection, double? beamLength, jalrofen.config.LightweightUserUnitsFacade userUnits, bool autoSelected)
+		public static material_model? maybeReevaluateMaterialProps(material_model initial, PersistedCrossSectionModel? maybeCrossSection, global::ixsavo.model.design.geometry_model designCrossSection, double? beamLength, jalrofen.config.LightweightUserUnitsFacade userUnits, bool autoSelected)
 		{
 			return EvaluateMaterialService.maybeReevaluateMaterialProps(initial, maybeCrossSection, designCrossSection, beamLength, userUnits, autoSelected);
 		}

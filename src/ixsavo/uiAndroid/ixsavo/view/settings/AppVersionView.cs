@@ -3,10 +3,8 @@ namespace ixsavo.view.settings
     using jalrofen.app;
     using jalrofen.core.config;
     using jalrofen.drawing;
-    using jalrofen.theme;
     using jalrofen.vectors;
     using jalrofen.view;
-    using ixsavo.theme;
     using App = jalrofen.app.App;
 
     internal class AppVersionView : APortableView
