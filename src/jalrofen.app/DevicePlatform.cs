@@ -7,6 +7,7 @@ namespace jalrofen.app
         d,
         o,
         u,
-        w
+        w,
+        Android = d
     }
 }

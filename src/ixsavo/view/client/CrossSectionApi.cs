@@ -1,7 +1,12 @@
+using System.Collections.Generic;
 using beamer.db;
 using beamer.material;
+using beamer.model.db;
+using beamer.model.material;
 using beamer.model.shape;
 using ixsavo.api;
+using ixtaro.drawing.structuredtext;
+using jalrofen.app;
 
 namespace ixsavo.view.client;
 
@@ -20,5 +25,25 @@ internal static class CrossSectionApi
     public static ShapeInfo? findByBase64Uuid(in string designationId)
     {
         return SectionSearchService.instance.findByBase64Uuid(in designationId);
+    }
+
+    public static List<ShapeInfo> rawList(string category, string? maybeUserQuery, string[] enabledDbs)
+    {
+        return SectionSearchService.instance.rawList(category, maybeUserQuery, enabledDbs);
+    }
+
+    public static (shape_property_key key, StructuredText symbol, string label, category? category)? getRenderInfo(string col, string renderHint, string db, user_context userContext)
+    {
+        return PropertyToColumnMappingService.instance.getRenderInfo(col, renderHint, db, userContext);
+    }
+
+    public static ((double width, double height), (double width, double height)) getReferenceShapeView(string industryShapeType)
+    {
+        return SectionSearchService.instance.dataServices.ReferenceShapeService.getReferenceShapeView(industryShapeType);
+    }
+
+    public static material_db_record[] listMaterials()
+    {
+        return MaterialInfoDatabase.list();
     }
 }

@@ -19,4 +19,9 @@ internal static class MaterialClient
     {
         ApplyCrossSectionService.applyShapeInfo(design, shapeInfo, degreesClockwise, userUnits, beamLength);
     }
+
+    public static bool? isADefault(material_db_record material)
+    {
+        return ShapeToDefaultMaterial.isADefault(material);
+    }
 }

@@ -39,4 +39,10 @@ internal static class FormatModelController
         }
         return result;
     }
+
+    /// <summary>
+    /// The number notation a design is shown in.
+    /// </summary>
+    public static number_display_formatting toNumberFormatting(report_formatting format) =>
+        readFormatting(format).notation;
 }
