@@ -32,5 +32,7 @@ namespace jalrofen.drawing
         }
         void BeginShadow(size offset, double blur, color color);
         void EndShadow();
+        void DrawBottomRightAlignedString(string s, Font font, Brush brush, double x, double y) => DrawString(s, font, brush, x - MeasureString(s, font).Width, y);
+        void DrawCenterRightAlignedString(string s, Font font, Brush brush, double x, double y) => DrawString(s, font, brush, x - MeasureString(s, font).Width, y + 0.5 * MeasureString(s, font).Height);
     }
 }

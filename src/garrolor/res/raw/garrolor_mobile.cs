@@ -1,41 +1,21 @@
 using System;
 using System.Linq;
 using ixtaro;
-using ixtaro.config;
-using ixtaro.config.markdown;
 using ixtaro.drawing;
-using ixtaro.drawing.markdown;
 using ixtaro.drawing.structuredtext;
 using ixtaro.numerics;
 using ixtaro.strings;
 using Newtonsoft.Json;
-using ixsavo.app.io.snapshot;
-using ixsavo.app.io.snapshot.log;
-using ixsavo.app.io.snapshot.sidecar;
-using ixsavo.app.io.snapshot.update;
 using ixsavo.model;
-using ixsavo.model.application_version;
 using ixsavo.model.calculation;
 using ixsavo.model.diagrams.controller;
 using ixsavo.model.diagrams.limit_plots;
 using ixsavo.model.diagrams.stick;
 using ixsavo.model.equations;
-using ixsavo.model.example;
-using ixsavo.model.input;
-using ixsavo.model.input.diagrams;
-using ixsavo.model.input.paged_input.input_drums;
-using ixsavo.model.input.paged_input.menu_tree;
-using ixsavo.model.input.paged_input.menu_tree.clipboard;
-using ixsavo.model.input.paged_input.menu_tree.clipboard.paste;
-using ixsavo.model.input.paged_input.share;
-using ixsavo.model.input.units;
 using ixsavo.model.limits;
 using ixsavo.model.material;
-using ixsavo.model.reinforcing;
-using ixsavo.model.report;
 using ixsavo.model.solver;
 using ixsavo.model.strength;
-using ixsavo.model.wood_nds;
 using ixsavo.view.beam;
 using ixsavo.view.crosssections.summary;
 using ixsavo.view.design.controller;
@@ -49,27 +29,18 @@ using ixsavo.view.design.ruler;
 using ixsavo.view.min.diagrams;
 using ixsavo.view.min.diagrams.model;
 using ixsavo.view.min.plot;
-using ixsavo.view.min.plot.ruler;
 using jalrofen.app;
 using jalrofen.apps;
-using jalrofen.apps.design;
 using jalrofen.apps.nls;
 using jalrofen.collections;
 using jalrofen.config;
 using jalrofen.drawing;
-using jalrofen.input.reordering.library;
-using jalrofen.input.reordering.library.configuration;
-using jalrofen.legacy;
 using jalrofen.model.sharing;
-using jalrofen.runtime;
 using jalrofen.util;
 using jalrofen.util.collections;
 using jalrofen.vectors;
 using jalrofen.view;
-using jalrofen.view.constrainedlayout;
-using jalrofen.view.settings.items;
 using jalrofen.model.sharing.reordering.configuration;
-using jalrofen.input.reordering.library.buttons;
 
 
 namespace ixsavo.view.design.resultspanel.panels
@@ -402,7 +373,6 @@ namespace ixsavo.view.design.plot
 	using ixsavo.view.design.plot.ruler;
 	using jalrofen.utils;
 	using ixsavo.view.min.plot;
-	using ixsavo.model.input;
 
 	using ixtaro.numerics;
 	using jalrofen.config;
@@ -410,8 +380,6 @@ namespace ixsavo.view.design.plot
 	using jalrofen.app;
 	using ixsavo.model.equations;
 	using ixsavo.model.limits;
-	using ixsavo.model.input.paged_input.menu_tree;
-	using ixsavo.model.input.diagrams;
 
 	internal class DiagramsInteractionController : SelectableController
 	{
@@ -622,7 +590,6 @@ namespace ixsavo.view.design.plot
 	using ixsavo.view.design.plot.ruler;
 	using ixtaro.strings;
 	using jalrofen.apps;
-	using ixsavo.view.min.plot.ruler;
 	using ixtaro.numerics;
 	using ixsavo.model.calculation;
 	using ixtaro.drawing.structuredtext;
@@ -729,7 +696,6 @@ namespace ixsavo.view.design.plot {
 	using App = jalrofen.app.App;
 	using Presentation = jalrofen.app.Presentation;
 
-	using ixsavo.model.input;
 	using jalrofen.drawing;
 	using System;
 	using jalrofen.view;
@@ -741,7 +707,6 @@ namespace ixsavo.view.design.plot {
 	using ixsavo.view.design.ruler;
 	using jalrofen.apps.nls;
 	using jalrofen.config;
-	using ixsavo.app.io.snapshot;
 
 	internal abstract class DiagramView : DesignDiagramsView
 	{

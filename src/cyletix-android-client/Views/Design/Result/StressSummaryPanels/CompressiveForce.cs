@@ -5,8 +5,6 @@ using jalrofen.drawing;
 using jalrofen.core.config;
 using jalrofen.util.collections;
 using jalrofen.view;
-using jalrofen.view.views2;
-using jalrofen.view.model;
 using jalrofen.math;
 using jalrofen.core;
 using jalrofen.util;

@@ -9,7 +9,6 @@ using ixsavo.view.design.plot;
 using static jalrofen.app.Presentation;
 using static jalrofen.drawing.GraphicsExtensions;
 using static jalrofen.drawing.ColorExtensions;
-using static jalrofen.view.PresentationExtensions;
 using static ixsavo.view.app.ShafterPresentation;
 namespace ixsavo.view.design.plot.bottomruler
 {

@@ -7,11 +7,8 @@ using ixsavo.view.min;
 using ixsavo.view.min.plot;
 using System;
 using ixsavo.model.design.loads;
-using ixsavo.model.design.states;
 using ixtaro.numerics;
 using jalrofen.utils;
-using ixsavo.model.design.loads.springs;
-using ixsavo.model.phase;
 using ixsavo.model.design.setup;
 using static ixtaro.numerics.ValueWithUnitsExtensions;
 namespace ixsavo.view.design.plot.ruler

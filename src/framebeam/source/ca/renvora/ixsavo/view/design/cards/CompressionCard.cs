@@ -5,7 +5,6 @@ using jalrofen.apps.view;
 using jalrofen.config;
 using jalrofen.core.config;
 using jalrofen.drawing;
-using jalrofen.jalrofen_export;
 using jalrofen.vectors;
 using jalrofen.view;
 using ixtaro.drawing.structuredtext;

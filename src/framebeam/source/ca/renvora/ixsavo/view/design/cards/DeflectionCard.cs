@@ -4,7 +4,6 @@ using jalrofen.apps.nls;
 using jalrofen.config;
 using jalrofen.core.config;
 using jalrofen.drawing;
-using jalrofen.jalrofen_export;
 using jalrofen.vectors;
 using jalrofen.view;
 using ixtaro.drawing.structuredtext;
