@@ -135,5 +135,15 @@ namespace jalrofen.util.collections
         /// <summary> The function of the value where there is one, else null. (The unused parameter only tells this overload from the one for structs.) </summary>
         public static R? map<T, R>(this T? self, Func<T, R> f, R? _ = null) where T : struct where R : class =>
                 self.HasValue ? f(self.Value) : null;
+
+        /// <summary> The value as a sequence: one element where there is one, else none. </summary>
+        public static IEnumerable<T> asStream<T>(this T? self) where T : struct
+        {
+            if (self.HasValue) yield return self.Value;
+        }
+
+        /// <summary> The elements of the function of the value where there is one, else none. </summary>
+        public static IEnumerable<R> flatMap2<T, R>(this T? self, Func<T, IEnumerable<R>> f) where T : struct =>
+                self.HasValue ? f(self.Value) : Enumerable.Empty<R>();
     }
 }

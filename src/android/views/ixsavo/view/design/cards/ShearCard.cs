@@ -1,3 +1,11 @@
+using jalrofen.app;
+using jalrofen.view;
+using core = jalrofen.core;
+using config = jalrofen.config;
+using drawing = ixtaro.drawing;
+using strings = ixtaro.strings;
+using nls = jalrofen.apps.nls.nl;
+
 namespace ixsavo.view.design.cards;
 
 class ShearCard : LimitsInputCard

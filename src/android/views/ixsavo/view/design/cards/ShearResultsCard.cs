@@ -1,3 +1,8 @@
+using jalrofen.view;
+using drawing = ixtaro.drawing;
+using strings = ixtaro.strings;
+using nls = jalrofen.apps.nls.nl;
+
 namespace ixsavo.view.design.cards;
 
 class ShearResultsCard : ResultsCard

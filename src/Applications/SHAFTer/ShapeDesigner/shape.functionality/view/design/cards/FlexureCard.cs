@@ -157,17 +157,17 @@ namespace ixsavo.view.design.cards
         {
             base.style();
             var _theme = this.theme;
-			this.styleLabel(flexureTitle);
-            this.styleAuxLabel(safetyFactorLabel);
-            this.styleInput(safetyFactor);
-            this.styleAuxLabel(unbracedLengthLabel);
-            this.styleInput(maxUnbracedLength);
-            this.styleAuxLabel(yieldingLabel);
-            this.styleInput(lpReadOnly, readOnlyStyle);
-            this.styleInput(mpReadOnly, readOnlyStyle);
-            this.styleAuxLabel(inelasticLateralTorsionalBucklingLabel);
-            this.styleInput(lrReadOnly, readOnlyStyle);
-            this.styleInput(mrReadOnly, readOnlyStyle);
+			styleLabel(flexureTitle);
+            styleAuxLabel(safetyFactorLabel);
+            styleInput(safetyFactor);
+            styleAuxLabel(unbracedLengthLabel);
+            styleInput(maxUnbracedLength);
+            styleAuxLabel(yieldingLabel);
+            styleInput(lpReadOnly, readOnlyStyle);
+            styleInput(mpReadOnly, readOnlyStyle);
+            styleAuxLabel(inelasticLateralTorsionalBucklingLabel);
+            styleInput(lrReadOnly, readOnlyStyle);
+            styleInput(mrReadOnly, readOnlyStyle);
 
             void styleLabel(PortableLabelView label)
             {
