@@ -7,7 +7,6 @@ using jalrofen.vectors;
 using jalrofen.drawing;
 
 using jalrofen.util.collections;
-using beamer.drawing;
 using jalrofen.utils;
 using jalrofen.util;
 

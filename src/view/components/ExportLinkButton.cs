@@ -1,8 +1,6 @@
-using beamer.view.app;
 using jalrofen.app;
 using jalrofen.apps.nls;
 using jalrofen.core.config;
-using jalrofen.model;
 using jalrofen.system;
 using jalrofen.util;
 using jalrofen.view;

@@ -1,4 +1,3 @@
-using beamer.view.app;
 using jalrofen.app;
 using jalrofen.apps.nls;
 using jalrofen.core.config;

@@ -1,4 +1,3 @@
-using beamer.view.app;
 using jalrofen.app;
 using jalrofen.core.config;
 using jalrofen.view;

@@ -2,15 +2,12 @@ using jalrofen.view;
 
 using jalrofen.util.collections;
 
-using beamer.common.ext;
 using jalrofen.drawing;
 using jalrofen.util;
 using beamer.common.render;
 using jalrofen.vectors;
 using beamer.view.render;
-using beamer.model.geom;
 using beamer.view.drawing;
-using jalrofen.library.extensions;
 using beamer.model.crosssection.binding;
 using jalrofen.app;
 using beamer.model.db;

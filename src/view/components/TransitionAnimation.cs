@@ -1,9 +1,7 @@
-using beamer.view.app;
 using jalrofen.drawing;
 using jalrofen.view;
 using System;
 
-using jalrofen.view.core;
 using jalrofen.utils;
 using jalrofen.app;
 

@@ -1,6 +1,4 @@
-using beamer.drawing;
 using beamer.model.app;
-using beamer.model.Section;
 using jalrofen.system;
 using jalrofen.view;
 using ixsavo.view.design.numpad;

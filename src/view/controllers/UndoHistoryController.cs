@@ -1,7 +1,5 @@
 using jalrofen.app;
 using jalrofen.apps.persistence;
-using jalrofen.controller;
-using jalrofen.model;
 using jalrofen.system;
 using ixsavo.model;
 using System;

@@ -11,26 +11,15 @@ using ixsavo.view.client;
 using ixsavo.view.design.plot.ruler;
 using jalrofen.util.collections;
 using jalrofen.system;
-using ixtaro.numerics.units;
 using jalrofen.config;
-using jalrofen.model.geometry.transform;
 using jalrofen.util;
 using jalrofen.app;
-using jalrofen.app.origami.document;
 using ixsavo.view.app;
 using jalrofen.core.config;
-using frame.view.column;
-using ixsavo.model.frame;
-using ixsavo.model.geometry.cross_section;
 using beamer.model.calculation;
 using beamer.model.render;
 using ixsavo.limitchecks;
-using frame.model.calculation;
-using frame.model.limits;
 using frame.model.integration;
-using jalrofen.system.@event;
-using jalrofen.app.aggregated_state;
-using System.Web.Services.Description;
 
 namespace ixsavo.view.design.controller
 {

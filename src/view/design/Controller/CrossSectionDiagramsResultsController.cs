@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using beamer.common.render;
-using jalrofen.model.space.geometry.transform;
 using ixsavo.model.calculation;
 using ixsavo.model.design;
 using ixsavo.model.limits;
@@ -14,17 +13,11 @@ using ixtaro.numerics;
 using jalrofen.core.config;
 using jalrofen.drawing;
 using ixsavo.limitchecks;
-using frame.model.calculation;
-using frame.model.limits;
-using ixsavo.model.design.diagrams;
 using ixsavo.view.app;
 using jalrofen.config;
 using jalrofen.utils;
 using jalrofen.app;
 using ixtaro.strings;
-using frame.view.plot;
-using jalrofen.geometry;
-using frame.view.plot.renderer;
 using jalrofen.util.collections;
 
 namespace ixsavo.view.design.controller

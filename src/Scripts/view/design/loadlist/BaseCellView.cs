@@ -14,7 +14,6 @@ using static jalrofen.drawing.GraphicsExtensions;
 using jalrofen.app;
 using jalrofen.core.config;
 using jalrofen.apps.nls;
-using jalrofen.view.events;
 using ixsavo.view.min.config;
 using jalrofen.utils;
 using jalrofen.system;

@@ -1,6 +1,5 @@
 using System;
 using ixsavo.view.components;
-using ixsavo.view.client.managers;
 using jalrofen.view;
 using jalrofen.app;
 using jalrofen.apps.nls;

@@ -3,7 +3,6 @@ using ixtaro;
 using ixsavo.model.calculation;
 using ixsavo.view.min.labels;
 using jalrofen.core.config;
-using jalrofen.windows.view;
 using jalrofen.drawing;
 using jalrofen.view;
 using jalrofen.vectors;

@@ -1,17 +1,9 @@
 using System.IO.Pipes;
-using jalrofen.collections;
 using jalrofen.config;
 using jalrofen.drawing;
-using jalrofen.exceptions;
 using ixsavo.view.numpad;
 using ixsavo.view.beam;
-using ixsavo.view.min.dial;
-using ixsavo.view.desguse.endpointEditView;
-using ixsavo.model.unit;
 using ixtaro.numerics;
-using jalrofen.conversions;
-using jalrofen.collections.lazy;
-using shafter.exceptions;
 using static jalrofen.exceptions.InvalidDataExceptionExtensions;
 using static ixtaro.numerics.ValueWithUnitsExtensions;
 using ixsavo.view.design.controller;

@@ -1,27 +1,18 @@
 using jalrofen.config;
 using jalrofen.drawing;
-using jalrofen.lattice;
-using jalrofen.lattice.styles;
 using jalrofen.view;
 using ixsavo.view.numpad;
 using ixtaro.numerics;
 using System.Collections.Generic;
 using System;
-using jalrofen.conversions;
-using jalrofen.conversions.config;
 using System.Linq;
 using static ixtaro.numerics.ValueWithUnitsExtensions;
 using jalrofen.app;
-using jalrofen.collections.lazy;
-using ixsavo.model.design.setup;
-using jalrofen.collections.tuples;
 
 using static jalrofen.drawing.GraphicsExtensions;
 using static jalrofen.drawing.ColorExtensions;
 using static jalrofen.app.Presentation;
 using jalrofen.utils;
-using jalrofen.exceptions;
-using shafter.exceptions;
 namespace ixsavo.view.design.numpad
 {
     class NumpadButton : LabelButtonUIViewEx

@@ -1,7 +1,6 @@
 using System;
 using jalrofen;
 using ixtaro.numerics;
-using jalrofen.windows.view;
 using jalrofen.drawing;
 using jalrofen.view;
 using jalrofen.utils;

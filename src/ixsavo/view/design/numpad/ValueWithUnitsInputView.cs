@@ -4,7 +4,6 @@ using System.Linq;
 using ixsavo.view.app;
 using beamer.common.render;
 using jalrofen.config;
-using jalrofen.config.subscripts;
 using jalrofen.core.config;
 using jalrofen.drawing;
 using jalrofen.utils;

@@ -1,5 +1,4 @@
 using System;
-using jalrofen.core.number;
 using jalrofen.drawing;
 using jalrofen.vectors;
 using jalrofen.view;

@@ -6,7 +6,6 @@ using ixsavo.view.design.cards;
 using jalrofen.util.collections;
 using ixsavo.view.design.controller;
 using ixsavo.view.design.materialcard;
-using jalrofen.view.ios;
 using ixsavo.view.client;
 using ixsavo.view.design.geometrycard;
 using ixsavo.view.design.shapeeditor;

@@ -1,17 +1,13 @@
 using System;
-using jalrofen.app.ios;
 using jalrofen.core.config;
 using jalrofen.drawing;
-using jalrofen.drawingx.ios;
 using jalrofen.util.collections;
 using jalrofen.utils;
 using jalrofen.view;
-using jalrofen.view.ios;
 using ixsavo.model.design;
 using ixsavo.view.app;
 using ixsavo.view.client;
 using ixsavo.view.components;
-using ixsavo.view.components.PackagedComponents;
 using ixsavo.view.crosssections;
 using ixsavo.view.design.controller;
 using ixsavo.view.design.numpad;
@@ -20,7 +16,6 @@ using ixsavo.view.controllers;
 using jalrofen.vectors;
 using jalrofen.app;
 using ixsavo.view.design.geometrycard;
-using frame.view.client;
 
 namespace ixsavo.view.design.editor;
 

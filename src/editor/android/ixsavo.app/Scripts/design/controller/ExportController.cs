@@ -4,17 +4,11 @@ using System.Threading.Tasks;
 
 using Android.App;
 using Android.OS;
-using Android.Print;
 using Android.Runtime;
-using Android.Webkit;
 using jalrofen.app;
 using jalrofen.apps.nls;
 using jalrofen.util;
 using jalrofen.view;
-using jalrofen.view.Android;
-using jalrofen.view.composite.webview;
-using jalrofen.view.Android.impl;
-using ixtaro.compcore;
 using ixsavo.view.app;
 using ixsavo.view.client;
 using static jalrofen.apps.nls.NLAppUI;

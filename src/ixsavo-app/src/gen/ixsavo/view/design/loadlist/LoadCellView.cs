@@ -4,11 +4,8 @@ using System;
 using jalrofen.config;
 using jalrofen.core.config;
 using jalrofen.drawing;
-using jalrofen.events;
 using jalrofen.util.collections;
-using jalrofen.util.type_traits;
 using jalrofen.view;
-using jalrofen.view.components;
 using ixtaro.numerics;
 using ixsavo.model.design;
 using ixsavo.model.design.loads;
@@ -16,7 +13,6 @@ using ixsavo.view.app;
 using ixsavo.view.beam.controller.edit;
 using ixsavo.view.beam.labelicon;
 using ixsavo.view.design.numpad;
-using ixsavo.view.design.util;
 using ixsavo.view.numpad;
 
 class LoadCellView : BaseCellView

@@ -1,14 +1,11 @@
 using jalrofen.view;
 using jalrofen.apps.view;
-using beamer.model.Provenance;
 using ixtaro.numerics;
 using jalrofen.app;
 using static ixtaro.numerics.ValueWithUnitsExtensions;
 using ixsavo.common.dao;
-using beamer.prescribed;
 using jalrofen.util.collections;
 using beamer.model.material;
-using jalrofen.math.parameters;
 using ixsavo.view.client.dao;
 using jalrofen.drawing;
 using jalrofen.vectors;
@@ -19,7 +16,6 @@ using beamer.model.crosssection;
 using beamer.model.shape;
 using beamer.model.calculation;
 using static ixsavo.view.client.BeamSectionStrengthClient;
-using beamer.algorithms;
 using ixsavo.view.client;
 using ixtaro.shafter.view;
 

@@ -13,7 +13,6 @@ using ixsavo.model.solver;
 using ixsavo.view.app;
 using ixsavo.view.beam;
 using ixsavo.view.design.numpad;
-using ixsavo.view.design.viewmodel;
 using ixsavo.view.min;
 using ixsavo.view.numpad;
 using static jalrofen.config.stylesheet_extensions;

@@ -1,6 +1,5 @@
 using frame.model.file;
 using jalrofen.utils;
-using ixtaro.stringnums.formatting;
 using ixsavo.model.design;
 namespace ixsavo.view.design.controller;
 

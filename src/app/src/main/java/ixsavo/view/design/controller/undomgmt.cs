@@ -1,8 +1,6 @@
 using System;
 using frame.model.file;
 using jalrofen.app;
-using jalrofen.database.sqlite.dao;
-using jalrofen.database.sqlite.dao.updates;
 using ixsavo.dao;
 using ixsavo.model.design;
 using ixsavo.view.client;

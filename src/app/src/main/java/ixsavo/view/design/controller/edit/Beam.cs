@@ -1,5 +1,4 @@
 using System;
-using jalrofen.database.writer;
 using jalrofen.utils;
 using ixtaro.numerics;
 using ixsavo.model.design;
