@@ -24,4 +24,12 @@ internal static class MathUtils {
 
     /// <summary> The value a fraction t of the way from a to b. </summary>
     public static double interpolate(double t, double a, double b) => a + (b - a) * t;
+
+    /// <summary> The base raised to a whole power, exactly, in decimals. </summary>
+    public static decimal decimalPow(int exponent, decimal @base) {
+        var result = decimal.One;
+        for (var i = 0; i < exponent; i++)
+            result *= @base;
+        return result;
+    }
 }

@@ -1,5 +1,6 @@
 using ixsavo.view.design.controller;
 using jalrofen.view;
+using jalrofen.app;
 using ixsavo.model;
 using ixsavo.view.app;
 using jalrofen.core.config;

@@ -6,6 +6,7 @@ using ixsavo.model;
 using ixsavo.view.design.controller;
 using System;
 using System.Threading.Tasks;
+using jalrofen.system;
 using ixsavo.view.app;
 
 namespace ixsavo.view.components

@@ -84,5 +84,22 @@ namespace jalrofen.system
                 return default;
             }
         }
+
+        public async Task silenceAsync(Func<Task> run, string errorCode, Action<string> onError, bool rethrow)
+        {
+            try
+            {
+                await run();
+            }
+            catch (Exception e)
+            {
+                handle(e, null, errorCode);
+                onError?.Invoke(errorCode);
+                if (rethrow)
+                {
+                    throw;
+                }
+            }
+        }
     }
 }

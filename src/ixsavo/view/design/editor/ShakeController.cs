@@ -37,7 +37,7 @@ namespace ixsavo.view.design.editor
         return;
       }
 
-      if (await alert.show() == dialog_message_response.default_response) {
+      if (await alert.show() == dialog_message_response.accept) {
         appController.editController.editClearLoads();
       }
     }
