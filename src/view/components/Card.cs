@@ -1,5 +1,6 @@
 using ixsavo.view.design.controller;
 using jalrofen.view;
+using jalrofen.app;
 using ixsavo.model;
 using ixsavo.view.app;
 using jalrofen.core.config;
@@ -7,7 +8,6 @@ using jalrofen.vectors;
 using jalrofen.drawing;
 
 using jalrofen.util.collections;
-using beamer.drawing;
 using jalrofen.utils;
 using jalrofen.util;
 
