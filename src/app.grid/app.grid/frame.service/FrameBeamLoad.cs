@@ -6,7 +6,6 @@ using ixsavo.framebeam;
 using ixsavo.dao;
 using ixsavo.model.design;
 using frame.model.file;
-using shafter.controller;
 
 namespace frame.service.api {
 

@@ -64,7 +64,7 @@ internal static class FrameDesignEditService {
         (var beam, _, var props) = loaded;
 
         ApplyCrossSectionService.applyShapeInfo(
-            beam, shape, degreesClockwise, units: props.units, beamLength: props.beamLength);
+            beam, shape, degreesClockwise, userUnits: props.units, beamLength: props.beamLength);
 
         var toSave = PersistedModelUtils.commit<BeamAnalysisFile>(beam);
         BeamDesignStore.save(designId.Item1, toSave, user);

@@ -5,20 +5,14 @@ using jalrofen.util;
 using ixsavo.model.design.loads;
 using frame.model.file;
 using System.Collections.Concurrent;
-using jalrofen.collections;
 using jalrofen.system;
 using jalrofen.util.collections;
 using ixsavo.api;
-using jalrofen.numerics;
 using jalrofen.config;
 using ixtaro.frame;
 using ixtaro.numerics;
-using ixsavo.model.design.dims;
 using ixsavo.view.design.controller;
-using ixsavo.model.design.results;
-using frame.caltator;
 using beamer.model.material;
-using beamer.model.shape.caltator;
 
 namespace frame.service.api {
 internal static class FrameDesignFileService {
@@ -33,7 +27,7 @@ internal static class FrameDesignFileService {
     }
 
     public static (string, Func<FrameDesignFile>)[] createTemplates() {
-        return new[] {
+        return new (string, Func<FrameDesignFile>)[] {
             ("empty",
                 () => createBlankModel()),
         };
@@ -50,7 +44,7 @@ internal static class FrameDesignFileService {
                 .copyFile(userContext,
                     (collection + "/" + id + "/frame-beam", beam.id),
                     collection + "/" + newFrameId + "/frame-beam",
-                    lastRevision: beam.revision
+                    maybeRevision: beam.revision
                 );
 
             return beam with {
@@ -63,7 +57,7 @@ internal static class FrameDesignFileService {
             .copyFile(userContext,
                 (collection + "/" + id + "/beam-template", id),
                 collection + "/" + newFrameId + "/beam-template",
-                elementsId: newFrameId
+                newId: newFrameId
             );
 
         desc = desc with { 

@@ -69,8 +69,8 @@ internal static class FrameDesignLoadService {
 	private static BeamAnalysisModel createTemplateBeam(string frameId, LightweightUserUnitsFacade userUnits) => new BeamAnalysisFile {
 			version = "6.1",
 			id = frameId,
-			crossSection = ModelInitService.createIPE200(insetComputed: true, userUnits),
-			material = MaterialTransform.create(beamer.material.MaterialInfoDatabase.A36, ixsavo.material.MaterialStrength.determineValues(null,beamer.material.MaterialInfoDatabase.A36),userUnits),
+			crossSection = ModelInitService.createIPE200(crossSection: true, userUnits),
+			material = MaterialTransform.create(beamer.material.MaterialInfoDatabase.A36, ixsavo.material.MaterialStrength.determineValues(null,beamer.material.MaterialInfoDatabase.A36,null,null),userUnits),
 			limits = new ixsavo.model.design.limits_model()
 		};
 }
