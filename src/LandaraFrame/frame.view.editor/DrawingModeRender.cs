@@ -5,7 +5,6 @@ using jalrofen.drawing;
 using jalrofen.util;
 using jalrofen.utils;
 using jalrofen.util.collections;
-using jalrofen.util.maths;
 using beamer.common.render;
 using beamer.view.drawing;
 using ixsavo.view.beam;

@@ -5,7 +5,6 @@ using beamer.common.render;
 using beamer.view.drawing;
 using ixsavo.view.beam;
 using ixtaro.numerics;
-using ixtaro.applications.beam_analysis;
 using jalrofen.app;
 using jalrofen.core.config;
 using jalrofen.drawing;
@@ -16,8 +15,6 @@ using frame.model.@file;
 using frame.view.editor.view;
 using ixsavo.view.client.dao;
 using ixsavo.view.app;
-using ixtaro.sizing.results;
-using ixtaro.frame.overview_results;
 using frame.model.api;
 using ixtaro.frame.model;
 

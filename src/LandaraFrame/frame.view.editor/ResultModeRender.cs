@@ -1,7 +1,6 @@
 using beamer.common.render;
 using beamer.view.drawing;
 using ixtaro.numerics;
-using ixtaro.applications.beam_analysis;
 using jalrofen.app;
 using jalrofen.core.config;
 using jalrofen.drawing;

@@ -1,7 +1,5 @@
-using frame.api;
 using frame.model;
 using frame.model.file;
-using frame.model.processor;
 using frame.view.editor.controller;
 using jalrofen.app;
 using jalrofen.core.config;

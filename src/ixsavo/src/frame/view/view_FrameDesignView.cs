@@ -16,7 +16,6 @@ using ixsavo.view.app;
 using ixsavo.view.components;
 using ixsavo.view.design.numpad;
 using ixsavo.view.design.editor;
-using ixsavo.view.design.editor.tool;
 using ixsavo.view.design.controller;
 using frame.view.editor.controller;
 using frame.model.file;

@@ -9,7 +9,6 @@ using jalrofen.view;
 using ixsavo.view.settings;
 using ixsavo.view.menu;
 using ixsavo.view.components;
-using ixsavo.view.controller;
 using frame.view.editor.controller;
 
 namespace frame.view.editor.view {

@@ -7,14 +7,11 @@ namespace frame.view.editor.render
 	using jalrofen.utils;
 	using jalrofen.util.collections;
 	using jalrofen.vectors;
-	using ixsavo.model.client;
-	using ixsavo.model.client.results;
 	using ixsavo.view.min;
 	using ixsavo.view.client.dao;
 	using ixsavo.view.beam;
 	using jalrofen.app;
 	using ixtaro.strings;
-	using jalrofen.units;
 	using frame.model.api;
 	using frame.model.file;
 	using ixsavo.model.calculation;

@@ -5,7 +5,6 @@ namespace frame.view.editor.render
 	using jalrofen.drawing;
 	using jalrofen.vectors;
 	using jalrofen.utils;
-	using jalrofen.units;
 	using jalrofen.app;
 	using ixtaro.numerics;
 	using frame.model.file;

@@ -16,17 +16,11 @@ namespace frame.view.editor.render
 	using ixsavo.view.min;
 	using static ixsavo.view.beam.loads.ForceView;
 	using static ixsavo.view.beam.loads.MomentView;
-	using jalrofen.grid;
 	using frame.model.api;
-	using ixsavo.model.support;
-	using ixsavo.view.beam.styles;
-	using ixsavo.view.beam.styles.loads;
 	using jalrofen.util.collections;
 	using ixsavo.view.app;
 	using jalrofen.view;
 	using System.Linq;
-	using shafter.admin.metamodel;
-	using frame.model.schema;
 	using jalrofen.config;
 	using static SchemaUtils;
 	using QuantityDisplayAndUnits = System.ValueTuple<string, string?>;

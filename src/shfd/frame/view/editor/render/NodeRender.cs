@@ -14,18 +14,10 @@ namespace frame.view.editor.render
 	using jalrofen.app;
 	using frame.model.file;
 	using static ixsavo.view.min.RenderUtils;
-	using frame.model.schema;
-	using ixsavo.view.beam.styles;
 	using static ixsavo.view.beam.controller.GridClampHelper;
-	using ixsavo.model.support;
 	using jalrofen.api;
 	using frame.view.editor.view;
-	using ixsavo.model.annotation;
-	using jalrofen.ns;
-	using jalrofen.grid;
 	using ixsavo.model.beam;
-	using shafter.lib;
-	using ixsavo.model.client;
 	using frame.model.api;
 
 	static class NodeRender {

@@ -1,7 +1,6 @@
 namespace frame.view.editor.render
 {
 	using System;
-	using jalrofen.ns;
 	using jalrofen.vectors;
 	using jalrofen.utils;
 	using jalrofen.config;
@@ -16,7 +15,6 @@ namespace frame.view.editor.render
 	using static ixsavo.view.beam.loads.MomentView;
 	using static ixsavo.view.min.RenderUtils;
 	using static ixsavo.view.app.ShafterPresentation;
-	using jalrofen.pattern;
 	using ixsavo.view.app;
 	using ixsavo.model.beam;
 

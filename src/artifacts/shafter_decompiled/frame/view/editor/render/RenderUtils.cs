@@ -1,13 +1,9 @@
-using globe;
 using jalrofen.vectors;
 using jalrofen.drawing;
 using ixtaro.numerics;
 using jalrofen.util.collections;
 using jalrofen.config;
-using ixtaro.diagnostics;
 using frame.model.file;
-using ixtaro.render;
-using frame.view.transform;
 using jalrofen.app;
 
 namespace frame.view.editor.render {

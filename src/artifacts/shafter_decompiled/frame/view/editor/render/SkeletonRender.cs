@@ -1,14 +1,10 @@
-using globe;
-using ixtaro.toString;
 using jalrofen.drawing;
 using jalrofen.util.collections;
 using jalrofen.vectors;
 using System.Linq;
 using frame.model.file;
-using ixtaro.diagnostics;
 using ixtaro.numerics;
 using jalrofen.config;
-using frame.compute;
 using Newtonsoft.Json.Linq;
 using jalrofen.app;
 

@@ -1,9 +1,6 @@
 using frame.model;
 using frame.model.api;
 using frame.model.file;
-using frame.model.processor;
-using frame.specs;
-using frame.specs.dependencies;
 using frame.view.editor.controller;
 using frame.view.editor.render;
 using jalrofen.app;

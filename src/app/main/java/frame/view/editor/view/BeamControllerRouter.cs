@@ -6,22 +6,12 @@ using jalrofen.util;
 using jalrofen.util.collections;
 using jalrofen.utils;
 using jalrofen.view;
-using jalrofen.view.AndroidViews;
-using shafter.extensions.jalrofen.utils;
 using ixsavo.model;
-using ixsavo.model.api;
 using ixsavo.model.design;
 using ixsavo.model.design.loads;
-using ixsavo.model.settings;
-using ixsavo.model.settings.local;
-using ixsavo.view.beam.input;
 using ixsavo.view.beam.controller;
 using ixsavo.view.client;
 using ixsavo.view.controllers;
-using ixsavo.view.math;
-using ixsavo.view.math.input;
-using ixsavo.view.math.input.helper;
-using shafter.drafting.dimensions;
 using System.Collections.Generic;
 using sys = System;
 using System.Linq;
@@ -33,7 +23,6 @@ using tup = System.ValueTuple<ixsavo.view.beam.controller.BeamInteractionControl
 using tup_arr = System.ValueTuple<string, ixsavo.view.beam.controller.BeamInteractionController>;
 using shafter.controller.assemblies;
 using frame.view.editor.controller;
-using ixsavo.view.beam.assemblies;
 using ixtaro.frame.model;
 
 namespace frame.view.editor.view

@@ -6,27 +6,22 @@ using System.Linq;
 using jalrofen.app;
 using jalrofen.core.config;
 using jalrofen.config;
-using jalrofen.file;
-using jalrofen.json;
 using jalrofen.utils;
 using jalrofen.vectors;
 using jalrofen.drawing;
 using jalrofen.util;
 using jalrofen.util.collections;
 using jalrofen.view;
-using jalrofen.view.presentation.widget;
 
 using ixsavo;
 using shafter.app;
 using ixsavo.model.design;
 using ixsavo.view.app;
 using ixsavo.view.design.editor;
-using ixsavo.view.design.viewer;
 using ixsavo.view.settings;
 
 using frame.model.file;
 
-using frame.view.editor.model;
 using frame.view.editor.controller;
 using frame.view.editor.render;
 

@@ -17,7 +17,6 @@ using jalrofen.config;
 using jalrofen.utils;
 using ixsavo.view.design;
 using ixsavo.view.design.editor;
-using jalrofen.drawing.graphics;
 using ixsavo.model.design;
 using static ixsavo.util.StringExtensions;
 using jalrofen.util;
