@@ -3,7 +3,6 @@ using ixsavo.model;
 using ixsavo.model.design;
 using ixsavo.model.design.loads;
 using ixsavo.view.beam.loads;
-using ixsavo.view.beam.controls;
 using jalrofen.system;
 
 namespace ixsavo.view.beam.controller

@@ -24,4 +24,16 @@ internal static class MathUtils {
 
     /// <summary> The value a fraction t of the way from a to b. </summary>
     public static double interpolate(double t, double a, double b) => a + (b - a) * t;
+
+    /// <summary> a - b, computed in decimals so that input values such as 0.1 and 0.3 give back their exact difference. </summary>
+    public static double subtractUsingDecimals(double a, double b) => (double)((decimal)a - (decimal)b);
+
+    /// <summary> a + b, computed in decimals so that input values such as 0.1 and 0.2 give back their exact sum. </summary>
+    public static double addUsingDecimals(double a, double b) => (double)((decimal)a + (decimal)b);
+
+    /// <summary> The sign of a force or moment: -1 for a negative value, else 1. </summary>
+    public static double getSign(this double value) => value < 0 ? -1 : 1;
+
+    /// <summary> The value clamped to [0, 1]. </summary>
+    public static double clampToUnity(this double value) => value.clamp(0, 1);
 }

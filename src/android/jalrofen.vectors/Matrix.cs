@@ -123,5 +123,19 @@ namespace jalrofen.vectors
             m[3, 3] = 1;
             return m;
         }
+
+        /// <summary> A 4x4 matrix of zeros. </summary>
+        public Matrix() : this(4, 4) { }
+
+        public void setRow(int row, Vector values)
+        {
+            for (var i = 0; i < Math.Min(Width, values.Length); i++) this[row, i] = values[i];
+        }
+
+        /// <summary> The element of the fourth row and column. </summary>
+        public double M44 { get => this[3, 3]; set => this[3, 3] = value; }
+
+        /// <summary> A 4x4 translation in the plane, for row vectors. </summary>
+        public static Matrix Translation(double x, double y) => Translation(x, y, 0);
     }
 }

@@ -7,5 +7,10 @@ namespace jalrofen.drawing
     {
         public System.Collections.Generic.List<point> points { get; } = new System.Collections.Generic.List<point>();
         public bool isClosed { get; set; }
+        public FillMode FillMode { get; set; } = FillMode.Alternate;
+
+        public void AddLines(point[] points) => this.points.AddRange(points);
+
+        public void CloseFigure() => isClosed = true;
     }
 }

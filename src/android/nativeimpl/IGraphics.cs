@@ -32,5 +32,27 @@ namespace jalrofen.drawing
         }
         void BeginShadow(size offset, double blur, color color);
         void EndShadow();
+        void DrawArc(Pen pen, double cx, double cy, double radius, double alpha, double arcLen, bool psFlag);
+        void DrawEllipse(Pen stroke, double x, double y, double width, double height);
+        void DrawEllipse(Pen stroke, rectangle r) => DrawEllipse(stroke, r.Left, r.Top, r.Width, r.Height);
+        void FillEllipse(Brush fill, double x, double y, double width, double height);
+        void FillEllipse(Brush fill, rectangle r) => FillEllipse(fill, r.Left, r.Top, r.Width, r.Height);
+        void DrawLines(Pen pen, point[] path);
+        void DrawPath(Pen pen, IGraphicsPath path);
+        void FillPath(Brush fill, IGraphicsPath path);
+        void FillDrawPath(Brush fill, Pen pen, IGraphicsPath path);
+        void Stroke(Pen stroke);
+        Matrix getTransform();
+        void StoreTransform();
+        void ResetTransform();
+        void TranslateTransform(double translateX, double translateY);
+        void RotateTransform(double clockwiseRadians);
+        void ScaleTransform(double scaleX, double scaleY);
+        void DrawTopLeftAlignedString(string s, Font font, Brush brush, double x, double y) => DrawString(s, font, brush, x, y + MeasureString(s, font).Height);
+        void DrawTopRightAlignedString(string s, Font font, Brush brush, double x, double y) 
+        {
+            var size = MeasureString(s, font);
+            DrawString(s, font, brush, x - size.Width, y + size.Height);
+        }
     }
 }

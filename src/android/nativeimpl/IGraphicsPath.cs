@@ -5,5 +5,7 @@ namespace jalrofen.drawing
     /// </summary>
     internal interface IGraphicsPath
     {
+        FillMode FillMode { get; set; }
+        void AddLines(point[] points);
     }
 }

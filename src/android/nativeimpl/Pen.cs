@@ -41,5 +41,21 @@ namespace jalrofen.drawing
             pen.Color = color;
             return pen;
         }
+
+        /// <summary> A copy whose width is multiplied by the factor. </summary>
+        public Pen Scaled(double factor)
+        {
+            var pen = (Pen)MemberwiseClone();
+            pen.Width = Width * factor;
+            return pen;
+        }
+
+        /// <summary> A copy of the given width. </summary>
+        public Pen withThickness(double width)
+        {
+            var pen = (Pen)MemberwiseClone();
+            pen.Width = width;
+            return pen;
+        }
     }
 }

@@ -10,5 +10,13 @@ namespace jalrofen.drawing
         public Vector X { get; set; } = new Vector(new double[0]);
         public Vector Y { get; set; } = new Vector(new double[0]);
         public bool isClosed { get; set; }
+        public FillMode FillMode { get; set; } = FillMode.Alternate;
+
+        public void AddLines(point[] points)
+        {
+            var n = X.Length;
+            X = new Vector(n + points.Length, i => i < n ? X[i] : points[i - n].X);
+            Y = new Vector(n + points.Length, i => i < n ? Y[i] : points[i - n].Y);
+        }
     }
 }

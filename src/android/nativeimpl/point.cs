@@ -21,5 +21,9 @@ namespace jalrofen.drawing
         public static Vector operator +(point a, Vector b) => (Vector)a + b;
 
         public Vector asVector() => new Vector(X, Y);
+
+        public Vector _3d => new Vector(X, Y, 0);
+
+        public static point operator *(point p, Matrix T) => p.asVector() * T;
     }
 }

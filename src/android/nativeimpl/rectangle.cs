@@ -66,5 +66,50 @@ namespace jalrofen.drawing
             }
             return new rectangle(left, top, right - left, bottom - top);
         }
+
+        /// <summary> The smallest rectangle holding every point given. </summary>
+        public static rectangle WrapperFor(point a, point b, point c) => WrapperFor(new[] { a, b, c });
+
+        /// <summary> The corner opposite A (right, bottom). </summary>
+        public Vector B => new Vector(Right, Bottom);
+
+        /// <summary> The rectangle from corner a to corner b, in that order (see orderComponents). </summary>
+        public static rectangle ofPoints(point a, point b) => new rectangle(a.X, a.Y, b.X - a.X, b.Y - a.Y);
+
+        /// <summary> Makes the width and height positive, keeping the same area. </summary>
+        public void orderComponents()
+        {
+            if (Width < 0) { Left += Width; Width = -Width; }
+            if (Height < 0) { Top += Height; Height = -Height; }
+        }
+
+        /// <summary> A rectangle holding no point yet: expandToContainPoint makes it the point's. </summary>
+        public static rectangle Nil2dSpace => new rectangle(double.NaN, double.NaN, 0, 0);
+
+        public void expandToContainPoint(Vector p)
+        {
+            if (double.IsNaN(Left) || double.IsNaN(Top)) { this = new rectangle(p.X, p.Y, 0, 0); return; }
+            var left = System.Math.Min(Left, p.X);
+            var top = System.Math.Min(Top, p.Y);
+            var right = System.Math.Max(Right, p.X);
+            var bottom = System.Math.Max(Bottom, p.Y);
+            this = new rectangle(left, top, right - left, bottom - top);
+        }
+
+        public rectangle Outset(double outset) => Inset(-outset);
+
+        public rectangle Outset(double dx, double dy) => Inset(-dx, -dy);
+
+        public rectangle Inset(double dx, double dy) => new rectangle(Left + dx, Top + dy, Width - 2 * dx, Height - 2 * dy);
+
+        public bool Overlaps(rectangle other) => Left < other.Right && other.Left < Right && Top < other.Bottom && other.Top < Bottom;
+
+        /// <summary> The rectangle grown about its center to at least the given size (a touch target). </summary>
+        public static rectangle getRectWithLowerBound(rectangle r, double minWidth, double minHeight)
+        {
+            var w = System.Math.Max(r.Width, minWidth);
+            var h = System.Math.Max(r.Height, minHeight);
+            return new rectangle(r.Center.X - 0.5 * w, r.Center.Y - 0.5 * h, w, h);
+        }
     }
 }

@@ -1,13 +1,10 @@
 using System;
-using beamer.common.math;
 using beamer.common.render;
 using beamer.model.material;
 using beamer.model.render;
 using beamer.view.drawing;
 using jalrofen.drawing;
-using jalrofen.math.algebra.calculus;
 using jalrofen.vectors;
-using ixtaro.math;
 using ixsavo.model.design;
 
 namespace ixsavo.view.beam

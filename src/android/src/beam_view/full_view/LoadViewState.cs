@@ -1,6 +1,5 @@
 using System;
 using jalrofen.drawing;
-using jalrofen.geometry;
 using jalrofen.vectors;
 
 namespace ixsavo.view.beam

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using jalrofen.drawing;
-using jalrofen.geometry;
 using jalrofen.system;
 
 namespace ixsavo.view.beam

@@ -1,7 +1,6 @@
 using jalrofen.apps.nls;
 using jalrofen.config;
 using jalrofen.core.config;
-using jalrofen.view.min.containers;
 using ixtaro.strings;
 using ixsavo.model.calculation;
 using ixsavo.model.solver;

@@ -2,7 +2,6 @@ using ixsavo.model.design;
 using ixsavo.model.solver;
 using ixsavo.view.beam;
 using ixsavo.view.beam.loads;
-using jalrofen.geometry;
 using jalrofen.utils;
 using System;
 using jalrofen.util.collections;

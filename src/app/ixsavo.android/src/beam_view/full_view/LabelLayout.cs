@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using jalrofen.config;
 using jalrofen.drawing;
-using jalrofen.geometry;
-using jalrofen.objects.etc.stylemapping;
 using jalrofen.vectors;
 
 namespace ixsavo.view.beam

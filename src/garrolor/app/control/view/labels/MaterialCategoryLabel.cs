@@ -1,7 +1,6 @@
 using beamer.material;
 using jalrofen.app;
 using jalrofen.apps.nls;
-using jalrofen.foundation;
 
 namespace beamer.view.min.labels
 {

@@ -1,7 +1,6 @@
 using beamer.common;
 using beamer.common.render;
 
-using jalrofen.common;
 using jalrofen.drawing;
 using jalrofen.vectors;
 

@@ -6,12 +6,10 @@ using beamer.common.render;
 using beamer.model.render;
 
 using jalrofen.app;
-using jalrofen.common;
 using jalrofen.drawing;
 using jalrofen.system;
 using jalrofen.util.collections;
 using jalrofen.utils;
-using jalrofen.utils.extensions;
 using jalrofen.vectors;
 
 namespace beamer.view.render;
@@ -121,7 +119,7 @@ internal static class PolygonPipeline {
         return polygons;
     }
 
-    public static IEnumerable<Polygon> extrude(point[] slice, double depth, bool includeAll, Matrix worldTransform, int pathIndex) {
+    public static IEnumerable<Polygon> extrude(point[] slice, double depth, bool includeAll, Matrix worldTransform, int pathIndex = 0) {
         var results = new List<Polygon>();
         var N = slice.Length;
         for(var i = 0; i < N - 1; i++) {
