@@ -17,5 +17,14 @@ namespace jalrofen.drawing
             X = new Vector(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(X.values, x.values)));
             Y = new Vector(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(Y.values, y.values)));
         }
+
+        public FillMode FillMode { get; set; } = FillMode.Alternate;
+
+        public void AddLines(point[] points)
+        {
+            var n = X.Length;
+            X = new Vector(n + points.Length, i => i < n ? X[i] : points[i - n].X);
+            Y = new Vector(n + points.Length, i => i < n ? Y[i] : points[i - n].Y);
+        }
     }
 }
