@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using jalrofen.app;
+using ixtaro.numerics;
 
 namespace jalrofen.utils;
 
@@ -28,5 +29,24 @@ internal static class DisplayUtils {
         }
         var mantissa = MathUtils.RoundSignificantFigures(rounded / Math.Pow(10, exponent), figures);
         return $"{mantissa.ToString("0.############", CultureInfo.CurrentCulture)}E{exponent}";
+    }
+
+    /// <summary>
+    /// The value in its own (display) units: rounded to the notation's significant figures (or to
+    /// <paramref name="maxSignificantFigures"/>), in exponent form when far from 1 if abbreviated, followed by the units' symbol.
+    /// </summary>
+    public static string compactValueInValueUnits(this value_with_units value, number_display_formatting notation, bool abbreviated = true, bool includeUnits = true, bool trimZeroMantissa = true, int? maxSignificantFigures = null, bool includeComma = true) {
+        var v = value.ValueInUserUnits;
+        var figures = Math.Max(1, maxSignificantFigures ?? notation.significantFigures);
+        string number;
+        if (abbreviated) {
+            number = roundedNumberWithXAdditionalPlaces(v, figures - notation.significantFigures, notation);
+        } else {
+            var rounded = MathUtils.RoundSignificantFigures(v, figures);
+            var exponent = rounded == 0 || !rounded.isANumber() ? 0 : (int)Math.Floor(Math.Log10(Math.Abs(rounded)));
+            var decimals = new string(trimZeroMantissa ? '#' : '0', Math.Max(0, figures - 1 - exponent));
+            number = rounded.ToString((includeComma ? "#,0" : "0") + (decimals.Length > 0 ? "." + decimals : ""), CultureInfo.CurrentCulture);
+        }
+        return includeUnits ? $"{number} {value.UserUnits.getDisplay()}" : number;
     }
 }

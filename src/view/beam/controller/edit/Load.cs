@@ -1,9 +1,6 @@
 using jalrofen.utils;
 using ixtaro.numerics;
 using ixsavo.model.design.loads;
-using ixsavo.utils;
-using ixsavo.view.beam.core;
-using ixsavo.view.beam.visuals;
 using ixsavo.view.numpad;
 using System;
 
@@ -31,7 +28,7 @@ namespace ixsavo.view.beam.controller.edit
         {
             if (value.HasValue)
             {
-                value = MathUtils.clamp(value.Value, -2 * Math.PI, 2 * Math.PI);
+                value = MathUtils.clamp(value.Value, -2 * Math.PI, 2 * Math.PI) * AngleUnits.Radian;
             }
             model.angle = value;
         }
