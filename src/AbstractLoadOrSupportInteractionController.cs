@@ -1,6 +1,4 @@
-using jalrofen.app.controllers;
 using jalrofen.drawing;
-using jalrofen.shapes.controllers;
 using jalrofen.vectors;
 using ixtaro.numerics;
 using ixsavo.model.design.loads;

@@ -3,7 +3,6 @@ using ixtaro.numerics;
 using ixsavo.model;
 using ixsavo.model.design.loads;
 using ixsavo.view.beam.loads;
-using ixsavo.view.beam.controls;
 using ixsavo.view.beam.controller.edit;
 using ixsavo.view.numpad;
 

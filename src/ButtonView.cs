@@ -1,6 +1,5 @@
 using ixtaro.numerics;
 using jalrofen.app;
-using jalrofen.shapes.controllers;
 using jalrofen.vectors;
 using jalrofen.drawing;
 using System;

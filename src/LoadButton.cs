@@ -1,5 +1,4 @@
 using System;
-using jalrofen.app.controllers;
 using jalrofen.drawing;
 using jalrofen.vectors;
 using ixsavo.view.beam.controller;

@@ -7,7 +7,6 @@ using ixsavo.limitchecks;
 using ixsavo.model.calculation;
 using ixsavo.model.plots;
 using ixsavo.view.app;
-using ixsavo.view.design.diagrams;
 using System;
 using static ixsavo.model.diagrams.UnitDiagramConversion;
 using static ixsavo.view.min.plot.PlotRender;

@@ -2,7 +2,6 @@ using jalrofen.vectors;
 using jalrofen.util.collections;
 using jalrofen.utils;
 using jalrofen.drawing;
-using jalrofen.geometry;
 
 namespace ixsavo.view.beam
 {

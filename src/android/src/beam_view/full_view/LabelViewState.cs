@@ -1,7 +1,6 @@
 using beamer.view.drawing;
 using jalrofen.config;
 using jalrofen.drawing;
-using jalrofen.geometry;
 using jalrofen.utils;
 using jalrofen.vectors;
 using beamer.common.render;

@@ -1,10 +1,7 @@
 using System;
-using beamer.model.design.beam;
 using jalrofen.app;
-using jalrofen.strings;
 using jalrofen.vectors;
 using ixsavo.model.design;
-using ixsavo.model.design.general;
 using ixsavo.model.design.loads;
 using ixsavo.view.beam.controller;
 using ixsavo.view.numpad;

@@ -1,5 +1,4 @@
 using jalrofen.vectors;
-using ixsavo.interfacing.beams;
 using ixsavo.view.beam.loads;
 
 namespace ixsavo.view.beam.controller {

@@ -7,7 +7,6 @@ using jalrofen.util.collections;
 using jalrofen.vectors;
 using jalrofen.view;
 using ixtaro.numerics;
-using ixsavo.model.analysis.relationships;
 using ixsavo.model.design;
 using ixsavo.model.design.loads;
 using ixsavo.view.beam.buttons;

@@ -2,8 +2,6 @@ using jalrofen.system;
 using jalrofen.vectors;
 using ixsavo.model.design;
 using ixsavo.model.design.loads;
-using ixsavo.utils;
-using ixsavo.view.beam.visuals;
 
 namespace ixsavo.view.beam.controller
 {

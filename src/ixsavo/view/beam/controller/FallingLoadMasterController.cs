@@ -1,7 +1,6 @@
 using jalrofen.app;
 using jalrofen.system;
 using jalrofen.utils;
-using ixsavo.view.min.controller;
 using System.Collections.Generic;
 
 

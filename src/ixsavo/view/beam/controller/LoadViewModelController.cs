@@ -3,7 +3,6 @@ using ixsavo.view.beam.controller;
 using ixsavo.view.beam.loads;
 using jalrofen.app;
 using jalrofen.config;
-using jalrofen.geometry;
 using jalrofen.system;
 using jalrofen.utils;
 using jalrofen.vectors;

@@ -1,6 +1,6 @@
 using System;
 using beamer.common.render;
-using Beamer.Common;
+using strings = ixtaro.strings;
 using jalrofen.apps.nls;
 using jalrofen.drawing;
 using jalrofen.vectors;

@@ -1,4 +1,4 @@
-using Beamer.Common;
+using strings = ixtaro.strings;
 using jalrofen.apps.nls;
 using jalrofen.drawing;
 using jalrofen.vectors;

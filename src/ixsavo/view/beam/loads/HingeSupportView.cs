@@ -1,5 +1,5 @@
 using beamer.common.render;
-using Beamer.Common;
+using strings = ixtaro.strings;
 using jalrofen.app;
 using jalrofen.apps.nls;
 using jalrofen.drawing;

@@ -1,4 +1,4 @@
-using Beamer.Common;
+using strings = ixtaro.strings;
 using beamer.common.render;
 using jalrofen.apps.nls;
 using jalrofen.drawing;

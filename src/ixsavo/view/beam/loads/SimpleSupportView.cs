@@ -1,5 +1,5 @@
 using System;
-using Beamer.Common;
+using strings = ixtaro.strings;
 using jalrofen.apps.nls;
 using jalrofen.drawing;
 using jalrofen.vectors;

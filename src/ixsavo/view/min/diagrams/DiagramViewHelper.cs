@@ -1,7 +1,6 @@
 using jalrofen.app;
 using jalrofen.core.config;
 using jalrofen.drawing;
-using jalrofen.drawing.control;
 using jalrofen.util.collections;
 using jalrofen.utils;
 using ixtaro.drawing.structuredtext;

@@ -1,6 +1,5 @@
 using beamer.common.render;
 using jalrofen.drawing;
-using jalrofen.util.arithmetic;
 using jalrofen.vectors;
 using static ixsavo.view.beam.loads.LoadDrawingHelper;
 using ixtaro.drawing.structuredtext;

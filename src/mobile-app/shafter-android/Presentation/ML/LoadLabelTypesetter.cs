@@ -3,7 +3,6 @@ using System.Linq;
 using beamer.common.render;
 using jalrofen.app;
 using jalrofen.drawing;
-using jalrofen.util.arithmetic;
 using jalrofen.vectors;
 using ixtaro.drawing.structuredtext;
 using ixsavo.view.app;
@@ -14,15 +13,15 @@ namespace ixsavo.view.beam.loads
 {
     static class LoadLabelTypesetter
     {
-        public static void layoutAndStyleMarkers(this LoadView loadView, (results_label? labelInfo, IBeamObjectLabelController controller, bool display)[] labels, IG graphicsFactory, label_typesetting typesetting)
+        public static void layoutAndStyleMarkers(this LoadView targetView, (results_label? labelInfo, IBeamObjectLabelController controller, bool display)[] info, IG graphicsFactory, label_typesetting context)
         {
-            var labels2 = labels.filter(a => a.labelInfo.HasValue).map(a => (a.labelInfo.Value, a.controller, a.display && !a.labelInfo.Value.isEmptyValue)).toArray();
+            var labels2 = info.filter(a => a.labelInfo.HasValue).map(a => (a.labelInfo.Value, a.controller, display: a.display && !a.labelInfo.Value.isEmptyValue)).toArray();
 
             var expectedLabelCount = labels2.filter(a => a.display).Count();
             int labelRow = 0;
             foreach (var (labelInfo, controller, display) in labels2)
             {
-                loadView.layoutAndStyleMarker(graphicsFactory, labelInfo, controller, expectedLabelCount, labelRow, typesetting, display);
+                targetView.layoutAndStyleMarker(graphicsFactory, labelInfo, controller, expectedLabelCount, labelRow, context, display);
                 if (display)
                 {
                     labelRow++;

@@ -2,7 +2,6 @@ using beamer.common.render;
 using jalrofen.app;
 using jalrofen.config;
 using jalrofen.drawing;
-using jalrofen.util.arithmetic;
 using jalrofen.util.collections;
 using jalrofen.vectors;
 using ixtaro.drawing.structuredtext;

@@ -3,14 +3,10 @@ using beamer.common.render;
 using beamer.view.drawing;
 using jalrofen.config;
 using jalrofen.drawing;
-using jalrofen.geometry;
-using jalrofen.numerics;
-using jalrofen.objects.etc;
-using jalrofen.objects.etc.stylemapping;
+using ixtaro.numerics;
 using jalrofen.utils;
 using jalrofen.vectors;
 using ixsavo.view.app;
-using ixsavo.view.android;
 using ixtaro.drawing.structuredtext;
 
 namespace ixsavo.view.beam
@@ -138,7 +134,7 @@ namespace ixsavo.view.beam
       if (textOverrideLeft != null)
       {
         var leftCharacterWidth = g.MeasureString(textOverrideLeft, font);
-        var rightCharacterWidth = textOverrideRight != null ? g.MeasureString(textOverrideRight, font) : Vector.dim2;
+        var rightCharacterWidth = textOverrideRight != null ? g.MeasureString(textOverrideRight, font) : (size)Vector.dim2;
         nextState.rightPartWidth = rightCharacterWidth.X;
         nextState.textRunSize = new Vector(leftCharacterWidth.X + nextState.cursorWidth.Value + rightCharacterWidth.X, Math.Max(leftCharacterWidth.Y, rightCharacterWidth.Y));
         nextState.cursorPosition = leftCharacterWidth.X;

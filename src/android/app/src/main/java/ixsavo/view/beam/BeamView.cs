@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Collections.Generic;
-using jalrofen.events;
 using beamer.model.db;
 using beamer.view.render;
 using ixtaro.numerics;
@@ -10,7 +9,6 @@ using jalrofen.drawing;
 using jalrofen.util.collections;
 using jalrofen.vectors;
 using beamer.common.render;
-using jalrofen.platform;
 using ixsavo.view.beam.buttons;
 using ixsavo.view.beam.controller;
 using ixsavo.view.app;
@@ -18,7 +16,6 @@ using ixsavo.view.beam.length;
 using ixsavo.view.beam.loads;
 using ixsavo.model.design;
 using ixsavo.model.design.loads;
-using ixsavo.view.beam.controller.preselection;
 
 
 namespace ixsavo.view.beam {

@@ -32,11 +32,11 @@ namespace ixsavo.view.beam.labelicon {
             ForceView.drawForce(
                 g: g,
                 pen: pen,
-                cx: 0,
-                cy: -0.5 * screenSign * L,
-                screenSign: screenSign,
-                screenLength: L,
-                theta: Math.PI / 2
+                x: 0,
+                y: -0.5 * screenSign * L,
+                sign: screenSign,
+                arrowHeight: L,
+                rot: Math.PI / 2
             );
 
             g.ResetTransform();

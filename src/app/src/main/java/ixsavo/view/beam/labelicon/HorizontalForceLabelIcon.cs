@@ -31,11 +31,11 @@ namespace ixsavo.view.beam.labelicon {
             ForceView.drawForce(
                 g: g,
                 pen: pen,
-                cx: 0.5 * screenSign * L,
-                cy: 0,
-                screenSign: screenSign,
-                screenLength: L,
-                theta: 0
+                x: 0.5 * screenSign * L,
+                y: 0,
+                sign: screenSign,
+                arrowHeight: L,
+                rot: 0
             );
 
             g.ResetTransform();

@@ -43,8 +43,8 @@ namespace ixsavo.view.beam.labelicon {
                 0,
                 L,
                 isCounterClockwise,
-                theta: -Math.PI / 2,
-                phi: 3 * Math.PI / 2
+                angleOffset: -Math.PI / 2,
+                arcLen: 3 * Math.PI / 2
             );
 
             g.ResetTransform();

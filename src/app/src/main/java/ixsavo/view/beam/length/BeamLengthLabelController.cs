@@ -1,6 +1,6 @@
 using jalrofen.apps.nls;
 using jalrofen.vectors;
-using jalrofen.numerics;
+using ixtaro.numerics;
 using jalrofen.app;
 using jalrofen.config;
 

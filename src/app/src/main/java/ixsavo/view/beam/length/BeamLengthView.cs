@@ -5,7 +5,7 @@ using jalrofen.vectors;
 using ixsavo.view.app;
 
 using ixsavo.view.beam;
-using jalrofen.numerics;
+using ixtaro.numerics;
 
 
 using ixsavo.view.numpad;

@@ -4,7 +4,7 @@ using jalrofen.apps.nls;
 using jalrofen.app;
 using jalrofen.vectors;
 using jalrofen.drawing;
-using jalrofen.numerics;
+using ixtaro.numerics;
 using jalrofen.config;
 
 using beamer.common.render;

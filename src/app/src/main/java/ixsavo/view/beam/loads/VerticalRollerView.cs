@@ -2,7 +2,7 @@ using jalrofen.app;
 using jalrofen.apps.nls;
 using jalrofen.vectors;
 using jalrofen.drawing;
-using jalrofen.numerics;
+using ixtaro.numerics;
 
 
 using ixsavo.view.app;

@@ -9,7 +9,6 @@ using jalrofen.app;
 using jalrofen.drawing;
 using jalrofen.system;
 using jalrofen.utils;
-using jalrofen.utils.extensions;
 using jalrofen.vectors;
 
 namespace beamer.view.render;
