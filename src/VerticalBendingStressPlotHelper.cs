@@ -38,7 +38,7 @@ class VerticalBendingStressPlotHelper : VerticalPlotHelper {
 	group.plot2.enableZeroes = false;
 	group.plot2.enableLabels = v?.crossSectionNormalStressProfile.Item2.unitSemantic != "dimensionless";
 		
-	group.plot.receiveProps(userUnits, notation, new diagram_props {
+	group.receiveProps(userUnits, notation, new diagram_props {
 		display = true,
 		inverted = true,
 		absArrow = 1,

@@ -20,7 +20,7 @@ class VerticalShearStressPlotHelper : VerticalPlotHelper {
 	group.plot.enableZeroes = false;
 	group.plot.enableLabels = v?.crossSectionShearStressProfile.unitSemantic != "dimensionless";
 
-	group.plot.receiveProps(userUnits, notation, new diagram_props {
+	group.receiveProps(userUnits, notation, new diagram_props {
 		display = true,
 		x = v?.crossSectionShearStressProfile.x,
 		y = v?.crossSectionShearStressProfile.y,

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using jalrofen.app;
+using jalrofen.config;
 using ixtaro.numerics;
 
 namespace jalrofen.utils;
@@ -48,5 +49,29 @@ internal static class DisplayUtils {
             number = rounded.ToString((includeComma ? "#,0" : "0") + (decimals.Length > 0 ? "." + decimals : ""), CultureInfo.CurrentCulture);
         }
         return includeUnits ? $"{number} {value.UserUnits.getDisplay()}" : number;
+    }
+
+    /// <summary>
+    /// The value in the units the user prefers for <paramref name="semantic"/>, as the screens show numbers.
+    /// </summary>
+    /// <param name="rounding">to the notation's significant figures; else to two more</param>
+    /// <param name="prefix">a number far from 1 written with an exponent; else in full</param>
+    /// <param name="useShortForm">without thousands separators</param>
+    /// <param name="emptyIfZero">nothing where the value is zero</param>
+    /// <param name="useShortPrefix">the exponent a multiple of 3 (the steps of the unit prefixes) whatever the notation</param>
+    /// <param name="includeResultUnits">the units after the number</param>
+    /// <param name="abbreviatedUnits">the units by their symbol; else by their name</param>
+    public static string valueInPreferredUnits(value_with_units value, string semantic, LightweightUserUnitsFacade userUnits, number_display_formatting notation, bool rounding = true, bool prefix = false, bool useShortForm = false, bool emptyIfZero = false, bool useShortPrefix = false, bool includeResultUnits = true, bool abbreviatedUnits = true) {
+        var inUserUnits = value.CopyWithNewUserUnits(userUnits, semantic);
+        if (emptyIfZero && inUserUnits.ValueInUserUnits == 0) {
+            return "";
+        }
+        var number = compactValueInValueUnits(inUserUnits, useShortPrefix ? notation with { type = "engineering" } : notation, abbreviated: prefix, includeUnits: false,
+                maxSignificantFigures: notation.significantFigures + (rounding ? 0 : 2), includeComma: !useShortForm);
+        if (!includeResultUnits) {
+            return number;
+        }
+        var units = inUserUnits.UserUnits;
+        return $"{number} {(abbreviatedUnits ? units.getDisplay() : units.data?.legacyLongId?.Replace('-', ' ') ?? units.getDisplay())}";
     }
 }

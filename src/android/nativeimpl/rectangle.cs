@@ -98,6 +98,8 @@ namespace jalrofen.drawing
 
         public rectangle Outset(double outset) => Inset(-outset);
 
+        public rectangle Shifted(Vector offset) => new rectangle(Left + offset.X, Top + offset.Y, Width, Height);
+
         public rectangle Outset(double dx, double dy) => Inset(-dx, -dy);
 
         public rectangle Inset(double dx, double dy) => new rectangle(Left + dx, Top + dy, Width - 2 * dx, Height - 2 * dy);

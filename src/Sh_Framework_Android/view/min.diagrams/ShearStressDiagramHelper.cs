@@ -2,14 +2,12 @@ using beamer.model.calculation;
 using jalrofen.apps.nls;
 using jalrofen.util.collections;
 using ixtaro.numerics;
-using robotnik.presdk.gui;
 using ixsavo.limitchecks;
 using ixsavo.model.calculation;
 using ixsavo.model.limits;
 using ixsavo.model.plots;
 using ixsavo.view.min.diagrams.model;
 using ixsavo.view.min.plot;
-using presdk = robotnik.presdk;
 using strings = ixtaro.strings;
 
 namespace ixsavo.view.min.diagrams

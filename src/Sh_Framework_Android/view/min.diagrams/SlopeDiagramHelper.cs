@@ -2,15 +2,12 @@ using beamer.model.calculation;
 using jalrofen.apps.nls;
 using jalrofen.util.collections;
 using ixtaro.numerics;
-using robotnik.presdk.gui;
 using ixsavo.limitchecks;
 using ixsavo.model.calculation;
 using ixsavo.model.limits;
 using ixsavo.model.plots;
 using ixsavo.view.min.plot;
-using presdk = robotnik.presdk;
 using strings = ixtaro.strings;
-using static ixtaro.strings.deflection;
 using presentation = ixsavo.view.app.ShafterPresentation;
 
 namespace ixsavo.view.min.diagrams

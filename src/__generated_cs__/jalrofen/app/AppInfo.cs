@@ -15,6 +15,9 @@ class IxtaroProduct : AppInfo
 {
     public static IxtaroProduct current { get; set; }
 
+    /// The tiers in the order of what they unlock, as numbers to compare with an app_tier.
+    public enum tiers { y1 = app_tier.lite, y2 = app_tier.full, y3 = app_tier.plus }
+
     public string jalrofenAppCode { get; set; }
     public string compatJalrofenAppCode { get; set; }
     public app_tier tier { get; set; }

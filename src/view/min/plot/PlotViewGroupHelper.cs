@@ -1,14 +1,15 @@
 using jalrofen.app;
 using jalrofen.config;
 using jalrofen.drawing;
+using jalrofen.util.collections;
 using jalrofen.vectors;
 using ixtaro.numerics;
 using ixsavo.limitchecks;
 using ixsavo.model.calculation;
 using ixsavo.model.plots;
 using ixsavo.view.app;
+using ixsavo.view.design.diagrams;
 using System;
-using static ixsavo.model.diagrams.UnitDiagramConversion;
 using static ixsavo.view.min.plot.PlotRender;
 using static System.Math;
 

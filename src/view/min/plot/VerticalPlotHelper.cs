@@ -15,6 +15,7 @@ using ixsavo.model.calculation;
 using ixsavo.model.plots;
 using ixsavo.model.solver;
 using ixsavo.view.app;
+using ixsavo.view.design.diagrams;
 using ixsavo.view.min.config;
 using System.Collections.Generic;
 using System.Linq;

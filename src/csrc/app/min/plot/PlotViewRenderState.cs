@@ -1,7 +1,6 @@
 using jalrofen.vectors;
 using ixtaro.numerics;
 using ixsavo.model.plots;
-using static ixsavo.model.diagrams.UnitDiagramConversion;
 
 namespace ixsavo.view.min.plot
 {

@@ -79,8 +79,8 @@ namespace ixsavo.view.min.diagrams
 			var props = getProps(update.results, update.flipMoment);
 			
 			group.receiveProps(
-				userNotation: update.userUnits,
-				partInfo: update.notation,
+				userUnits: update.userUnits,
+				notation: update.notation,
 				props: props
 			);
 

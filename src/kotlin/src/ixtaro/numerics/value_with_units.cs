@@ -53,6 +53,13 @@ namespace ixtaro.numerics
         {
             return value.CopyWithValueOf(Math.Abs(value.value));
         }
+
+        /// <summary> <see cref="DisplayUtils.valueInPreferredUnits"/> called on the value. </summary>
+        public static string valueInPreferredUnits(this value_with_units value, string semantic, LightweightUserUnitsFacade userUnits,
+            jalrofen.app.number_display_formatting notation, bool rounding = true, bool prefix = false, bool useShortForm = false)
+        {
+            return DisplayUtils.valueInPreferredUnits(value, semantic, userUnits, notation, rounding, prefix, useShortForm);
+        }
     }
 
     struct value_with_units

@@ -47,6 +47,8 @@ namespace jalrofen.util.collections
 
         public static (K, V)[] toTuples<K, V>(this IDictionary<K, V> self) => self.Select(a => (a.Key, a.Value)).ToArray();
 
+        public static ILookup<K, V> toLookup<K, V>(this IEnumerable<(K, V)> self) => self.ToLookup(a => a.Item1, a => a.Item2);
+
         public static Dictionary<K, V> toDictionary<K, V>(this IEnumerable<(K, V)> self) => self.ToDictionary(a => a.Item1, a => a.Item2);
 
         /// <summary> Flattens a sequence of optional values into the values that are there. </summary>
@@ -141,6 +143,10 @@ namespace jalrofen.util.collections
         {
             if (self.HasValue) yield return self.Value;
         }
+
+        /// <summary> The elements of the function of the value where there is one, else none. </summary>
+        public static IEnumerable<R> flatMap<T, R>(this T? self, Func<T, IEnumerable<R>> f) where T : struct =>
+                self.HasValue ? f(self.Value) : Enumerable.Empty<R>();
 
         /// <summary> The elements of the function of the value where there is one, else none. </summary>
         public static IEnumerable<R> flatMap2<T, R>(this T? self, Func<T, IEnumerable<R>> f) where T : struct =>

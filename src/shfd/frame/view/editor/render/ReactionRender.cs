@@ -32,7 +32,7 @@ namespace frame.view.editor.render
 				centeredX= true,
 				centeredY= true,
 			};
-			var s= DisplayUtils.valueInPreferredUnits(val!.Value.abs(), "force", units: units, numberFormatting: format, includeResultUnits: true, abbreviatedUnits: false);
+			var s= DisplayUtils.valueInPreferredUnits(val!.Value.abs(), "force", userUnits: units, notation: format, includeResultUnits: true, abbreviatedUnits: false);
 			var size= EngineeringDrawing.MeasureLabelPrecise(IGInstance.current, s, settings);
 			var pt= end + (0.5 * size.X + Presentation.Current.MarginHalf) * (end.asVector()-start.asVector()).Unit;
 			EngineeringDrawing.DrawLabel(g, s, pt, settings, size);
@@ -50,7 +50,7 @@ namespace frame.view.editor.render
 				centeredY= true,
 				textLine= end - start.asVector(),
 			};
-			var s= DisplayUtils.valueInPreferredUnits(val!.Value.abs(), "force", units: units, numberFormatting: format, includeResultUnits: true, abbreviatedUnits: false);
+			var s= DisplayUtils.valueInPreferredUnits(val!.Value.abs(), "force", userUnits: units, notation: format, includeResultUnits: true, abbreviatedUnits: false);
 			var size= EngineeringDrawing.MeasureLabelPrecise(IGInstance.current, s, settings);
 			var pt= end + (0.5 * size.X + Presentation.Current.MarginHalf) * (end.asVector()-start.asVector()).Unit ;
 			EngineeringDrawing.DrawLabel(g, s, pt, settings, size);
@@ -69,7 +69,7 @@ namespace frame.view.editor.render
 				centeredY= true,
 				textLine= (Vector)(1.0, -1.0),
 			};
-			var s= DisplayUtils.valueInPreferredUnits(val!.Value.abs(), "moment", units: units, numberFormatting: format, includeResultUnits: true, abbreviatedUnits: false);
+			var s= DisplayUtils.valueInPreferredUnits(val!.Value.abs(), "moment", userUnits: units, notation: format, includeResultUnits: true, abbreviatedUnits: false);
 			var size= EngineeringDrawing.MeasureLabelPrecise(IGInstance.current, s, settings);
 			var pt= screenPt + 0.7 * Presentation.Current.RowHeight * Vector.ofValues(-1, -1);
 			EngineeringDrawing.DrawLabel(g, s, pt, settings, size);
