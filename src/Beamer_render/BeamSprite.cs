@@ -7,11 +7,11 @@ using jalrofen.vectors;
 
 namespace beamer.common.render {
 internal class BeamSprite {
-	public (rasterized_path[],(point,point)[])? rasterized;
+	public (rasterized_path[] shape,(point start,point end)[] edges)? rasterized;
 	public label_settings labelSettings { get; set; }
 	public SectionStylesheet stylesheet;
 	public Vector centroid = Vector.dim2;
-	public (CrossSectionModel crossSection,Binding[] bindings) binding;
+	public (CrossSectionModel props,Binding[] columns) binding;
 	public rasterized_path[]? referenceRasterizedPath;
 	public ((double width,double height) size, (double width,double height) sizeOrNull)? referenceDimensions;
 	public bool drawCenterline;

@@ -21,6 +21,7 @@ namespace jalrofen.drawing
             EndCap = pen.EndCap;
             DashStyle = pen.DashStyle;
             DashLineLengths = pen.DashLineLengths;
+            classes = pen.classes;
         }
 
         public Pen(color color, double width = 1)
@@ -34,6 +35,9 @@ namespace jalrofen.drawing
         public LineCap EndCap = LineCap.Round;
         public DashStyle DashStyle = DashStyle.Solid;
         public float[] DashLineLengths;
+
+        /// <summary> The style classes of what the pen strokes, as a brush has them. </summary>
+        public string[] classes;
 
         public Pen WithColor(color color)
         {
@@ -55,6 +59,14 @@ namespace jalrofen.drawing
         {
             var pen = (Pen)MemberwiseClone();
             pen.Width = width;
+            return pen;
+        }
+
+        /// <summary> A copy with the given style classes. </summary>
+        public Pen withClasses(string[] classes)
+        {
+            var pen = (Pen)MemberwiseClone();
+            pen.classes = classes;
             return pen;
         }
     }

@@ -9,7 +9,7 @@ namespace jalrofen.drawing
 
         public override string[] classes { get; set; }
 
-        public SolidBrush(color color)
+        public SolidBrush(in color color)
         {
             Color = color;
         }

@@ -13,7 +13,7 @@ namespace ixsavo.view.beam
     /// abstract class for types that are bound to a label on the application ui.
     /// Stores the value label.
     ///</summary>
-    abstract class BindableLabelController : IBindableLabelController
+    abstract class BindableLabelController : IBindableLabelController, ISelectableController
     {
         public bool isHooked { get; private set; } = false;
 

@@ -1,6 +1,4 @@
 using System;
-using alakazam.droid.ui.edittext;
-using alakazam.droid.ui.edittext.measurement;
 using jalrofen.utils;
 using ixtaro.numerics;
 using ixsavo.model.design.loads;
@@ -8,7 +6,6 @@ using ixsavo.view.beam.controller;
 using ixsavo.view.numpad;
 using unit_t = ixtaro.numerics.MeasurementType;
 using static ixtaro.numerics.ValueWithUnitsExtensions;
-using static ixsavo.resources.strings;
 
 namespace ixsavo.view.beam
 {

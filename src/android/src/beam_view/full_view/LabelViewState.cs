@@ -4,7 +4,6 @@ using jalrofen.drawing;
 using jalrofen.utils;
 using jalrofen.vectors;
 using beamer.common.render;
-using AppIcons = ixsavo.view.app.AppIcons;
 using jalrofen.app;
 using ixtaro.drawing.structuredtext;
 using Color = jalrofen.drawing.color;

@@ -1,6 +1,7 @@
 using System;
 using jalrofen.app;
 using jalrofen.vectors;
+using ixtaro.numerics;
 using ixsavo.model.design;
 using ixsavo.model.design.loads;
 using ixsavo.view.beam.controller;

@@ -39,15 +39,15 @@ namespace ixsavo.view.beam.length {
                 )
                 : _beamView.stylesheet.small;
             LengthLabelLayoutView.styleMarker(
-                g: _beamView.graphicsFactory,
-                controller: beamLengthLabelController,
+                graphicsFactory: _beamView.graphicsFactory,
+                marker: beamLengthLabelController,
                 value: beamLengthLabelController.modelValue,
-                x: ref x,
+                labelX: ref x,
                 stylesheet: beamLengthLabelStylesheet,
-                beamA_X: _beamView.beamA.X,
-                canvasWidth: _beamView.ScreenSize.X,
+                left: _beamView.beamA.X,
+                width: _beamView.ScreenSize.X,
                 notation: _beamView.notation,
-                InitiallyVisible: _beamView.enableBeamLengthLabel
+                maxPrecision: _beamView.enableBeamLengthLabel
                 );
             beamLengthLabelController.Label.nextState.labelRenderInfo.location = Vector.ofValues( x, this.beamLengthLine.y );
         }

@@ -36,7 +36,7 @@ internal class Polygon {
 }
 
 internal static class PolygonPipeline {
-    public static (PathPolygon[], PathPolygon[], List<IGraphicsPath>) generate(
+    public static (PathPolygon[] walls, PathPolygon[] frontpaths, List<IGraphicsPath> shapes) generate(
         rasterized_path[] path,
         SectionStylesheet stylesheet,
         SectionLayoutOptions options,
