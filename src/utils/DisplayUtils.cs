@@ -55,13 +55,13 @@ internal static class DisplayUtils {
     /// The value in the units the user prefers for <paramref name="semantic"/>, as the screens show numbers.
     /// </summary>
     /// <param name="rounding">to the notation's significant figures; else to two more</param>
-    /// <param name="prefix">a number far from 1 written with an exponent; else in full</param>
+    /// <param name="prefix">a number far from 1 written with an exponent (as compactValueInValueUnits does); else in full</param>
     /// <param name="useShortForm">without thousands separators</param>
     /// <param name="emptyIfZero">nothing where the value is zero</param>
     /// <param name="useShortPrefix">the exponent a multiple of 3 (the steps of the unit prefixes) whatever the notation</param>
     /// <param name="includeResultUnits">the units after the number</param>
     /// <param name="abbreviatedUnits">the units by their symbol; else by their name</param>
-    public static string valueInPreferredUnits(value_with_units value, string semantic, LightweightUserUnitsFacade userUnits, number_display_formatting notation, bool rounding = true, bool prefix = false, bool useShortForm = false, bool emptyIfZero = false, bool useShortPrefix = false, bool includeResultUnits = true, bool abbreviatedUnits = true) {
+    public static string valueInPreferredUnits(value_with_units value, string semantic, LightweightUserUnitsFacade userUnits, number_display_formatting notation, bool rounding = true, bool prefix = true, bool useShortForm = false, bool emptyIfZero = false, bool useShortPrefix = false, bool includeResultUnits = true, bool abbreviatedUnits = true) {
         var inUserUnits = value.CopyWithNewUserUnits(userUnits, semantic);
         if (emptyIfZero && inUserUnits.ValueInUserUnits == 0) {
             return "";

@@ -56,7 +56,7 @@ namespace ixtaro.numerics
 
         /// <summary> <see cref="DisplayUtils.valueInPreferredUnits"/> called on the value. </summary>
         public static string valueInPreferredUnits(this value_with_units value, string semantic, LightweightUserUnitsFacade userUnits,
-            jalrofen.app.number_display_formatting notation, bool rounding = true, bool prefix = false, bool useShortForm = false)
+            jalrofen.app.number_display_formatting notation, bool rounding = true, bool prefix = true, bool useShortForm = false)
         {
             return DisplayUtils.valueInPreferredUnits(value, semantic, userUnits, notation, rounding, prefix, useShortForm);
         }
