@@ -77,11 +77,11 @@ namespace ixsavo.view.min.plot
             for (int k = 0; k < arrowGridSize; k++)
             {
                 var x = xMin + (k + 0.5) * xSpan / arrowGridSize;
-                var raw = sign * interpolate(xs, model.y, x);
-                var y = absArrow.HasValue ? Math.Abs(raw) * absArrow.Value : abs.HasValue ? Math.Abs(raw) * abs.Value : raw;
+                var value = interpolate(xs, model.y, x);
+                var y = absArrow.HasValue ? Math.Abs(value) * absArrow.Value : abs.HasValue ? Math.Abs(value) * abs.Value : sign * value;
                 gridX.values[k] = nx(x);
                 gridY.values[k] = ny(y);
-                gridSign.values[k] = sign * raw > 0;
+                gridSign.values[k] = value > 0;
             }
 
             return new plot_view_model

@@ -148,8 +148,7 @@ namespace jalrofen.util.collections
         public static IEnumerable<R> flatMap<T, R>(this T? self, Func<T, IEnumerable<R>> f) where T : struct =>
                 self.HasValue ? f(self.Value) : Enumerable.Empty<R>();
 
-        /// <summary> The elements of the function of the value where there is one, else none. </summary>
-        public static IEnumerable<R> flatMap2<T, R>(this T? self, Func<T, IEnumerable<R>> f) where T : struct =>
-                self.HasValue ? f(self.Value) : Enumerable.Empty<R>();
+        /// <summary> flatMap under the name some callers use. </summary>
+        public static IEnumerable<R> flatMap2<T, R>(this T? self, Func<T, IEnumerable<R>> f) where T : struct => self.flatMap(f);
     }
 }
