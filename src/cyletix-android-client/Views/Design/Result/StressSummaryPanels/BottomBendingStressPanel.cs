@@ -5,7 +5,6 @@ using jalrofen.drawing;
 using jalrofen.core.config;
 using jalrofen.util.collections;
 using jalrofen.view;
-using jalrofen.math;
 using jalrofen.core;
 using jalrofen.util;
 using jalrofen;
@@ -17,6 +16,9 @@ using ixsavo.view.crosssections.summary;
 using static jalrofen.util.collections.SystemCollectionsExtensions;
 using ixtaro.drawing.structuredtext;
 using ixsavo.view.min.diagrams;
+using ixsavo.model.equations;
+using ixsavo.model.solver;
+using strings = ixtaro.strings;
 
 namespace ixsavo.view.design.resultspanel.panels {
     class BottomBendingStressPage: ChartPage, ResultPage {
@@ -78,7 +80,7 @@ namespace ixsavo.view.design.resultspanel.panels {
                 diagramsView, maybeVerticalDiagramsView,
             };
         }
-        public override void receiveProps(plot.diagrams_update update) {
+        public override void receiveProps(min.plot.diagrams_update update) {
             base.receiveProps(update);
 
             if (!enableStrengthOutput) { return; }

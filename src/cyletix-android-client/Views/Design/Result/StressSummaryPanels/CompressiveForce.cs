@@ -5,7 +5,6 @@ using jalrofen.drawing;
 using jalrofen.core.config;
 using jalrofen.util.collections;
 using jalrofen.view;
-using jalrofen.math;
 using jalrofen.core;
 using jalrofen.util;
 using jalrofen;
@@ -21,6 +20,10 @@ using ixtaro.strings;
 using ixsavo.view.client;
 using ixsavo.view.min.diagrams;
 using ixsavo.model.strength;
+using ixsavo.model.equations;
+using ixsavo.model.solver;
+using ixtaro.numerics;
+using strings = ixtaro.strings;
 
 namespace ixsavo.view.design.resultspanel.panels {
     class CompressiveForcePage: ChartPageWithEquations, ResultPage {
@@ -75,7 +78,7 @@ namespace ixsavo.view.design.resultspanel.panels {
                 maxCompresion, compressionRatio, allowedCompression, flexuralBucklingXX, flexuralBucklingYY, torsionalBuckling, diagramsView, equationsModuleView,
             };
         }
-        public override void receiveProps(plot.diagrams_update update) {
+        public override void receiveProps(min.plot.diagrams_update update) {
             base.receiveProps(update);
 
             if (!enableStrengthOutput) { return; }
@@ -107,7 +110,7 @@ namespace ixsavo.view.design.resultspanel.panels {
             }
         }
 
-        protected override (object symbol, (string? fallback, SumArray equation) equations, EquationPartition key)? getEquationRow(EquationPartition equations, bool usingAbsoluteCoords, LightweightUserUnitsFacade userUnits, number_display_formatting notation, string xVariableName, solver_output_flags? flags) => (
+        protected override (object symbol, (string, SumArray) value, EquationPartition fullEq)? getEquationRow(EquationPartition equations, bool usingAbsoluteCoords, LightweightUserUnitsFacade userUnits, number_display_formatting notation, string xVariableName, solver_output_flags? flags) => (
             TensileForceDiagramHelper.symbol,
             EquationsClient.generateEquationView(usingAbsoluteCoords, equations, equations.aggregate.forceXCoefficients, "force", xVariableName, userUnits, notation),
             equations

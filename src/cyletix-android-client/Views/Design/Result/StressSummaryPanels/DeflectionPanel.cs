@@ -5,7 +5,6 @@ using jalrofen.drawing;
 using jalrofen.core.config;
 using jalrofen.util.collections;
 using jalrofen.view;
-using jalrofen.math;
 using jalrofen.core;
 using jalrofen.util;
 using jalrofen;
@@ -19,6 +18,9 @@ using static jalrofen.util.collections.SystemCollectionsExtensions;
 using ixtaro.drawing.structuredtext;
 using ixsavo.view.client;
 using ixsavo.view.min.diagrams;
+using ixsavo.model.equations;
+using ixsavo.model.solver;
+using strings = ixtaro.strings;
 
 namespace ixsavo.view.design.resultspanel.panels {
     class DeflectionPage: ChartPageWithEquations, ResultPage {
@@ -58,7 +60,7 @@ namespace ixsavo.view.design.resultspanel.panels {
                 diagramsView, equationsModuleView,
             };
         }
-        public override void receiveProps(plot.diagrams_update update) {
+        public override void receiveProps(min.plot.diagrams_update update) {
             base.receiveProps(update);
 
             if (!enableStrengthOutput) { return; }
@@ -69,7 +71,7 @@ namespace ixsavo.view.design.resultspanel.panels {
             percent!.caption = LimitUtils.percent(limiter?.ratio);
         }
 
-        protected override (object symbol, (string? fallback, SumArray equation) equations, EquationPartition key)? getEquationRow(
+        protected override (object symbol, (string, SumArray) value, EquationPartition fullEq)? getEquationRow(
             EquationPartition equations, bool usingAbsoluteCoords, LightweightUserUnitsFacade userUnits, number_display_formatting notation, string xVariableName,
             solver_output_flags? flags
         ) {

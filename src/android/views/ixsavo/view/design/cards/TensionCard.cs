@@ -1,5 +1,7 @@
 using jalrofen.app;
 using jalrofen.view;
+using ixsavo.view.design.numpad;
+using System;
 using core = jalrofen.core;
 using config = jalrofen.config;
 using drawing = ixtaro.drawing;

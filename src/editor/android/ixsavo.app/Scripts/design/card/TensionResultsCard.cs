@@ -3,25 +3,21 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 
-using Android.Webkit;
 using jalrofen.apps.nls;
 using jalrofen.drawing;
 using jalrofen.util;
 using jalrofen.view;
-using jalrofen.view.Android;
-using jalrofen.view.composite.menu;
-using jalrofen.view.composite.webview;
 using ixtaro;
 using ixtaro.drawing.structuredtext;
 using ixtaro.numerics;
 using ixsavo.view.crosssections.summary;
 using ixsavo.view.design.controller;
 using ixsavo.view.min.diagrams;
-using ixsavo.view.min.diagrams.model;
 using ixsavo.view.min.plot;
+using ixsavo.model.limits;
+using ixsavo.limitchecks;
 using static jalrofen.apps.nls.NLAppUI;
 using static jalrofen.apps.nls.NLStrings;
-using static jalrofen.view.composite.webview.WebViewUtil;
 using deflection_axial_force = ixtaro.strings.deflection_axial_force;
 
 namespace ixsavo.view.design.cards
