@@ -83,7 +83,7 @@ namespace frame.view.editor.render
 			var color = state.Item1.drawingEnd?.Item1 is null ? FrameStyles.nodeDraggingColor : FrameStyles.nodeOverlapColor;
 			g.FillEllipse(color.asBrush(), rectangle.around(locationScreen, DRAWING_NODE_RADIUS * 2));
 
-			GridRulerRender.drawLabelsOnRulers(g, screenRectangle, location, format, lengthUnitsAndFormat, LabelColor: color, locationScreen, safeInsets);
+			GridRulerRender.drawLabelsOnRulers(g, screenRectangle, location, format, lengthUnitsAndFormat, color, locationScreen, safeInsets);
 		}
 	}
 }

@@ -137,5 +137,21 @@ namespace jalrofen.vectors
 
         /// <summary> A 4x4 translation in the plane, for row vectors. </summary>
         public static Matrix Translation(double x, double y) => Translation(x, y, 0);
+
+        /// <summary> A 4x4 scaling by the three factors of the vector about the given point, for row vectors. </summary>
+        public static Matrix ScalingAt(Vector factors, Vector center) => Translation(-center) * Scaling(factors) * Translation(center);
+
+        /// <summary> A 4x4 rotation about the x axis, for row vectors. </summary>
+        public static Matrix RotationX(double radians)
+        {
+            var m = Identity;
+            var c = Math.Cos(radians);
+            var s = Math.Sin(radians);
+            m[1, 1] = c;
+            m[1, 2] = s;
+            m[2, 1] = -s;
+            m[2, 2] = c;
+            return m;
+        }
     }
 }

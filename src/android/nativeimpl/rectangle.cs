@@ -111,5 +111,8 @@ namespace jalrofen.drawing
             var h = System.Math.Max(r.Height, minHeight);
             return new rectangle(r.Center.X - 0.5 * w, r.Center.Y - 0.5 * h, w, h);
         }
+
+        /// <summary> The rectangle of the given size centred on the point. </summary>
+        public static rectangle atCenterWithSize(Vector center, Vector size) => new rectangle(center.X - 0.5 * size.X, center.Y - 0.5 * size.Y, size.X, size.Y);
     }
 }

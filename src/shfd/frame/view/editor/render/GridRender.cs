@@ -3,7 +3,6 @@ namespace frame.view.editor.render
 	using System;
 	using beamer.view.drawing;
 	using jalrofen.drawing;
-	using jalrofen.math.line;
 	using jalrofen.utils;
 	using jalrofen.util.collections;
 	using jalrofen.vectors;
@@ -18,7 +17,7 @@ namespace frame.view.editor.render
 	using jalrofen.apps.nls;
 	using ixsavo.view.app;
 	using jalrofen.view;
-	using jalrofen.model.math;
+	using ixtaro.numerics;
 
 	using QuantityDisplayAndUnits = System.ValueTuple<string, string?>;
 	using jalrofen.config;

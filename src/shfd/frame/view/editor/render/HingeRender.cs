@@ -12,17 +12,13 @@ namespace frame.view.editor.render
 	using frame.view.editor.view;
 	using frame.model.file;
 	using ixsavo.view.client.dao;
-	using static ixsavo.view.min.RenderUtils;
 	using ixsavo.view.min;
-	using static ixsavo.view.beam.loads.ForceView;
-	using static ixsavo.view.beam.loads.MomentView;
 	using frame.model.api;
 	using jalrofen.util.collections;
 	using ixsavo.view.app;
 	using jalrofen.view;
 	using System.Linq;
 	using jalrofen.config;
-	using static SchemaUtils;
 	using QuantityDisplayAndUnits = System.ValueTuple<string, string?>;
 
 	internal static class HingeRender

@@ -11,7 +11,6 @@ namespace frame.view.editor.render
     using frame.model.api;
     using ixsavo.model.calculation;
     using ixsavo.view.app;
-    using static ixsavo.view.min.RenderUtils;
 
     static class OutputMessageRender
     {

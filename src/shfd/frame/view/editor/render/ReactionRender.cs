@@ -13,7 +13,6 @@ namespace frame.view.editor.render
 	using QuantityDisplayAndUnits = System.ValueTuple<string, string?>;
 	using static ixsavo.view.beam.loads.ForceView;
 	using static ixsavo.view.beam.loads.MomentView;
-	using static ixsavo.view.min.RenderUtils;
 	using static ixsavo.view.app.ShafterPresentation;
 	using ixsavo.view.app;
 	using ixsavo.model.beam;

@@ -38,10 +38,10 @@ namespace frame.view.editor.render {
               return worldFrame;
           }
 
-          public static Vector toScreen(Matrix worldToScreen, vector_with_units world){
+          public static Vector toScreen(this Matrix worldToScreen, vector_with_units world){
               return toScreen(worldToScreen, world.toVector());
           }
-          public static Vector toScreen(Matrix worldToScreen, Vector world){
+          public static Vector toScreen(this Matrix worldToScreen, Vector world){
               return (world * worldToScreen)._2d;
           }
           public static vector_with_units toWorld(Matrix screenToWorld, Vector screen, LightweightUserUnitsFacade units){

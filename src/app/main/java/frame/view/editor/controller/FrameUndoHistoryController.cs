@@ -5,7 +5,6 @@ using ixsavo.model;
 using ixsavo.view.beam.controller;
 using ixsavo.view.controllers;
 using YamlDotNet.RepresentationModel;
-using ixsavo.model.persistence.conversion;
 using frame.view.editor.controller;
 
 namespace frame.view.editor.controller

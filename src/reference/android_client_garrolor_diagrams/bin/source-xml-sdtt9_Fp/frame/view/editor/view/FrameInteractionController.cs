@@ -153,7 +153,7 @@ namespace frame.view.editor.view {
 						this.stateController.setSelectedNode(idHit, hit.connection?.id);
 					}
 					return hit;
-				} else if (currentMode == FrameDesignView.mode.Default || currentMode == mode.move) {
+				} else if (currentMode == mode.none || currentMode == mode.move) {
 					if (hit.connection != null) {
 						this.stateController.setSelectedConnection(hit.connection.id, false);
 						return hit;
