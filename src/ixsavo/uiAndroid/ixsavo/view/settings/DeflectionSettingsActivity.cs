@@ -4,8 +4,6 @@ namespace ixsavo.view.settings
     using jalrofen.core.config;
     using jalrofen.utils;
     using jalrofen.view;
-    using ixsavo.model.persistence;
-    using ixsavo.theme;
     using ixsavo.view.app;
     using ixsavo.view.design.controller;
     using jalrofen.apps.nls;

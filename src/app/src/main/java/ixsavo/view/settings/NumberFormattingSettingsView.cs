@@ -18,7 +18,7 @@ namespace ixsavo.view.settings
 {
     class NumberFormattingSettingsView : PortableGroupView
     {
-        public user_context userContext { get; set; } = null;
+        public user_context userContext { get; set; } = default;
         public Action<number_display_formatting> onSettingsModified { get; set; } = null;
         public number_display_formatting notation;
 

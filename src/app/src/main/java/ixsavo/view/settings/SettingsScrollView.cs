@@ -1,32 +1,18 @@
 using ixsavo.model.design;
 using ixsavo.view.app;
 using ixsavo.view.components;
-using ixsavo.view.crosssections.library;
-using ixsavo.view.subbeam;
-using ixsavo.view.summary;
 using jalrofen.app;
-using jalrofen.applications;
 using jalrofen.apps.nls;
 using jalrofen.config;
 using jalrofen.core.config;
-using jalrofen.core.platform;
 using jalrofen.drawing;
-using jalrofen.drawing.colors;
-using jalrofen.math;
 using jalrofen.util.collections;
 using jalrofen.util;
-using jalrofen.util.structures;
-using jalrofen.util.structures.observable;
 using jalrofen.utils;
 using jalrofen.view;
 using jalrofen.vectors;
-using ixtaro.sections;
-using ixtaro.stores.properties;
 using ixtaro.strings;
-using ixtaro.validation;
-using ixtaro.validation.crosssections;
 using System.Linq;
-using v = ixtaro.strings.material_labels;
 using ixsavo.view.client.dao;
 using ixtaro.numerics;
 using beamer.view.min.labels;
@@ -35,7 +21,7 @@ namespace ixsavo.view.settings
 {
     class SettingsScrollView : PortableVerticalScrollView
     {
-        public user_context userContext { get; set; } = null;
+        public user_context userContext { get; set; } = default;
         public theme theme { get; set; } = default;
         public bool embedded { get; set; } = false;
         public bool isGlobalSettings { get; set; }

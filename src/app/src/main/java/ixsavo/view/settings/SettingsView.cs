@@ -1,19 +1,13 @@
 using ixsavo.model.design;
 using ixsavo.view.components;
-using ixsavo.view.crosssections.library;
-using ixsavo.view.subbeam;
-using ixsavo.view.summary;
 using jalrofen.app;
 using jalrofen.apps.nls;
 using jalrofen.core.config;
 using jalrofen.drawing;
-using jalrofen.drawing.colors;
 using jalrofen.util;
 using jalrofen.util.collections;
 using jalrofen.view;
-using ixtaro.stores.properties;
 using ixtaro.strings;
-using ixtaro.validation;
 using System;
 using ixsavo.view.app;
 
@@ -21,7 +15,7 @@ namespace ixsavo.view.settings
 {
     class SettingsView : PortableGroupView
     {
-        public user_context userContext { get; set; } = null;
+        public user_context userContext { get; set; } = default;
         theme theme => ShafterPresentation.Current.lightThemeAlpha;
         public string title { get; set; } = null;
         public bool isGlobalSettings { get; set; }

@@ -2,7 +2,6 @@ using jalrofen.apps.nls;
 using jalrofen.config;
 using jalrofen.core.config;
 using jalrofen.drawing;
-using jalrofen.math;
 using ixtaro.strings;
 using jalrofen.util;
 using jalrofen.utils;
@@ -10,19 +9,16 @@ using jalrofen.vectors;
 using jalrofen.view;
 using ixsavo.model.design;
 using ixsavo.view.components;
-using ixsavo.view.subbeam;
-using ixsavo.view.summary;
 using System;
 using System.Linq;
 using ixsavo.view.app;
 using jalrofen.app;
-using shafter.style;
 
 namespace ixsavo.view.settings
 {
     class SignConventionSettingsView : PortableGroupView
     {
-        public user_context userContext { get; set; } = null;
+        public user_context userContext { get; set; } = default;
         public Action<bool> onSettingsModified { get; set; } = null;
 
         class FlippedButton : LabelButtonUIViewEx
