@@ -3,9 +3,6 @@ using jalrofen.view;
 
 using jalrofen.util.collections;
 
-using beamer.common.ext;
-using beamer.model.geom;
-using beamer.model.Section;
 using beamer.common.render;
 using jalrofen.drawing;
 using beamer.view.render;

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using jalrofen.app;
-using jalrofen.appKit;
 using jalrofen.apps.nls;
 using jalrofen.drawing;
-using jalrofen.extensions;
 using jalrofen.system;
 using jalrofen.util.collections;
 using jalrofen.utils;
@@ -15,9 +13,7 @@ using frame.view.client;
 using frame.view.editor.view;
 using frame.view.home;
 using ixtaro;
-using ixsavo.model.app;
 using ixsavo.model.design;
-using ixsavo.model.utils;
 using ixsavo.view.app;
 using ixsavo.view.client;
 using ixsavo.view.components;
@@ -26,7 +22,6 @@ using ixsavo.view.design;
 using ixsavo.view.design.controller;
 using ixsavo.view.design.editor;
 using ixsavo.view.settings;
-using jalrofen.apps.nls.keys;
 
 
 namespace ixsavo.view.home

@@ -1,19 +1,14 @@
 using jalrofen.app;
-using jalrofen.appKit;
 using jalrofen.apps.nls;
 using jalrofen.drawing;
-using jalrofen.extensions;
 using jalrofen.view;
 using jalrofen.vectors;
 using ixtaro;
-using ixsavo.model.app;
 using ixsavo.model.design;
-using ixsavo.model.utils;
 using ixsavo.view.app;
 using ixsavo.view.client;
 using ixsavo.view.components;
 using ixsavo.view.design;
-using ixsavo.view.design.components;
 using ixsavo.view.design.controller;
 
 

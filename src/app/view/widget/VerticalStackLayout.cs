@@ -8,10 +8,10 @@ namespace jalrofen.view
     /// <summary>Stacks views top to bottom at their minimum heights; a missing (null) or hidden view takes no room.</summary>
     internal static class VerticalStackLayout
     {
-        /// <summary>Places the views one under the other from pos, each width wide, spacing apart; returns the size taken.</summary>
-        public static Vector layout(IEnumerable<IPortableView> views, Vector pos, double width, double spacing = 0)
+        /// <summary>Places the views one under the other from position, each width wide, spacing apart; returns the size taken.</summary>
+        public static Vector layout(IEnumerable<IPortableView> views, Vector position, double width, double spacing = 0)
         {
-            var y = pos.Y;
+            var y = position.Y;
             var first = true;
             foreach (var view in views)
             {
@@ -21,10 +21,10 @@ namespace jalrofen.view
                     y += spacing;
                 first = false;
                 var height = view.getMinimumHeight(width);
-                view.frame = new rectangle(pos.X, y, width, height);
+                view.frame = new rectangle(position.X, y, width, height);
                 y += height;
             }
-            return (width, y - pos.Y);
+            return (width, y - position.Y);
         }
 
         /// <summary>Lays out rows of three columns (each column a stack of views at its x and width) from top down;

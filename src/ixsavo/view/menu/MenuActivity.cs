@@ -8,29 +8,9 @@ using ixtaro.strings;
 using jalrofen.drawing;
 using jalrofen.utils;
 using jalrofen.view;
-using jalrofen.view.layouts.boxlayout;
-using ixsavo.model.limitchecks;
 using ixsavo.view.app;
 using ixsavo.view.components;
-using jalrofen.core;
-using jalrofen.core.code;
 using jalrofen.core.config;
-using jalrofen.core.identifer;
-using jalrofen.ipc;
-using ixsavo.nativestub;
-using jalrofen.core.io;
-using jalrofen.core.markup;
-using ixsavo.license.central.service;
-using ixsavo.view.crosssections.browse;
-using brush.model.key.parse;
-using brush.model.key;
-using jalrofen.core.model.serialization;
-using jalrofen.messages;
-using jalrofen.rpc;
-using jalrofen.nativestub;
-using ixsavo.rm.sdk.folder;
-using ixsavo.license;
-using ixsavo.license.central.service.folder;
 
 internal class MenuActivity : PortableController<MenuView>
 {

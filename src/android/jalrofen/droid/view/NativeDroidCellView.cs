@@ -46,5 +46,7 @@ namespace jalrofen.shafter.droid.view {
 				NativeDroidText.draw(g, detailText, detailFont, detailTextColor, PTextAlignment.left, false,
 					new rectangle(box.Left, top.Bottom, box.Width, box.Height - top.Height));
 		}
+
+		public Padding separatorInset { get; set; }
 	}
 }

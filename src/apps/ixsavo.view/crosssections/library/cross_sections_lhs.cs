@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using ixtaro.strings;
-using beamer.model.asset;
 using beamer.model.shape;
 using jalrofen.app;
 using jalrofen.config;
@@ -15,19 +14,15 @@ using ixsavo.model.design;
 using ixsavo.model.limitchecks;
 using ixsavo.view.components;
 using ixsavo.view.app;
-using frame.model.design;
 using frame.model.@file;
 using frame.view.client;
-using ixtaro.view.components.measuredoubleedittext;
 using ixsavo.view.client;
 using ixsavo.view.client.dao;
-using ixsavo.view.components.edit.measuredouble;
 using ixsavo.view.crosssections.create;
 using ixsavo.view.crosssections.library;
 using ixsavo.view.crosssections.summary;
 using ixsavo.view.design.controller;
 using ixsavo.view.settings;
-using ixsavo.view.units;
 
 namespace ixsavo.view.crosssections;
 

@@ -6,27 +6,18 @@ using jalrofen.view;
 using ixtaro.strings;
 using beamer.model.shape;
 using jalrofen.app;
-using jalrofen.app.test;
 using jalrofen.config;
-using jalrofen.config.localization;
 using jalrofen.core.config;
 using jalrofen.drawing;
 using jalrofen.utils;
 using jalrofen.vectors;
-using jalrofen.view.layout;
 using ixtaro.drawing.structuredtext;
-using ixtaro.drawing.structuredtext.syntaxes.reference;
 using ixsavo.model.design;
-using ixsavo.model.shape;
 using ixsavo.view.app;
 using ixsavo.view.components;
 using frame.view.client;
-using ixtaro.nls.compilation.asset;
 using ixsavo.view.client;
 using ixsavo.view.crosssections.library;
-using ixsavo.view.i18n;
-using ixsavo.view.inspect;
-using ixsavo.view.units;
 
 namespace ixsavo.view.crosssections.summary;
 

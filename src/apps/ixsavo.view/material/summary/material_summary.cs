@@ -11,8 +11,6 @@ using ixsavo.model.design;
 using ixsavo.model.limitchecks;
 using ixsavo.model.material;
 using ixsavo.view.app;
-using ixsavo.view.di;
-using ixsavo.view.units;
 
 namespace ixsavo.view.material.summary;
 

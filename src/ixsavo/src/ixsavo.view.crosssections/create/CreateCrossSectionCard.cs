@@ -8,7 +8,6 @@ using jalrofen.view;
 using beamer.crosssection.controller;
 using beamer.common.render;
 using beamer.view.render;
-using beamer.obsolete;
 using beamer.model.db;
 using ixsavo.view.client;
 using ixsavo.view.app;

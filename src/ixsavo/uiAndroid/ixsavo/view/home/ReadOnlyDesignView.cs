@@ -13,8 +13,6 @@ namespace ixsavo.view.home
     using ixsavo.model;
     using ixsavo.model.calculation;
     using ixsavo.model.design;
-    using ixsavo.model.limits;
-    using ixsavo.model.plots;
     using ixsavo.view.app;
     using ixsavo.view.design.controller;
     using ixsavo.view.design.editor;
