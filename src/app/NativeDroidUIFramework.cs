@@ -117,14 +117,14 @@ class NativeDroidUIFramework : IUIFramework
             return new NativeDroidLabel(context, attributeSet);
         }
 
-        if (typeof(INativeTextBox).IsAssignableFrom(resultType))
-        {
-            return new NativeDroidTextBox(context, attributeSet);
-        }
-
         if (typeof(INativeTextView).IsAssignableFrom(resultType))
         {
             return new NativeDroidTextView(context, attributeSet!);
+        }
+
+        if (typeof(INativeTextBox).IsAssignableFrom(resultType))
+        {
+            return new NativeDroidTextBox(context, attributeSet);
         }
 
         if (typeof(INativeCellView).IsAssignableFrom(resultType))

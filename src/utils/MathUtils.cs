@@ -8,6 +8,8 @@ internal static class MathUtils {
 
     public static int clamp(this int value, int min, int max) => value < min ? min : value > max ? max : value;
 
+    public static decimal clamp(this decimal value, decimal min, decimal max) => value < min ? min : value > max ? max : value;
+
     public static bool isANumber(this double value) => !double.IsNaN(value) && !double.IsInfinity(value);
 
     public static double RoundSignificantFigures(double value, int significantFigures) {

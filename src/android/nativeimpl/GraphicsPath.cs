@@ -9,7 +9,7 @@ namespace jalrofen.drawing
         public bool isClosed { get; set; }
         public FillMode FillMode { get; set; } = FillMode.Alternate;
 
-        public void AddLines(point[] points) => this.points.AddRange(points);
+        public void AddLines(params point[] points) => this.points.AddRange(points);
 
         public void CloseFigure() => isClosed = true;
     }

@@ -32,6 +32,8 @@ namespace jalrofen.drawing
         }
         void BeginShadow(size offset, double blur, color color);
         void EndShadow();
+        void BeginClip(rectangle rect);
+        void EndClip();
         void DrawBottomRightAlignedString(string s, Font font, Brush brush, double x, double y) => DrawString(s, font, brush, x - MeasureString(s, font).Width, y);
         void DrawCenterRightAlignedString(string s, Font font, Brush brush, double x, double y) => DrawString(s, font, brush, x - MeasureString(s, font).Width, y + 0.5 * MeasureString(s, font).Height);
         void DrawArc(Pen pen, double cx, double cy, double radius, double alpha, double arcLen, bool psFlag);

@@ -34,7 +34,7 @@ namespace ixsavo.view.controllers
         }
 
         static byte[] serializeToBytes(DesignFilesPackage package) {
-            return Encoding.UTF8.GetBytes(JsonUtils.serialize(package, updatedAt: true));
+            return Encoding.UTF8.GetBytes(JsonUtils.serialize(package, indented: true));
         }
     }
 }

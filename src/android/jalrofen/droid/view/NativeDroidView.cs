@@ -117,7 +117,7 @@ namespace jalrofen.shafter.droid.view {
 			var args = new touch_args { location = location, velocity = velocity, isMouse = false };
 			switch (e.ActionMasked) {
 				case MotionEventActions.Down:
-					if (p is LabelView)
+					if (p is LabelView && !Focusable)
 						return false;
 					if (capturePanning)
 						Parent?.RequestDisallowInterceptTouchEvent(true);

@@ -32,4 +32,34 @@ internal static class CrossSectionModelHelper
             area = (properties.area_props.area * AreaUnits.Meter.key).losslessConvertToUserUnits("area", userUnits)
         };
     }
+
+    /// <summary> Whether the design's geometry is taken from a cross-section (one of the library's or a custom one). </summary>
+    public static bool hasCrossSection(geometry_model geometry)
+    {
+        return geometry.reference != null;
+    }
+
+    /// <summary> Whether the section is one of the library's (it has a designation) rather than a custom one. </summary>
+    public static bool referencesDatabaseCrossSection(cross_section_reference? reference)
+    {
+        return reference?.designationId != null;
+    }
+
+    /// <summary> Whether the design's moment of inertia is the user's own number rather than a section's. </summary>
+    public static bool isCustomMomentOfInertia(IBeamSetupModel model)
+    {
+        return !hasCrossSection(model.crossSection);
+    }
+
+    /// <summary> Gives the design the user's moment of inertia: the geometry no longer comes from a section. </summary>
+    public static void setCustomMomentOfInertia(IBeamSetupModel model, value_with_units momentOfInertia)
+    {
+        model.crossSection = model.crossSection with { reference = null, renderHint = null, momentOfInertia = momentOfInertia };
+    }
+
+    /// <summary> Gives the design the user's cross-sectional area: the geometry no longer comes from a section. </summary>
+    public static void setCustomArea(IBeamSetupModel model, value_with_units area)
+    {
+        model.crossSection = model.crossSection with { reference = null, renderHint = null, area = area };
+    }
 }
