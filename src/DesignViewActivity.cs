@@ -78,6 +78,6 @@ class StandaloneDesignViewActivity : DesignViewActivity {
 	
 	setContext(context);
 	
-	view.controller.editStart(context.beamDesign);
+	view.controller.editStart(context.beamDesign, context.externalFile);
     }
 }

@@ -28,7 +28,7 @@ namespace ixtaro.numerics
         /** A height value of 0.03 mm really is 0.0300000000001 or similar, this handles that issue when exceeding 1m is an issue */
         private const int NumpadValueComparison = 8;
 
-        public static double roundSigFigsForComparison(double value)
+        public static double roundSigFigsForComparison(this double value)
         {
                 return MathUtils.RoundSignificantFigures(value, NumpadValueComparison);
         }

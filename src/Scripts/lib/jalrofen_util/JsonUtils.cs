@@ -74,5 +74,11 @@ namespace jalrofen.util
 		{
 			return deserialize<T>(serialize(src));
 		}
+
+		/// <summary> A copy, as a T, of a value held under one of T's interfaces. </summary>
+		public static T clone<T>(object src)
+		{
+			return deserialize<T>(serialize(src));
+		}
 	}
 }

@@ -6,7 +6,7 @@ namespace ixsavo.view.client;
 
 internal static class DesignFileLoadClient
 {
-    public static BeamAnalysisFile? maybeLoadBeamDesign(user_context userContext, (string, string) designId, string? maybeRevision = null)
+    public static BeamAnalysisModel? maybeLoadBeamDesign(user_context userContext, (string, string) designId, string? maybeRevision = null)
     {
         return BeamDesignLoad.maybeLoadBeamDesign(userContext, designId, maybeRevision);
     }

@@ -109,7 +109,7 @@ namespace ixsavo.view.design.loadlist
 
             onEditStarted = () =>
             {
-                controller.selectLoad(_model.id);
+                controller.selectLoad(_model.id, false);
                 controller.inputFocusController.scrollToView(scrollTargetView, frame);
             };
 

@@ -6,7 +6,6 @@ using ixsavo.model.design.loads;
 using jalrofen.vectors;
 using jalrofen.util.collections;
 using System.Linq;
-using w = ixsavo.model.design.wood;
 
 using sm = ixsavo.model;
 using jalrofen.drawing;

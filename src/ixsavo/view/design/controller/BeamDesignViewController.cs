@@ -197,9 +197,9 @@ namespace ixsavo.view.design.controller
 		{
 			undoHistoryController = new FrameBeamUndoHistoryController() { designViewController = this };
 			var frame = FrameDesignLoadClientProxy.maybeLoadFrameAndBeams(frameId.collection, frameId.id, null, userContext);
-			var beamRevisionId = frame?.beams.filter(a => a.design.id == id.id).map(a => a.design.revision).FirstOrDefault();
+			var beamRevisionId = frame?.beams.filter(a => a.Item1.id == id.id).map(a => a.Item1.revision).FirstOrDefault();
 			var model = DesignFileLoadClient.maybeLoadBeamDesign(userContext, id, beamRevisionId);
-			undoHistoryController.initHistory(userContext, id.collection, id.id, from: model);
+			undoHistoryController.initHistory(userContext, id.collection, id.id, headOverride: model);
 			resume(id.collection, model, (frameId.collection, frame));
 		}
 
@@ -253,7 +253,7 @@ namespace ixsavo.view.design.controller
 			calculationController.onHorizontalRulerDirty();
 			if (propagateBackToLoadsPanel)
 			{
-				propagateToLoadsPanel.invoke(collapseIfExpanded: true);
+				propagateToLoadsPanel.invoke(data: true);
 			}
 		}
 

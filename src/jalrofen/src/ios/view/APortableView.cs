@@ -176,6 +176,17 @@ namespace jalrofen.view
 			});
 		}
 
+		/// <summary> Makes the views the subviews, in their order: those no longer among them are removed, the new ones added. </summary>
+		public void setSubviews(params IPortableView[] views)
+		{
+			foreach(var old in subviews.ToArray())
+				if(!views.Contains(old))
+					removeSubview(old);
+			addSubviews(views.Where(v => !subviews.Contains(v)).ToArray());
+			subviews.Clear();
+			subviews.AddRange(views);
+		}
+
 		public void removeSubview(IPortableView view)
 		{
 			subviews.Remove(view);

@@ -7,6 +7,7 @@ using jalrofen.view;
 using ixsavo.model.design;
 using ixsavo.view.app;
 using ixsavo.view.client;
+using frame.view.client;
 using ixsavo.view.components;
 using ixsavo.view.crosssections;
 using ixsavo.view.design.controller;

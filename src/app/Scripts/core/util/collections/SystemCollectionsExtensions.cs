@@ -29,6 +29,25 @@ namespace jalrofen.util.collections
             }
         }
 
+        /// <summary> The action on each item with its index. </summary>
+        public static void forEach<T>(this IEnumerable<T> self, Action<T, int> action)
+        {
+            var index = 0;
+            foreach (var item in self)
+            {
+                action(item, index++);
+            }
+        }
+
+        /// <summary> The action on the value where there is one. </summary>
+        public static void forEach<T>(this T? self, Action<T> action) where T : struct
+        {
+            if (self.HasValue)
+            {
+                action(self.Value);
+            }
+        }
+
         public static bool any<T>(this IEnumerable<T> self, Func<T, bool> predicate) => self.Any(predicate);
 
         public static T? first<T>(this IEnumerable<T> self) where T : class => self.FirstOrDefault();

@@ -9,7 +9,7 @@ class LoadListView : BaseListView
 {
     protected override BaseCellView createCell() => new LoadCellView();
 
-    protected override (string category, string id, IThingOnABeam item)[] createList(BeamAnalysisModel model)
+    protected override (string, string, IThingOnABeam)[] createList(BeamAnalysisModel model)
     {
         var pointLoads = model.pointLoads.map(a => ("", a.id, (IThingOnABeam)a));
         var distributedLoads = model.distributedLoads.map(a => ("", a.id, (IThingOnABeam)a));

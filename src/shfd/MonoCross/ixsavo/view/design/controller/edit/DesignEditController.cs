@@ -71,7 +71,7 @@ namespace ixsavo.view.design.controller.edit
             controller.viewModelController.persist();
             setCrossSectionState();
             controller.calculationController.triggerFullComputation();
-            controller.rightPanelMaterialAndCrossSectionReceiveProps(false);
+            controller.rightPanelMaterialAndCrossSectionReceiveProps.invoke(false);
             UserStory.libraryCrossSectionSelected(shapeInfo);
         }
 
@@ -86,7 +86,7 @@ namespace ixsavo.view.design.controller.edit
             controller.viewModelController.persist();
             setCrossSectionState();
             controller.calculationController.triggerFullComputation();
-            controller.rightPanelMaterialAndCrossSectionReceiveProps(false);
+            controller.rightPanelMaterialAndCrossSectionReceiveProps.invoke(false);
             UserStory.customCrossSectionTemplateSelected(controller.userContext, renderHint);
         }
 
@@ -103,7 +103,7 @@ namespace ixsavo.view.design.controller.edit
             }
             setCrossSectionState();
             controller.calculationController.triggerFullComputation(sender);
-            controller.rightPanelMaterialAndCrossSectionReceiveProps(false);
+            controller.rightPanelMaterialAndCrossSectionReceiveProps.invoke(false);
         }
 
         private static void setCustomShape(DesignViewModel model, CrossSectionModel highLevelModel, int rotation, LightweightUserUnitsFacade userUnits, bool reuseFile)
@@ -159,7 +159,7 @@ namespace ixsavo.view.design.controller.edit
             });
             setCrossSectionState();
             controller.calculationController.triggerFullComputation();
-            controller.rightPanelMaterialAndCrossSectionReceiveProps(false);
+            controller.rightPanelMaterialAndCrossSectionReceiveProps.invoke(false);
             sender.receiveProps(controller.model.design);
         }
 
@@ -173,7 +173,7 @@ namespace ixsavo.view.design.controller.edit
             });
             setCrossSectionState();
             controller.calculationController.triggerFullComputation();
-            controller.rightPanelMaterialAndCrossSectionReceiveProps(false);
+            controller.rightPanelMaterialAndCrossSectionReceiveProps.invoke(false);
             sender.receiveProps(controller.model.design);
         }
 
@@ -182,7 +182,7 @@ namespace ixsavo.view.design.controller.edit
             _copySettingsToModelAndView(units: units, notation: null, flipMoment: null);
 
             controller.calculationController.triggerFullComputation();
-            controller.rightPanelMaterialAndCrossSectionReceiveProps(false);
+            controller.rightPanelMaterialAndCrossSectionReceiveProps.invoke(false);
         }
 
         public void onNotationSettingsChanged(number_display_formatting notation)
@@ -190,7 +190,7 @@ namespace ixsavo.view.design.controller.edit
             _copySettingsToModelAndView(units: null, notation: notation, flipMoment: null);
 
             controller.calculationController.triggerFullComputation();
-            controller.rightPanelMaterialAndCrossSectionReceiveProps(false);
+            controller.rightPanelMaterialAndCrossSectionReceiveProps.invoke(false);
         }
 
         public void onMomentSettingsChanged(bool flipMoment)
@@ -215,7 +215,7 @@ namespace ixsavo.view.design.controller.edit
                 forceApplyWeightDensity: false, beamLength: controller.state.input!.Value.beamLength.ValueInDefaultUnits, controller.userUnits).material;
             controller.viewModelController.persist();
             controller.calculationController.triggerFullComputation();
-            controller.rightPanelMaterialAndCrossSectionReceiveProps(false);
+            controller.rightPanelMaterialAndCrossSectionReceiveProps.invoke(false);
             UserStory.libraryMaterialSelected(controller.userContext, material);
         }
 

@@ -55,7 +55,7 @@ namespace ixsavo.view.design.controller.edit
         {
             controller.calculationController.triggerFullComputation();
             materialCard?.receiveProps(model);
-            controller.rightPanelMaterialAndCrossSectionReceiveProps(false);
+            controller.rightPanelMaterialAndCrossSectionReceiveProps.invoke(false);
         }
     }
 }

@@ -16,7 +16,6 @@ using ixsavo.view.client;
 using ixsavo.view.design.plot.ruler;
 using ixsavo.view.min;
 using ixsavo.view.min.plot;
-using TypedValues = ixsavo.typing.TypedValues;
 
 namespace ixsavo.view.design.controller;
 

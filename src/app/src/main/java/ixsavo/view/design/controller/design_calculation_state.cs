@@ -5,8 +5,6 @@ using jalrofen.system;
 using jalrofen.utils;
 using jalrofen.view;
 using ixtaro.numerics;
-using Plat4k;
-using Plat4k.utils;
 using ixsavo.model.calculation;
 using ixsavo.model.design;
 using ixsavo.model.design.loads;
@@ -21,8 +19,6 @@ using ixsavo.view.min.plot;
 using ixsavo.view.settings;
 
 namespace ixsavo.view.design.controller;
-
-using Units = ixsavo.model.config.Units;
 
 record struct design_calculation_state {
     public minimal_beam_setup_model? input { get; set; }

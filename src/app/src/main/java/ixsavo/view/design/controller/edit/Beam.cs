@@ -31,7 +31,7 @@ static class Beam {
 
     public static void handleBeamAngleWrite(value_with_units? value, BeamDesignViewController controller, BeamCard sender) {
         if (value != null)
-            value = MathUtils.clamp(value.Value, -Math.PI / 2, Math.PI / 2);
+            value = MathUtils.clamp(value.Value, -Math.PI / 2, Math.PI / 2) * AngleUnits.Radian;
         controller.modelReadWrite.write(() => {
             controller.model.design.beamAngle = value;
         });
