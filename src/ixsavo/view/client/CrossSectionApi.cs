@@ -1,12 +1,17 @@
 using System.Collections.Generic;
+using beamer.crosssection;
 using beamer.db;
 using beamer.material;
 using beamer.model.db;
+using beamer.model.calculation;
+using beamer.model.crosssection;
 using beamer.model.material;
+using beamer.model.render;
 using beamer.model.shape;
 using ixsavo.api;
 using ixtaro.drawing.structuredtext;
 using jalrofen.app;
+using jalrofen.drawing;
 
 namespace ixsavo.view.client;
 
@@ -45,5 +50,21 @@ internal static class CrossSectionApi
     public static material_db_record[] listMaterials()
     {
         return MaterialInfoDatabase.list();
+    }
+
+    public static computed_shape_property_results computePropertiesPrecise(in CrossSectionModel model, in int degreesClockwise)
+    {
+        return CrossSectionUtils.computePropertiesPrecise(model, degreesClockwise);
+    }
+
+    public static bool computeSelfIntersects(in CrossSectionModel model, in int degreesClockwise)
+    {
+        return CrossSectionUtils.computeSelfIntersects(model, degreesClockwise);
+    }
+
+    /// <summary> The section's outline turned about its centre, ready to draw, with the chords of its cuts (glulam laminations) where asked. </summary>
+    public static (rasterized_path[] pathsPreparedForDrawing, (point a, point b)[] cuts) rasterizeForDrawing(in CrossSectionModel model, in int degreesClockwise, RasterQuality quality, int? cuts = null)
+    {
+        return RasterizeUtils.rasterizeForDrawing(model, degreesClockwise, cuts, quality);
     }
 }

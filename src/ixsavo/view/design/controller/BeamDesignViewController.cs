@@ -249,7 +249,7 @@ namespace ixsavo.view.design.controller
 
 		public void selectLoad(string id, bool propagateBackToLoadsPanel)
 		{
-			beamInteractionController.startSelectedLoadMode(id);
+			beamInteractionController.startSelectedLoadMode(id, triggerEvents: false);
 			calculationController.onHorizontalRulerDirty();
 			if (propagateBackToLoadsPanel)
 			{

@@ -2,7 +2,8 @@ using System;
 using System.Linq;
 using jalrofen.view;
 using jalrofen.apps.persistence;
-using static beamer.model.Entities;
+using beamer.model.crosssection;
+using beamer.model.material;
 using static ixtaro.numerics.ValueWithUnitsExtensions;
 using jalrofen.utils;
 using jalrofen.app;
@@ -241,7 +242,7 @@ namespace ixsavo.view.design.controller.edit
         {
             var sectionPolygon = createHighLevelModelFromState().map(tuple =>
             {
-                return CrossSectionApi.rasterizeForDrawing(tuple.model, tuple.rotation, RasterQuality.Medium);
+                return CrossSectionApi.rasterizeForDrawing(tuple.model, tuple.rotation, RasterQuality.drawing_high);
             });
 
             // For drawing

@@ -15,7 +15,6 @@ using jalrofen.config;
 using beamer.model.crosssection;
 using beamer.model.shape;
 using beamer.model.calculation;
-using static ixsavo.view.client.BeamSectionStrengthClient;
 using ixsavo.view.client;
 using ixtaro.shafter.view;
 

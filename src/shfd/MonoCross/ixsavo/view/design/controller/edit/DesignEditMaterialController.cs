@@ -5,19 +5,15 @@ using ixtaro.numerics;
 using jalrofen.apps.persistence;
 using jalrofen.util.collections;
 using jalrofen.utils;
-using static beamer.model.Entities;
 using static ixtaro.numerics.ValueWithUnitsExtensions;
-using static ixtaro.numerics.ConversionDirection;
 using beamer.model.shape;
 using ixsavo.view.client.dao;
 using ixsavo.view.design.controller.edit;
-using static ixsavo.model.design.EvaluateMaterialModel;
 using ixsavo.view.client;
 using ixsavo.model.design;
 using ixsavo.view.design.materialcard;
 using static ixtaro.shafter.view.EvaluateMaterialClient;
 using ixsavo.common.dao;
-using ixsavo.view.design.cards;
 using ixtaro.shafter.view;
 
 namespace ixsavo.view.design.controller.edit

@@ -13,7 +13,6 @@ using ixsavo.model.limits;
 using ixsavo.model.plots;
 using ixsavo.model.solver;
 using ixsavo.view.beam.controller;
-using ixsavo.view.design.cards;
 using ixsavo.view.min;
 using ixsavo.view.min.plot;
 using ixsavo.view.settings;
