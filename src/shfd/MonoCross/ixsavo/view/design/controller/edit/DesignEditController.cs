@@ -2,7 +2,8 @@ using System;
 using System.Linq;
 using jalrofen.view;
 using jalrofen.apps.persistence;
-using static beamer.model.Entities;
+using beamer.model.crosssection;
+using beamer.model.material;
 using static ixtaro.numerics.ValueWithUnitsExtensions;
 using jalrofen.utils;
 using jalrofen.app;
@@ -71,7 +72,7 @@ namespace ixsavo.view.design.controller.edit
             controller.viewModelController.persist();
             setCrossSectionState();
             controller.calculationController.triggerFullComputation();
-            controller.rightPanelMaterialAndCrossSectionReceiveProps(false);
+            controller.rightPanelMaterialAndCrossSectionReceiveProps.invoke(false);
             UserStory.libraryCrossSectionSelected(shapeInfo);
         }
 
@@ -86,7 +87,7 @@ namespace ixsavo.view.design.controller.edit
             controller.viewModelController.persist();
             setCrossSectionState();
             controller.calculationController.triggerFullComputation();
-            controller.rightPanelMaterialAndCrossSectionReceiveProps(false);
+            controller.rightPanelMaterialAndCrossSectionReceiveProps.invoke(false);
             UserStory.customCrossSectionTemplateSelected(controller.userContext, renderHint);
         }
 
@@ -103,7 +104,7 @@ namespace ixsavo.view.design.controller.edit
             }
             setCrossSectionState();
             controller.calculationController.triggerFullComputation(sender);
-            controller.rightPanelMaterialAndCrossSectionReceiveProps(false);
+            controller.rightPanelMaterialAndCrossSectionReceiveProps.invoke(false);
         }
 
         private static void setCustomShape(DesignViewModel model, CrossSectionModel highLevelModel, int rotation, LightweightUserUnitsFacade userUnits, bool reuseFile)
@@ -159,7 +160,7 @@ namespace ixsavo.view.design.controller.edit
             });
             setCrossSectionState();
             controller.calculationController.triggerFullComputation();
-            controller.rightPanelMaterialAndCrossSectionReceiveProps(false);
+            controller.rightPanelMaterialAndCrossSectionReceiveProps.invoke(false);
             sender.receiveProps(controller.model.design);
         }
 
@@ -173,7 +174,7 @@ namespace ixsavo.view.design.controller.edit
             });
             setCrossSectionState();
             controller.calculationController.triggerFullComputation();
-            controller.rightPanelMaterialAndCrossSectionReceiveProps(false);
+            controller.rightPanelMaterialAndCrossSectionReceiveProps.invoke(false);
             sender.receiveProps(controller.model.design);
         }
 
@@ -182,7 +183,7 @@ namespace ixsavo.view.design.controller.edit
             _copySettingsToModelAndView(units: units, notation: null, flipMoment: null);
 
             controller.calculationController.triggerFullComputation();
-            controller.rightPanelMaterialAndCrossSectionReceiveProps(false);
+            controller.rightPanelMaterialAndCrossSectionReceiveProps.invoke(false);
         }
 
         public void onNotationSettingsChanged(number_display_formatting notation)
@@ -190,7 +191,7 @@ namespace ixsavo.view.design.controller.edit
             _copySettingsToModelAndView(units: null, notation: notation, flipMoment: null);
 
             controller.calculationController.triggerFullComputation();
-            controller.rightPanelMaterialAndCrossSectionReceiveProps(false);
+            controller.rightPanelMaterialAndCrossSectionReceiveProps.invoke(false);
         }
 
         public void onMomentSettingsChanged(bool flipMoment)
@@ -212,10 +213,10 @@ namespace ixsavo.view.design.controller.edit
         public void editSetMaterial(material_db_record material)
         {
             controller.model.design.material = recreateMaterialFromDb(material, controller.model.maybeCrossSectionModel, controller.model.design.crossSection,
-                forceApplyWeightDensity: false, beamLength: controller.state.input!.Value.beamLength.ValueInDefaultUnits, controller.userUnits).material;
+                autoSelected: false, beamLength: controller.state.input!.Value.beamLength.ValueInDefaultUnits, controller.userUnits).Item1;
             controller.viewModelController.persist();
             controller.calculationController.triggerFullComputation();
-            controller.rightPanelMaterialAndCrossSectionReceiveProps(false);
+            controller.rightPanelMaterialAndCrossSectionReceiveProps.invoke(false);
             UserStory.libraryMaterialSelected(controller.userContext, material);
         }
 
@@ -241,7 +242,7 @@ namespace ixsavo.view.design.controller.edit
         {
             var sectionPolygon = createHighLevelModelFromState().map(tuple =>
             {
-                return CrossSectionApi.rasterizeForDrawing(tuple.model, tuple.rotation, RasterQuality.Medium);
+                return CrossSectionApi.rasterizeForDrawing(tuple.model, tuple.rotation, RasterQuality.drawing_high);
             });
 
             // For drawing

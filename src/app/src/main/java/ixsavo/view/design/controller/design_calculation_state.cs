@@ -5,8 +5,6 @@ using jalrofen.system;
 using jalrofen.utils;
 using jalrofen.view;
 using ixtaro.numerics;
-using Plat4k;
-using Plat4k.utils;
 using ixsavo.model.calculation;
 using ixsavo.model.design;
 using ixsavo.model.design.loads;
@@ -15,14 +13,11 @@ using ixsavo.model.limits;
 using ixsavo.model.plots;
 using ixsavo.model.solver;
 using ixsavo.view.beam.controller;
-using ixsavo.view.design.cards;
 using ixsavo.view.min;
 using ixsavo.view.min.plot;
 using ixsavo.view.settings;
 
 namespace ixsavo.view.design.controller;
-
-using Units = ixsavo.model.config.Units;
 
 record struct design_calculation_state {
     public minimal_beam_setup_model? input { get; set; }
