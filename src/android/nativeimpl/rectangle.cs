@@ -12,10 +12,10 @@ namespace jalrofen.drawing
         public double Width;
         public double Height;
 
-        public rectangle(double left, double top, double width, double height)
+        public rectangle(double x, double y, double width, double height)
         {
-            Left = left;
-            Top = top;
+            Left = x;
+            Top = y;
             Width = width;
             Height = height;
         }

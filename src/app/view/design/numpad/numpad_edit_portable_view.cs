@@ -170,7 +170,7 @@ internal abstract class NumpadEditPortableView : PortableDraggableTouchContainer
 			_onDigitInput(d.Value);
 			return true;
 		}
-		if (keyCode == SpecialKey.Backspace)
+		if (keyCode == SpecialKey.backspace)
 		{
 			onBackButton();
 			return true;
@@ -412,7 +412,7 @@ internal abstract class NumpadEditPortableView : PortableDraggableTouchContainer
 
 			if (!preferCurrentViewState)
 			{
-				controller.initialize(parsedValue: null, doubleValue: ModelState._value);
+				controller.initialize(decimalInput: null, doubleInput: ModelState._value);
 				units = ModelState.units;
 			}
 

@@ -213,7 +213,7 @@ namespace ixsavo.view.design.controller.edit
         public void editSetMaterial(material_db_record material)
         {
             controller.model.design.material = recreateMaterialFromDb(material, controller.model.maybeCrossSectionModel, controller.model.design.crossSection,
-                forceApplyWeightDensity: false, beamLength: controller.state.input!.Value.beamLength.ValueInDefaultUnits, controller.userUnits).material;
+                autoSelected: false, beamLength: controller.state.input!.Value.beamLength.ValueInDefaultUnits, controller.userUnits).Item1;
             controller.viewModelController.persist();
             controller.calculationController.triggerFullComputation();
             controller.rightPanelMaterialAndCrossSectionReceiveProps.invoke(false);
