@@ -64,14 +64,19 @@ namespace jalrofen.view
             return y - top;
         }
 
-        /// <summary>The height the views take stacked at the given width.</summary>
-        public static double measureHeight(IEnumerable<IPortableView> views, double availableWidth)
+        /// <summary>The height the views take stacked at the given width, spacing apart.</summary>
+        public static double measureHeight(IEnumerable<IPortableView> views, double availableWidth, double spacing = 0)
         {
             var height = 0.0;
+            var first = true;
             foreach (var view in views)
             {
-                if (takesRoom(view))
-                    height += view.getMinimumHeight(availableWidth);
+                if (!takesRoom(view))
+                    continue;
+                if (!first)
+                    height += spacing;
+                first = false;
+                height += view.getMinimumHeight(availableWidth);
             }
             return height;
         }

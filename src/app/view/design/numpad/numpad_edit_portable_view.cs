@@ -7,7 +7,6 @@ using ixsavo.view.numpad;
 using jalrofen.config;
 using jalrofen.drawing;
 using jalrofen.utils;
-using static jalrofen.app.BaseDeviceAccess.WhichScreen;
 using jalrofen.vectors;
 using jalrofen.util.collections;
 using ixsavo.view.beam;

@@ -4,7 +4,6 @@ using jalrofen.drawing;
 using ixsavo.view.numpad;
 using ixsavo.view.beam;
 using ixtaro.numerics;
-using static jalrofen.exceptions.InvalidDataExceptionExtensions;
 using static ixtaro.numerics.ValueWithUnitsExtensions;
 using ixsavo.view.design.controller;
 namespace ixsavo.view.design.numpad
@@ -28,7 +27,8 @@ namespace ixsavo.view.design.numpad
             setFocusedLabel(controller?.Label);
 
             updateModelStateUsingModel();
-            updateViewStateFromModelState(invalidate: true, relayout: false);
+            updateViewStateFromModelState();
+            invalidate();
         }
 
         public void unwireSelectionFromNumpad()
@@ -51,7 +51,8 @@ namespace ixsavo.view.design.numpad
             if (!isNumpadWiredToAModel)
                 return;
             updateModelStateUsingModel();
-            updateViewStateFromModelState(invalidate: true, relayout: false);
+            updateViewStateFromModelState();
+            invalidate();
         }
     }
 }

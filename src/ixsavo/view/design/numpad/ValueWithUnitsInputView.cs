@@ -168,7 +168,7 @@ namespace ixsavo.view.design.numpad {
       var notationCommonModeSigFigs=notation;
       notationCommonModeSigFigs.significantFigures=12;
 
-      return DisplayUtils.compactValueInValueUnits(value, this.useInputSigFigs ? notationCommonModeSigFigs : notation, squareParen: false, cubeParen: true);
+      return DisplayUtils.compactValueInValueUnits(value, this.useInputSigFigs ? notationCommonModeSigFigs : notation);
     }
 
     public string formatInPreferredUnits(value_with_units value) {
