@@ -1,5 +1,6 @@
 using System.Globalization;
 using beamer.model;
+using jalrofen.app;
 using jalrofen.services;
 using jalrofen.system;
 using jalrofen.util;
@@ -50,7 +51,7 @@ namespace jalrofen.services
 
             designViewController.model.design.crossSection = ApplyCrossSectionClient.createGeometry(
                     shapeInfo,
-                    orIndex: 0,
+                    degreesClockwise: 0,
                     App.Current.UserSettings.UnitSettings
             );
             return true;
