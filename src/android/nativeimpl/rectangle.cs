@@ -23,7 +23,9 @@ namespace jalrofen.drawing
         public double Right => Left + Width;
         public double Bottom => Top + Height;
 
-        public static rectangle atLocationWithSize(Vector location, Vector size) => new rectangle(location.X, location.Y, size.X, size.Y);
+        public static rectangle atLocationWithSize(Vector origin, Vector size) => new rectangle(origin.X, origin.Y, size.X, size.Y);
+
+        public rectangle Clone() => new rectangle(Left, Top, Width, Height);
 
         public static rectangle emptyAtOrigin => new rectangle(0, 0, 0, 0);
 
