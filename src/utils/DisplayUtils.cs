@@ -90,20 +90,4 @@ internal static class DisplayUtils {
         var units = inUserUnits.UserUnits;
         return $"{number} {(abbreviatedUnits ? units.getDisplay() : units.data?.legacyLongId?.Replace('-', ' ') ?? units.getDisplay())}";
     }
-
-    /// <summary> The user's decimal separator (one or more characters). </summary>
-    public static string unsafeDecimalSeparator() => CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
-
-    /// <summary>
-    /// A number being typed, as the user reads it: with <paramref name="decimalPlaces"/> decimals and digit groups in the
-    /// user's culture, the decimal separator after it while decimals are about to be typed, a lone minus sign while only
-    /// the sign is typed.
-    /// </summary>
-    public static string localizedNumberRepresentation(decimal value, int decimalPlaces, bool hasTrailingDecimal, bool isEmptyNegative) {
-        if (isEmptyNegative) {
-            return CultureInfo.CurrentCulture.NumberFormat.NegativeSign;
-        }
-        var number = value.ToString("N" + Math.Max(0, decimalPlaces), CultureInfo.CurrentCulture);
-        return hasTrailingDecimal ? number + unsafeDecimalSeparator() : number;
-    }
 }
