@@ -75,7 +75,7 @@ class DetailsPropertyView : PropertyView
                 r.Right - (Presentation.Current.ButtonScreenMargin + Presentation.Current.RowHeight), r.Y + 0.5 * (r.Height + chevronFontSize.Y));
     }
 
-    public override vector getMinimumSize()
+    public override Vector getMinimumSize()
     {
         return (0.0, Presentation.Current.LargeRowHeight);
     }
@@ -90,14 +90,14 @@ class DesignationNamePropertyView : DetailsPropertyView
     protected override void drawForegroundHandler(IGraphics g)
     {
         // Draw box with designation text
-        if (boxText is {} boxText)
+        if (this.boxText is {} boxText)
         {
             var boxTextPadLeft = padding.left;
             var boxSize = Presentation.Current.TinyMargin;
-            var boxPad = new vector(Presentation.Current.MarginThird, Presentation.Current.TinyMargin);
+            var boxPad = new Vector(Presentation.Current.MarginThird, Presentation.Current.TinyMargin);
             
             var r = frame;
-            var font = Presentation.Current.XLargeFont.Fitted(boxText,  new vector((maxLeftColumnWidth ?? leftColumnWidth) - boxTextPadLeft - boxSize - 2 * boxPad.X, Presentation.Current.RowHeight));
+            var font = Presentation.Current.XLargeFont.Fitted(boxText,  new Vector((maxLeftColumnWidth ?? leftColumnWidth) - boxTextPadLeft - boxSize - 2 * boxPad.X, Presentation.Current.RowHeight));
             var size = g.MeasureString(boxText, font);
 
             var boxWidth = size.X + 2 * boxPad.X;
@@ -107,7 +107,7 @@ class DesignationNamePropertyView : DetailsPropertyView
                 leftColumnWidth = boxTextPadLeft + boxWidth + boxSize;
             }
 
-            var boxRect = rectangle.atLocationWithSize(new vector(leftColumnWidth - boxSize - boxWidth, 0.5 * (r.Height - size.Y)), (boxWidth, size.Y + 2 * boxPad.Y));
+            var boxRect = rectangle.atLocationWithSize(new Vector(leftColumnWidth - boxSize - boxWidth, 0.5 * (r.Height - size.Y)), (boxWidth, size.Y + 2 * boxPad.Y));
 
             var boxForegroundColor = colors.White;
             
@@ -185,10 +185,10 @@ class PropertyView : PortableButton
 
         var titleLeft = leftColumnWidth + Presentation.Current.MarginThird;
         var titleRight = r.Width - titleLeft - Presentation.Current.Margin;
-        var titleSize = new vector(titleRight, r.Height);
+        var titleSize = new Vector(titleRight, r.Height);
         var font = SubtitleFont.Fitted(description, titleSize);
         var subtitleHeight = description == null ? 0.0 : font.screenHeight();
-        var titleFont = TitleFont.Fitted(caption, titleSize - new vector(0, subtitleHeight));
+        var titleFont = TitleFont.Fitted(caption, titleSize - new Vector(0, subtitleHeight));
         var titleHeight = caption == null ? 0.0 : titleFont.screenHeight();
         var y = r.Center.Y - 0.5 * (titleHeight + subtitleHeight);
 
@@ -198,7 +198,7 @@ class PropertyView : PortableButton
         {
             var size = symbol.measure(g, symbolFont);
             var right = leftColumnWidth - Presentation.Current.MarginThird;
-            var textOrigin = new vector(right - size.X, r.Center.Y + 0.5 * size.Y);
+            var textOrigin = new Vector(right - size.X, r.Center.Y + 0.5 * size.Y);
             symbol.draw(g, symbolFont, brush, textOrigin);
         }
     }
