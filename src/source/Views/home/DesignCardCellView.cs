@@ -137,7 +137,7 @@ namespace ixsavo.view.home
       }.constructViewFromModel(model, beamLength.Value, model.beamAngle, new double?(), new double?());
       (rasterized_path[], (point, point)[])? lowPolygonCrossSection = results.hlm.map<(beamer.model.crosssection.CrossSectionModel, int), (rasterized_path[], (point, point)[])>((Func<(beamer.model.crosssection.CrossSectionModel, int), (rasterized_path[], (point, point)[])>) (a =>
       {
-        return CrossSectionApi.rasterizeForDrawing(in a.Item1, in a.Item2, RasterQuality.low);
+        return CrossSectionApi.rasterizeForDrawing(in a.Item1, in a.Item2, RasterQuality.drawing_low);
       }));
       this.beamView.state = new BeamViewState()
       {

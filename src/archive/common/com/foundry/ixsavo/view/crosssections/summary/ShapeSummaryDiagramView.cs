@@ -100,7 +100,7 @@ namespace ixsavo.view.crosssections.summary
         private void rasterizeModel()
         {
             var tuple = CrossSectionApi.rasterizeForDrawing(model, crossSectionView.BeamSprite.degreesClockwise, RasterQuality.medium);
-            var refTuple = CrossSectionApi.rasterizeForDrawing(model, 0, RasterQuality.minimum);
+            var refTuple = CrossSectionApi.rasterizeForDrawing(model, 0, RasterQuality.unsafe_minimal);
             var centroid = CrossSectionApi.getCentroid(tuple.Item1);
             crossSectionView.BeamSprite.rasterized = tuple;
             crossSectionView.BeamSprite.referenceRasterizedPath = refTuple.Item1;
