@@ -26,6 +26,7 @@ using ixsavo.view.client.dao;
 using ixsavo.view.app;
 using ixsavo.model.design;
 using ixsavo.view.design.geometrycard;
+using ixsavo.view.design.cards;
 using static ixtaro.shafter.view.EvaluateMaterialClient;
 using static ixsavo.view.client.CrossSectionClient;
 using static ixsavo.view.client.dao.CrossSectionModelHelper;
