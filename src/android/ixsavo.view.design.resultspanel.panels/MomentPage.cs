@@ -5,7 +5,6 @@ using ixtaro.strings;
 using Android.Content;
 using jalrofen.app;
 using jalrofen.apps.nls;
-using jalrofen.collections;
 using jalrofen.config;
 using jalrofen.core.config;
 using jalrofen.util;

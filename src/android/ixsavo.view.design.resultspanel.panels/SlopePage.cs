@@ -4,7 +4,6 @@ using ixtaro.strings;
 using Android.Content;
 using jalrofen.app;
 using jalrofen.apps.nls;
-using jalrofen.collections;
 using jalrofen.config;
 using jalrofen.util;
 using ixsavo.model.calculation;

@@ -8,9 +8,6 @@ using ixtaro.strings;
 using Newtonsoft.Json;
 using ixsavo.model;
 using ixsavo.model.calculation;
-using ixsavo.model.diagrams.controller;
-using ixsavo.model.diagrams.limit_plots;
-using ixsavo.model.diagrams.stick;
 using ixsavo.model.equations;
 using ixsavo.model.limits;
 using ixsavo.model.material;
@@ -32,15 +29,12 @@ using ixsavo.view.min.plot;
 using jalrofen.app;
 using jalrofen.apps;
 using jalrofen.apps.nls;
-using jalrofen.collections;
 using jalrofen.config;
 using jalrofen.drawing;
-using jalrofen.model.sharing;
 using jalrofen.util;
 using jalrofen.util.collections;
 using jalrofen.vectors;
 using jalrofen.view;
-using jalrofen.model.sharing.reordering.configuration;
 
 
 namespace ixsavo.view.design.resultspanel.panels
@@ -364,7 +358,6 @@ namespace ixsavo.view.design.plot
 	using ixsavo.view.design.ruler;
 
 	using jalrofen.apps.nls;
-	using ixsavo.model.diagrams.stick;
 	using jalrofen.drawing;
 
 	using ixsavo.view.design.plot.bottomruler;
@@ -582,8 +575,6 @@ namespace ixsavo.view.design.plot
 	using jalrofen.drawing;
 	using jalrofen.util.collections;
 	using jalrofen.vectors;
-	using ixsavo.model.diagrams;
-	using ixsavo.model.diagrams.controller;
 	using System;
 	using ixsavo.view.beam;
 	using ixsavo.view.design.plot.bottomruler;

@@ -6,9 +6,6 @@ using jalrofen.util.collections;
 using ixsavo.view.app;
 using static jalrofen.app.Presentation;
 using ixsavo.view.min.plot;
-using ixsavo.model.unit;
-using jalrofen.exceptions;
-using shafter.exceptions;
 using ixsavo.view.design.controller;
 
 namespace ixsavo.view.design.plot

@@ -1,12 +1,10 @@
 using jalrofen.drawing;
-using jalrofen.exceptions;
 using jalrofen.view;
 using ixsavo.view.app;
 using ixsavo.view.beam;
 using ixsavo.view.design.diagrams;
 using ixsavo.view.design.plot;
 
-using static jalrofen.app.Presentation;
 using static jalrofen.drawing.GraphicsExtensions;
 using static jalrofen.drawing.ColorExtensions;
 using static ixsavo.view.app.ShafterPresentation;

@@ -1,5 +1,4 @@
 using jalrofen.drawing;
-using jalrofen.exceptions;
 using ixsavo.view.beam;
 using ixsavo.view.design.numpad;
 using ixsavo.view.numpad;
@@ -9,7 +8,6 @@ using System;
 using ixsavo.model.design.loads;
 using ixtaro.numerics;
 using jalrofen.utils;
-using ixsavo.model.design.setup;
 using static ixtaro.numerics.ValueWithUnitsExtensions;
 namespace ixsavo.view.design.plot.ruler
 {

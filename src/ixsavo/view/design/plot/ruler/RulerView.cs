@@ -6,7 +6,6 @@ using ixsavo.view.min.plot;
 using ixsavo.view.min;
 using ixsavo.view.beam;
 using static jalrofen.util.collections.SystemCollectionsExtensions;
-using ixsavo.model.design.setup;
 using ixtaro.numerics;
 using static ixtaro.numerics.ValueWithUnitsExtensions;
 using static jalrofen.app.Presentation;
@@ -62,20 +61,19 @@ namespace ixsavo.view.design.plot.ruler
             lengthLabelLayoutView.layout(graphicsFactory,
                                          xSpan, lengthLabelsTop, frame.Left, 
                                          frame.Width,
-                                         labelHeight: selectedLabelHeight, 
-                                         enableRulerLabels: enableRulerLabels ?
+                                         selectedLabelHeight, 
+                                         enableRulerLabels ?
                                                  getPositionMarkers() : new IBindableLabelController[0],
-                                         shouldAntiAliasTextures: true,
+                                         true,
                                          preSelection, selection, notation);
         }
 
         public rectangle getHitRegion()
         {
-            return new rectangle()
-            {
-                A = Vector.ofValues(rulerScreenLocation - stickyRadius, this.frame.Top),
-                B = Vector.ofValues(rulerScreenLocation + stickyRadius, this.frame.Bottom)
-            };
+            return rectangle.ofPoints(
+                Vector.ofValues(rulerScreenLocation - stickyRadius, this.frame.Top),
+                Vector.ofValues(rulerScreenLocation + stickyRadius, this.frame.Bottom)
+            );
         }
 
         public BindableLabelController[] getPositionMarkers()

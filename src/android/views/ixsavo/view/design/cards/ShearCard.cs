@@ -7,6 +7,7 @@ using config = jalrofen.config;
 using drawing = ixtaro.drawing;
 using strings = ixtaro.strings;
 using nls = jalrofen.apps.nls.nl;
+using ixtaro.numerics;
 
 namespace ixsavo.view.design.cards;
 

@@ -11,7 +11,6 @@ using ixsavo.model.calculation;
 using ixsavo.view.app;
 using jalrofen.app;
 using System.Diagnostics.CodeAnalysis;
-using shafter.shapes.geometry;
 using ixtaro.drawing.structuredtext;
 using ixsavo.view.design.numpad;
 using ixsavo.view.numpad;

@@ -8,7 +8,6 @@ using ixtaro.numerics;
 using ixsavo.model.calculation;
 using jalrofen.app;
 using System.Diagnostics.CodeAnalysis;
-using shafter.shapes.geometry;
 using ixtaro.drawing.structuredtext;
 using ixsavo.view.design.numpad;
 using ixsavo.view.design.controller;

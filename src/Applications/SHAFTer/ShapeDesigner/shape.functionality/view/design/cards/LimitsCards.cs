@@ -9,7 +9,6 @@ using ixtaro.numerics;
 using ixsavo.model.calculation;
 using ixsavo.view.components;
 using System.Diagnostics.CodeAnalysis;
-using shafter.shapes.geometry;
 using ixsavo.model.limits;
 using ixsavo.view.design.controller;
 using jalrofen.vectors;

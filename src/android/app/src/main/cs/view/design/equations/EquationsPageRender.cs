@@ -9,7 +9,6 @@ namespace ixsavo.view.design.equations {
 	using jalrofen.vectors;
 	using ixtaro.drawing.structuredtext;
 	using ixsavo.view.design.diagrams;
-	using ixsavo.view.design.viewmodel;
 	using ixsavo.view.min.plot;
 	using static jalrofen.app.Presentation;
 	using static jalrofen.drawing.ColorExtensions;
@@ -89,7 +88,7 @@ namespace ixsavo.view.design.equations {
                 null,
                 null
             );
-            var eqLabel = g.DrawCenterLeftAlignedString(
+            g.DrawCenterLeftAlignedString(
                 "﹦", // different from textbook symbol \U00002698; this gives a compromise for balancing
                 new Font(Configuration.Current.FontFamilyBold, Configuration.Current.XLargeFontSize),
                 theme.none.foreground.asBrush(),
@@ -102,8 +101,8 @@ namespace ixsavo.view.design.equations {
                 g,
                 font,
                 brush,
-                cursor:Vector.ofValues(
-                    leftLabelsDatum + eqLabel.X + Current.MarginThird,
+                Vector.ofValues(
+                    leftLabelsDatum + g.MeasureString("﹦", new Font(Configuration.Current.FontFamilyBold, Configuration.Current.XLargeFontSize)).X + Current.MarginThird,
                     centerY + (0.5 * (equationHt + equationView.delimited.size.Y))
                 )
             );

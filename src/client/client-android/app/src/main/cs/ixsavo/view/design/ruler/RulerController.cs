@@ -104,4 +104,6 @@ class RulerController : ITouchableController, ISelectableController
         this.rulerView.rulerModel = rulerModel;
         updateViewModel();
     }
+
+    public jalrofen.drawing.rectangle[] getPrimaryHitRegions() => new[] { rulerView.getHitRegion() };
 }
