@@ -171,7 +171,7 @@ namespace ixsavo.view.design.cards
 			if (enableWeightButton != null) {
 				var style = _theme.baseStyle;
 				style.Font = Presentation.Current.SmallFont;
-				enableWeightButton.style(_theme, style, default, subTheme: _theme.subtle);
+				enableWeightButton.style(_theme, style, default, normalStyle: _theme.subtle);
 
 				// Total weight
 				_styleInput(linearWeight, readOnlyStyle);

@@ -8,6 +8,7 @@ using drawing = ixtaro.drawing;
 using strings = ixtaro.strings;
 using nls = jalrofen.apps.nls.nl;
 using ixtaro.numerics;
+using jalrofen.config;
 
 namespace ixsavo.view.design.cards;
 
