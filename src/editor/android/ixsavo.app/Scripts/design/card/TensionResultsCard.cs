@@ -16,6 +16,7 @@ using ixsavo.view.min.diagrams;
 using ixsavo.view.min.plot;
 using ixsavo.model.limits;
 using ixsavo.limitchecks;
+using ixsavo.view.min.diagrams.model;
 using static jalrofen.apps.nls.NLAppUI;
 using static jalrofen.apps.nls.NLStrings;
 using deflection_axial_force = ixtaro.strings.deflection_axial_force;
