@@ -168,7 +168,7 @@ internal class FrameDesignEditController
     {
         var _model = controller.model;
         var beams = _model.beams.map(a => a.beam.id == design.id
-            ? ((BeamAnalysisModel)design.clone<BeamAnalysisFile>(), section.clone())
+            ? ((BeamAnalysisModel)JsonUtils.clone<BeamAnalysisFile>(design), JsonUtils.clone(section))
             : a);
 
         var frame = _model.frame with

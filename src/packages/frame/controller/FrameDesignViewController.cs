@@ -53,7 +53,7 @@ internal class FrameDesignViewController
             model.frame.title);
 
     private readonly QueuingCallbackThrottle queue = new("frame-solver-queue",
-        maxConcurrentRequests: 1
+        maxQueueSize: 1
     )
     {
         sleepPeriodBetweenRequests = 50

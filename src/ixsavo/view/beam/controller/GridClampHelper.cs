@@ -100,16 +100,16 @@ namespace ixsavo.view.beam.controller {
         }
 
         public static (long iMin, long iMax, double minorSpacingPixels) calculateGridSpacing(
-            double screenA, double screenB,
-            double worldA, double worldB,
+            double lowCoordinateBoundary, double screenDimension,
+            double lowWorldCoordinate, double highWorldCoordinate,
             double worldIncrement) {
 
-            var beamLength = Math.Abs(worldB - worldA);
-            var screenWidth = Math.Abs(screenB - screenA);
+            var beamLength = Math.Abs(highWorldCoordinate - lowWorldCoordinate);
+            var screenWidth = Math.Abs(screenDimension - lowCoordinateBoundary);
             var minorLinePixelSpacing = screenWidth / beamLength * worldIncrement;
 
-            var iMin = (long) Math.Floor(worldA / worldIncrement);
-            var iMax = (long) Math.Floor(worldB / worldIncrement);
+            var iMin = (long) Math.Floor(lowWorldCoordinate / worldIncrement);
+            var iMax = (long) Math.Floor(highWorldCoordinate / worldIncrement);
             return (iMin, iMax, minorLinePixelSpacing);
         }
     }

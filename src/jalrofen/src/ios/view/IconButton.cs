@@ -45,8 +45,8 @@ namespace jalrofen.view
 			btn.HighlightedStyle.Border = theme.solidBackground.asPen();
 			btn.delayUnhighlight = true;
 		}
-		public static void styleRadioButton(LabelButtonUIViewEx btn, jalrofen.core.config.theme theme, color? prerenderBackground = null, bool selected = false) {
-			if(selected) {
+		public static void styleRadioButton(LabelButtonUIViewEx btn, jalrofen.core.config.theme theme, color? prerenderBackground = null, bool on = false) {
+			if(on) {
 				btn.NormalStyle = theme.iconStyle.with(theme.selected, prerenderBackground);
 				btn.HighlightedStyle = theme.iconStyle.with(theme.selectedHighlighted, prerenderBackground);
 			}

@@ -358,7 +358,7 @@ namespace frame.view.editor.view
                 f = f.Inset(new Padding { left = readOnly ? 0 : Presentation.Current.RowHeight });
 
                 worldToScreen = RenderUtils.layoutWorldtoScreenTransform(boundingRect, f.Inset(
-                    fx: 0.15 * renderFrame.Width, fy: 0.15 * renderFrame.Height));
+                    0.15 * renderFrame.Width, 0.15 * renderFrame.Height));
             }
 
             hitRects =
@@ -485,10 +485,10 @@ namespace frame.view.editor.view
             constraintX.Paint = g =>
             {
                 var f = constraintX.frame.OfSameSize();
-                var t = f.Inset(fx: 4);
+                var t = f.Inset(4, 0);
                 var fg = selectedNode.constraintX ? selectedForeground : grayedOutForeground;
                 SupportRender.drawConstraintX(g,
-                    foreground: fg, null,
+                    supportColor: fg, null,
                     f.Center, t.Width, Presentation.Current.CornerRadius);
             };
 
@@ -496,10 +496,10 @@ namespace frame.view.editor.view
             constraintY.Paint = g =>
             {
                 var f = constraintY.frame.OfSameSize();
-                var t = f.Inset(fx: 4);
+                var t = f.Inset(4, 0);
                 var fg = selectedNode.constraintY ? selectedForeground : grayedOutForeground;
                 SupportRender.drawConstraintY(g,
-                    foreground: fg, null,
+                    supportColor: fg, null,
                     f.Center, t.Width, Presentation.Current.CornerRadius);
             };
 
@@ -507,10 +507,10 @@ namespace frame.view.editor.view
             constraintRot.Paint = g =>
             {
                 var f = constraintRot.frame.OfSameSize();
-                var t = f.Inset(fx: 4);
+                var t = f.Inset(4, 0);
                 var fg = selectedNode.rotationConstraintZ ? selectedForeground : grayedOutForeground;
                 SupportRender.drawConstraintZ(g,
-                    foreground: fg, null,
+                    supportColor: fg, null,
                     f.Center, t.Width, Presentation.Current.CornerRadius);
             };
 
