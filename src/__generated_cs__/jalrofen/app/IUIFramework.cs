@@ -24,7 +24,7 @@ interface IUIFramework
 	void shareAction(string title, string subtitle, string url, INativeView sourceView);
 	void showOptions(string title, string description, (string key, string text)[] options, bool showCancel, INativeView sourceView, Action<string> callback);
 	void clearNativeFocus();
-	void clearPortableFocus(FocusableView sender);
+	void clearPortableFocus(FocusableView? sender = null);
 	Task<bool> saveFileDialog(string title, string subtitle, byte[] data, string fileName, string fileType, INativeView view);
 	Task writeToFile(INativeView view, string url, byte[] data, string fileType);
 	Task<(string, string, byte[])?> openFileDialog(string title, string[] fileTypes);

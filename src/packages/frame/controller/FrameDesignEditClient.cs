@@ -30,4 +30,9 @@ internal static class FrameDesignEditClient
     {
         return FrameDesignEditService.setFormatting(userContext, frameHandle, units, notation, flipMoment);
     }
+
+    public static void applyUpdatedBeam(user_context userContext, (string, string, string) frameId, (string, string) newBeam)
+    {
+        FrameDesignEditService.applyUpdatedBeam(userContext, frameId, newBeam);
+    }
 }

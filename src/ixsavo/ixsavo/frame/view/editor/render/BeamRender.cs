@@ -5,6 +5,7 @@ using jalrofen.util.collections;
 using jalrofen.drawing;
 using jalrofen.vectors;
 using frame.model.file;
+using frame.model.api;
 using frame.view.editor.view;
 using ixtaro.frame.model;
 using beamer.model.render;
@@ -61,15 +62,15 @@ namespace frame.view.editor.render
                 var end = RenderUtils.toScreen(worldToScreen, pB);
 
                 var beam = beamsLookup[a.id];
-                var shapeOrNull = ixsavo.view.client.FrameCrossSectionClient.createModel(
+                var shapeOrNull = ixsavo.view.client.CrossSectionClient.createModel(
                     beam.Item2,
                     beam.Item1.crossSection
                 ).map(
                     (b) => {
                         ref readonly var shape = ref b.Item1;
                         ref readonly var section = ref b.Item3;
-                        var rasterQuality = RasterQuality.Low | RasterQuality.High;
-                        return ixsavo.view.client.FrameCrossSectionClient.rasterizeForDrawing(
+                        var rasterQuality = RasterQuality.drawing_high;
+                        return ixsavo.view.client.CrossSectionApi.rasterizeForDrawing(
                             shape,
                             section,
                             rasterQuality

@@ -11,7 +11,7 @@ namespace frame.view.editor.view
     internal record dom
     {
         public FrameViewModel model { get; set; }
-        public (string, BeamInteractionController)[] beamControllers { get; set; }
+        public (string id, BeamInteractionController controller)[] beamControllers { get; set; }
         public frame_results? results { get; set; }
         public frame_solver_output_flags? message { get; set; }
     }

@@ -285,7 +285,7 @@ namespace frame.view.editor.view {
 		}
 
 		private (frame_node node, double distance, Vector snapped)? maybeOverlapNode(Vector screenPoint, bool extended, string exclude = null) {
-			return HitMath.maybeOverlapNode(model.frame, screenPoint, view.worldToScreen, exclude: exclude, extended: extended);
+			return HitMath.maybeOverlapNode(model.frame, screenPoint, view.worldToScreen, excludeId: exclude, extended: extended);
 		}
 
 		private (frame_node node, frame_connection connection, bool isHingeHit, Vector snapped) bestHit(touch_args args, Dictionary<string, frame_node> nodesLookup, Dictionary<string, frame_connection> connectionLookup, bool extended, SelectionState selection) {
@@ -297,14 +297,14 @@ namespace frame.view.editor.view {
 			if (selNode != null) {
 				var isNodeHit = HitMath.isNodeHit(selNode, view.worldToScreen, args.location, true);
 				if (isNodeHit.HasValue) {
-					return (selNode, isTouchingSelectedConnection ? selConnection : null, false, isNodeHit?.hit);
+					return (selNode, isTouchingSelectedConnection ? selConnection : null, false, isNodeHit?.position);
 				}
 			}
 
 			if (selection.selectedHingeNode != null && nodesLookup.tryGet(selection.selectedHingeNode) != null) {
 				var hit = HitMath.isHingeHit(connectionLookup[selection.selectedConnection], nodesLookup, view.worldToScreen, args.location, true);
 				if (hit.HasValue && hit?.node?.id == selection.selectedHingeNode) {
-					return (nodesLookup[selection.selectedHingeNode], connectionLookup[selection.selectedConnection], true, hit?.hit);
+					return (nodesLookup[selection.selectedHingeNode], connectionLookup[selection.selectedConnection], true, hit?.hingeLocation);
 				}
 			}
 
@@ -313,7 +313,7 @@ namespace frame.view.editor.view {
 			}
 			var hingeHit = HitMath.hingeHitTest(model, args.location, nodesLookup, view.worldToScreen);
 			if (hingeHit != null) {
-				return (hingeHit?.node, hingeHit?.connection, true, hingeHit?.hit);
+				return (hingeHit?.nodeModel, hingeHit?.connectionModel, true, hingeHit?.hingeLocation);
 			}
 			if (maybeNodeHit != null) {
 				return (maybeNodeHit?.node, null, false, maybeNodeHit?.snapped);
@@ -324,7 +324,7 @@ namespace frame.view.editor.view {
 			}
 
 			var connection = HitMath.connectionHitTest(model, args.location, view.hitRects, view.worldToScreen);
-			if (maybeNodeHit?.distance > connection?.distance) {
+			if (maybeNodeHit?.distance > connection?.beamScreenToWorldDistance) {
 				maybeNodeHit = null;
 			}
 			return (maybeNodeHit?.node, connection?.connection, false, maybeNodeHit?.snapped);
