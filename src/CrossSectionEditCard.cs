@@ -110,7 +110,7 @@ class CrossSectionEditCard : APortableView, FocusableView {
 	    null :
 	    rasterizeForDrawing(highLevelModel,
 		animatedRotation ?? _rotation,
-		RasterQuality.medium,
+		RasterQuality.drawing_high,
 		getGlulamCuts(highLevelModel, designViewController.model.design.material));
 
 	if(rasterized is null)

@@ -45,4 +45,7 @@ internal static class MathUtils {
 
     /// <summary> The value clamped to [0, 1]. </summary>
     public static double clampToUnity(this double value) => value.clamp(0, 1);
+
+    /// <summary> Whether the value is too large (either sign) to be held as a decimal, the type values are persisted in. </summary>
+    public static bool isLargerThanDecimal(this double value) => Math.Abs(value) >= (double)decimal.MaxValue;
 }

@@ -118,5 +118,11 @@ namespace jalrofen.drawing
 
         /// <summary> The rectangle of the given size centred on the point. </summary>
         public static rectangle atCenterWithSize(Vector center, Vector size) => new rectangle(center.X - 0.5 * size.X, center.Y - 0.5 * size.Y, size.X, size.Y);
+
+        /// <summary> The rectangle grown by padding.X on the left and right and padding.Y on the top and bottom. </summary>
+        public rectangle Outset(Vector padding) => Outset(padding.X, padding.Y);
+
+        /// <summary> The same rectangle with each value rounded to a whole pixel, so text lands on the pixel grid. </summary>
+        public rectangle roundedValues() => new rectangle(System.Math.Round(Left), System.Math.Round(Top), System.Math.Round(Width), System.Math.Round(Height));
     }
 }

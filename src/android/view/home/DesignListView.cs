@@ -52,11 +52,11 @@ namespace ixsavo.view.home
 			
 			previewDesignView = new ReadOnlyDesignView () {
 				        controller = new BeamDesignViewController (
-				    canChangeProfile: true,
-				    canChangeCrossSectionDimensions: true,
-				    showResultsForProfile: null,
-				    showResults: null,
-				    alwaysResizeToSafeAreaInsets: true ),
+				    true,
+				    true,
+				    null,
+				    null,
+				    true ),
 				    focusContext = focusContext, 
 				    userContext = userContext };
 

@@ -12,6 +12,9 @@ using ixsavo.api;
 using ixtaro.drawing.structuredtext;
 using jalrofen.app;
 using jalrofen.drawing;
+using jalrofen.vectors;
+using ixsavo.model.design;
+using ixsavo.wood;
 
 namespace ixsavo.view.client;
 
@@ -66,5 +69,17 @@ internal static class CrossSectionApi
     public static (rasterized_path[] pathsPreparedForDrawing, (point a, point b)[] cuts) rasterizeForDrawing(in CrossSectionModel model, in int degreesClockwise, RasterQuality quality, int? cuts = null)
     {
         return RasterizeUtils.rasterizeForDrawing(model, degreesClockwise, cuts, quality);
+    }
+
+    /// <summary> The centre of mass of the drawn outline (hole subtracted), where the centroid axes cross. </summary>
+    public static Vector getCentroid(rasterized_path[] path)
+    {
+        return ShapePropertiesCalculator.combine(ShapePropertiesCalculator.computeAreaProperties(rasterized_path.unwrap(path))).centerOfMassInAbsoluteCoordinates;
+    }
+
+    /// <summary> How many glulam laminations to draw across the section (none unless the material is glulam). </summary>
+    public static int? getGlulamCuts(CrossSectionModel? highLevelModel, material_model material)
+    {
+        return Glulam.getGlulamCuts(highLevelModel, material);
     }
 }

@@ -9,7 +9,7 @@ namespace ixsavo.view.min.labels
 {
     static class LoadLabel
     {
-        public static string getLoadLabel(string loadType, user_context userContext)
+        public static string getLoadLabel(this string loadType, user_context userContext)
         {
             return NLStrings.Current.tryKeyToLocalized(LoadViewFactories.loadToStringKeys[loadType].map(a => a.ToString()).FirstOrDefault(), userContext) ;
         }

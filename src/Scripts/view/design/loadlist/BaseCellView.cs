@@ -222,7 +222,7 @@ namespace ixsavo.view.design.loadlist
                     mag2.HasValue ? mag2.Value.getSign() : -1,
                     0.5,
                     loadPen,
-                    iconSize
+                    iconSize, BeamView.screenBeamHalfThickness
                 );
             }
             else if (_model is LoadModelEx multiPoint)
@@ -245,7 +245,7 @@ namespace ixsavo.view.design.loadlist
                     mag2.HasValue ? mag2.Value.getSign() : -1,
                     0.5,
                     loadPen,
-                    iconSize
+                    iconSize, BeamView.screenBeamHalfThickness
                 );
             }
 

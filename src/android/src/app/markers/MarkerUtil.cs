@@ -7,7 +7,7 @@ namespace ixsavo.view.beam
 {
   static class MarkerUtils
   {
-    public static BindableLabelController getMarkerAtLocation(BindableLabelController[] markers, Vector location)
+    public static BindableLabelController getMarkerAtLocation(this BindableLabelController[] markers, Vector location)
     {
       foreach (
         var marker in markers)

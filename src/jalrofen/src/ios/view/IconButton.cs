@@ -35,7 +35,7 @@ namespace jalrofen.view
 			btn.NormalStyle = theme.iconStyle.with(theme.clickable, prerenderBackground);
 			btn.HighlightedStyle = theme.iconStyle.with(theme.highlighted, prerenderBackground);
 		}
-		public static void styleJumboButton(PortableButton btn, jalrofen.core.config.theme theme, jalrofen.core.config.theme darkTheme, color? prerenderBackground = null) {
+		public static void styleJumboButton(this PortableButton btn, jalrofen.core.config.theme theme, jalrofen.core.config.theme darkTheme, color? prerenderBackground = null) {
 			btn.NormalStyle = darkTheme.iconStyle.with(darkTheme.none, darkTheme.solidBackground);
 			btn.HighlightedStyle = darkTheme.iconStyle.with(darkTheme.highlighted, darkTheme.solidBackground);
 			

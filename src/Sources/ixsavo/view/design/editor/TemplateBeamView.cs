@@ -37,11 +37,11 @@ internal class TemplateBeamView : PortableGroupView
     public TemplateBeamView(InputFocusController inputFocusController)
     {
         this.controller = new BeamDesignViewController(
-            _enableDeleteButton: false,
-            _allowSimpleSupportPreviewFromSimplifiedEditor: false,
-            inputFocusController: inputFocusController,
-            _hideLengthAndAngle: null,
-            _isMetaDesign: false
+            false,
+            false,
+            inputFocusController,
+            null,
+            false
         );
     }
 
@@ -77,7 +77,7 @@ internal class TemplateBeamView : PortableGroupView
                 hidden = true,
             };
         }
-        this.addSubviews([this.contentScrollView, this.topToolbar, this.numpad].notNull().toArray());
+        this.addSubviews(new IPortableView?[]{this.contentScrollView, this.topToolbar, this.numpad}.notNull().toArray());
     }
 
     public override void style()
@@ -167,7 +167,7 @@ internal class TemplateBeamView : PortableGroupView
         base.LayoutSubviews();
         var screenSafeAreaInsets = UIFramework.Current.screenSafeAreaInsets;
         var frame = this.frame.OfSameSize();
-        var _frame = frame.Inset(new(left: screenSafeAreaInsets.left, right: screenSafeAreaInsets.right));
+        var _frame = frame.Inset(new Padding(left: screenSafeAreaInsets.left, right: screenSafeAreaInsets.right));
         this.layoutMobileView(_frame);
     }
 
@@ -230,7 +230,7 @@ internal class TemplateBeamView : PortableGroupView
 
     void handleNumpadLayoutRequest()
     {
-        if (Platform.Current.Device.platform is DevicePlatform.UWP or DevicePlatform.Desktop)
+        if (Platform.Current.Device.platform is DevicePlatform.u or DevicePlatform.o)
         {
             this.relayout();
         }
@@ -267,9 +267,9 @@ internal class TemplateBeamView : PortableGroupView
         var beam = FrameDesignLoadClient.loadTemplateBeam(this.parentFrame.frameId, this.parentFrame.designId, this.userContext);
         var frame = FrameDesignLoadClient.load(this.parentFrame.frameId, this.parentFrame.designId, this.parentFrame.crossSectionId, this.userContext);
         this.controller?.resume(
-            simulationId: $"{this.parentFrame.frameId}/{this.parentFrame.designId}/beam-template",
-            design: beam.Item1,
-            frame: null,
-            format: frame.format);
+            $"{this.parentFrame.frameId}/{this.parentFrame.designId}/beam-template",
+            beam.Item1,
+            null,
+            frame.format);
     }
 }

@@ -134,8 +134,8 @@ namespace ixsavo.view.design.loadlist {
 
 			paint(
 				g: g,
-				errorWeight: null,
-				stressRatio: null
+				mag1: null,
+				mag2: null
 			);
 		}
 

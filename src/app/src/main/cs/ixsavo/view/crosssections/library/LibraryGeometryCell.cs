@@ -79,7 +79,7 @@ internal class LibraryGeometryCell : PortableCellView
         this.scores = scores;
         iconView.BeamSprite = new BeamSprite
         {
-            rasterized = CrossSectionApi.rasterizeForDrawing(model.createModel(), 0, RasterQuality.Exact),
+            rasterized = CrossSectionApi.rasterizeForDrawing(model.createModel(), 0, RasterQuality.calculation),
             referenceDimensions = CrossSectionApi.getReferenceShapeView(model.sectionType),
             stylesheet = new SectionStylesheet
             {

@@ -99,7 +99,7 @@ namespace ixsavo.view.crosssections.summary
 
         private void rasterizeModel()
         {
-            var tuple = CrossSectionApi.rasterizeForDrawing(model, crossSectionView.BeamSprite.degreesClockwise, RasterQuality.medium);
+            var tuple = CrossSectionApi.rasterizeForDrawing(model, crossSectionView.BeamSprite.degreesClockwise, RasterQuality.drawing_high);
             var refTuple = CrossSectionApi.rasterizeForDrawing(model, 0, RasterQuality.unsafe_minimal);
             var centroid = CrossSectionApi.getCentroid(tuple.Item1);
             crossSectionView.BeamSprite.rasterized = tuple;
