@@ -45,4 +45,7 @@ internal static class MathUtils {
 
     /// <summary> The value clamped to [0, 1]. </summary>
     public static double clampToUnity(this double value) => value.clamp(0, 1);
+
+    /// <summary> The value clamped to [min, max], for plain calls (a <c>using static</c> of this class does not bring its extension methods in). </summary>
+    public static double clamp(double value, double min, double max) => value.clamp(min, max);
 }
