@@ -48,4 +48,7 @@ internal static class MathUtils {
 
     /// <summary> Whether the value is too large (either sign) to be held as a decimal, the type values are persisted in. </summary>
     public static bool isLargerThanDecimal(this double value) => Math.Abs(value) >= (double)decimal.MaxValue;
+
+    /// <summary> The value clamped to [min, max], for plain calls (a <c>using static</c> of this class does not bring its extension methods in). </summary>
+    public static double clamp(double value, double min, double max) => value.clamp(min, max);
 }
