@@ -21,10 +21,12 @@ namespace jalrofen.shafter.droid.view {
 			controller.initializeNativeController();
 			controller.create();
 			controller.createAndSetNativeView(new NativeDroidViewFactoryArguments { context = this });
+			PortableViewHelper.runRecursively(portableView, v => v.style());
 			controller.initView();
 			controller.wireEvents();
 			SetContentView((View)portableView.nativeView);
 			controller.viewWillAppear();
+			controller.onUpdateViewModel();
 		}
 	}
 }
