@@ -14,7 +14,6 @@ using ixsavo.view.components;
 using ixsavo.view.settings;
 using ixsavo.view.design.controller;
 using ixsavo.view.menu;
-using ixsavo.view.tutorial;
 using frame.view.editor.controller;
 
 namespace frame.view.editor.view {

@@ -169,5 +169,8 @@ namespace jalrofen.util.collections
 
         /// <summary> flatMap under the name some callers use. </summary>
         public static IEnumerable<R> flatMap2<T, R>(this T? self, Func<T, IEnumerable<R>> f) where T : struct => self.flatMap(f);
+
+        /// <summary> The one element; throws when there is not exactly one. </summary>
+        public static T single<T>(this IEnumerable<T> self) => self.Single();
     }
 }

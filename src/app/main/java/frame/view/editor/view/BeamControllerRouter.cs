@@ -21,7 +21,6 @@ using frame.service;
 
 using tup = System.ValueTuple<ixsavo.view.beam.controller.BeamInteractionController, frame.model.file.frame_connection>;
 using tup_arr = System.ValueTuple<string, ixsavo.view.beam.controller.BeamInteractionController>;
-using shafter.controller.assemblies;
 using frame.view.editor.controller;
 using ixtaro.frame.model;
 

@@ -14,7 +14,6 @@ using jalrofen.util.collections;
 using jalrofen.view;
 
 using ixsavo;
-using shafter.app;
 using ixsavo.model.design;
 using ixsavo.view.app;
 using ixsavo.view.design.editor;
@@ -29,7 +28,6 @@ using frame.view.editor.render;
 namespace frame.view.editor.view;
 
 using static jalrofen.view.LabelButtonUIViewEx;
-using static jalrofen.utils.Assertions;
 using static SystemCollectionsExtensions;
 
 class FrameToolPanel : PortableGroupView
@@ -99,7 +97,7 @@ class FrameToolPanel : PortableGroupView
 
     styleButtons();
 
-    expandButton.style( theme, iconStyle: theme.iconStyle );
+    expandButton.style( theme, theme.iconStyle );
   }
 
   void styleButtons()

@@ -6,9 +6,6 @@ using jalrofen.vectors;
 using frame.model.file;
 using jalrofen.drawing;
 using frame.view.editor.render;
-using static ixtaro.numerics.UnitConversions.CrossSectionUnits;
-using static ixtaro.numerics.UnitConversions;
-using static ixtaro.numerics.UnitConversions.FromInches;
 using static ixtaro.numerics.ValueWithUnitsExtensions;
 using ixtaro.numerics;
 using jalrofen.util.collections;
@@ -18,13 +15,11 @@ using jalrofen.utils;
 using ixsavo.view.design;
 using ixsavo.view.design.editor;
 using ixsavo.model.design;
-using static ixsavo.util.StringExtensions;
 using jalrofen.util;
 using jalrofen.app;
 using ixsavo.view.app;
 using static ixsavo.view.app.ShafterPresentation;
 using frame.view.client;
-using static ixsavo.model.beam.solver.DesignResultFileReference;
 using static frame.view.editor.view.FrameDesignView;
 
 namespace frame.view.editor.view {
@@ -378,7 +373,7 @@ namespace frame.view.editor.view {
 
 		public bool isDisplayingDesign { get; private set; }
 
-		public void applyProps(bool force = false) {
+		public void applyProps(bool resetToDesign = false) {
 			var selectedBeam = frameModel.beams.filter(a => a.Item1.id == maybeBeamId).map(a => a.Item1).SingleOrDefault();
 			var selectedDesign = selectedBeam != null ? (this.frameCollection + "/" + frameModel.frame.id + "/frame-beam", (BeamAnalysisModel)JsonUtils.clone<BeamAnalysisFile>(selectedBeam)) : new (string, BeamAnalysisModel)?();
 			isDisplayingDesign = selectedDesign != null;
@@ -387,7 +382,7 @@ namespace frame.view.editor.view {
 				if (selectedDesign == null) {
 					return;
 				}
-				if (!force && selectedDesign?.Item2?.revision == this.lastBeamDesignRevision) {
+				if (!resetToDesign && selectedDesign?.Item2?.revision == this.lastBeamDesignRevision) {
 					this.controller.model.frame = frameModel;
 					this.controller._intializeResults(false);
 					return;
