@@ -9,5 +9,7 @@ namespace jalrofen.drawing
         Bitmap LoadFromFile(string path);
         string FontFamily { get; }
         string FontFamilyBold { get; }
+        Bitmap CreateBitmap(int width, int height);
+        IGraphics CreateGraphics(Bitmap bitmap);
     }
 }

@@ -72,6 +72,11 @@ public class RecyclerView : ViewGroup
             y += child.MeasuredHeight;
         }
         contentHeight = y;
+        if (pendingScrollPosition is int scrollPosition && scrollPosition < ChildCount)
+        {
+            pendingScrollPosition = null;
+            ScrollTo(0, GetChildAt(scrollPosition)!.Top);
+        }
         ScrollClamped(0);
     }
 
@@ -106,6 +111,18 @@ public class RecyclerView : ViewGroup
     }
 
     void ScrollClamped(int dy) => ScrollTo(0, Math.Clamp(ScrollY + dy, 0, Math.Max(0, contentHeight - Height)));
+
+    int? pendingScrollPosition;
+
+    // Brings the item at the position to the top (clamped to the end of the list), now or after the next layout.
+    public void ScrollToPosition(int position)
+    {
+        pendingScrollPosition = position;
+        RequestLayout();
+    }
+
+    // No animation here: jumps as ScrollToPosition does.
+    public void SmoothScrollToPosition(int position) => ScrollToPosition(position);
 
     public abstract class Adapter : Java.Lang.Object
     {

@@ -13,6 +13,8 @@ namespace frame.model.file {
         public string previous { get; set; }
         public long createdOn { get; set; }
         public long updatedOn { get; set; }
+        public string title { get; set; }
+        public string description { get; set; }
 
         public report_formatting format { get; set; }
         public frame_node[] nodes { get; set; } = new frame_node[0];

@@ -11,5 +11,16 @@ namespace jalrofen.view
         public Func<CATEGORY, IPortableStrongReferenceView> FooterGenerator { get; set; }
         public Action<PortableCellView, T> onRowClicked { get; set; }
         public Action<IPortableView> UserInteracted { get; set; }
+        public ContextAction[] contextHandlers { get; set; }
+        public Action<string, T> handleContextAction { get; set; }
+
+        public void setSource((CATEGORY category, string key, T data)[] rows, bool resetScroll = false) => nativeInit(() =>
+        {
+            nativeView.source = rows;
+            nativeView.ReloadData();
+            if (resetScroll) nativeView.scrollToTop();
+        });
+
+        public void scrollToRow(string key, bool animated) => nativeInit(() => nativeView.scrollToRow(key, animated));
     }
 }

@@ -56,7 +56,7 @@ namespace ixsavo.view.home
       new BeamViewModelController()
       {
         view = this.beamView
-      }.constructViewFromModel(model, model.beamLength.Value, model.beamAngle, new double?(), new double?());
+      }.constructViewFromModel(model, model.beamLength.Value, model.beamAngle, null, null);
     }
   }
 }

@@ -50,7 +50,7 @@ namespace ixsavo.view.home
           {
             beamDesign = ("beam-analysis", analysisModel.id)
           };
-          UIFrameworkUtils.leaveToController<design.DesignViewActivity>(context, this.focusContext, (string) null);
+          UIFrameworkUtils.leaveToController<design.DesignViewActivity>(context, this.focusContext, null);
           UserStory.newModelCard(this.userContext);
           CardListView.selectedModelId = new (string, string)?();
         })),
@@ -62,7 +62,7 @@ namespace ixsavo.view.home
             collection = "frame-design",
             frameDesignId = designFile.id
           };
-          UIFrameworkUtils.leaveToController<frame.view.editor.view.FrameDesignViewActivity>(context, this.focusContext, (string) null);
+          UIFrameworkUtils.leaveToController<frame.view.editor.view.FrameDesignViewActivity>(context, this.focusContext, null);
           UserStory.newModelCard(this.userContext);
           CardListView.selectedModelId = new (string, string)?();
         }))
@@ -121,7 +121,7 @@ namespace ixsavo.view.home
 
     private void displayEllipsisMenu(INativeView sourceView, (string type, string id) row)
     {
-      UIFramework.Current.showOptions((Action<dialog_message_response>) null, (string[]) null, new (string, string)[2]
+      UIFramework.Current.showOptions(null, null, new (string, string)[2]
       {
         ("copy", NLStrings.Current[NLAppUI.copy].toLocalized()),
         ("delete", NLStrings.Current[NLAppUI.delete].toLocalized())

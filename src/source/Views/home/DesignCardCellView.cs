@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using beamer.crosssection;
 using beamer.model.render;
+using frame.model.api;
 using frame.model.file;
 using frame.view.client;
 using frame.view.editor.render;
@@ -68,7 +69,7 @@ namespace ixsavo.view.home
     {
       this.beamView.screenLoadHeight = (0.8 * jalrofen.app.Presentation.Current.RowHeight);
       this.beamView.stylesheet = BeamViewStyles.designPreviewCard;
-      IconButtonUtils.style((IPortableView) this.ellipsisButton, this.theme);
+      IconButtonUtils.style(this.ellipsisButton, this.theme);
     }
 
     public override void wireEvents()
@@ -128,13 +129,13 @@ namespace ixsavo.view.home
       this.beamView.designModel = model;
       this.beamView.notation = notation;
       this.beamView.userUnits = userUnits;
-      double? beamLength = model.beamLength;
-      BeamAnalysisModel beamSetup = MinimalBeamSetupModelHelper.shallowCopy(model, new ixtaro.numerics.value_with_units?(), new ixtaro.numerics.value_with_units?(), null);
+      var beamLength = model.beamLength;
+      var beamSetup = MinimalBeamSetupModelHelper.shallowCopy(model, new ixtaro.numerics.value_with_units?(), new ixtaro.numerics.value_with_units?(), null);
       minimal_view_results results = CalculationClient.solveForCardView(beamSetup, crossSection, userUnits);
       new BeamViewModelController()
       {
         view = this.beamView
-      }.constructViewFromModel(model, beamLength.Value, model.beamAngle, new double?(), new double?());
+      }.constructViewFromModel(model, beamLength.Value, model.beamAngle, null, null);
       (rasterized_path[], (point, point)[])? lowPolygonCrossSection = results.hlm.map<(beamer.model.crosssection.CrossSectionModel, int), (rasterized_path[], (point, point)[])>((Func<(beamer.model.crosssection.CrossSectionModel, int), (rasterized_path[], (point, point)[])>) (a =>
       {
         return CrossSectionApi.rasterizeForDrawing(in a.Item1, in a.Item2, RasterQuality.drawing_low);

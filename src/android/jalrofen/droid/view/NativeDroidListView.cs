@@ -47,6 +47,12 @@ namespace jalrofen.shafter.droid.view {
 
 		public void addRow(int position, (string key, T data) entry) => adapter.addRow_UIThreadUnsafe(position, entry);
 
+		public void scrollToRow(string key, bool animated) {
+			if (!adapter.rowKeyToFlattenedIndex.TryGetValue(key, out var position)) return;
+			if (animated) recycler.SmoothScrollToPosition(position);
+			else recycler.ScrollToPosition(position);
+		}
+
 		protected override void OnLayout(bool changed, int l, int t, int r, int b) {
 			base.OnLayout(changed, l, t, r, b);
 			recycler.Measure(MeasureSpec.MakeMeasureSpec(r - l, MeasureSpecMode.Exactly), MeasureSpec.MakeMeasureSpec(b - t, MeasureSpecMode.Exactly));
