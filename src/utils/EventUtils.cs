@@ -14,4 +14,6 @@ internal static class EventUtils {
         runner(() => result = f());
         return result;
     }
+
+    public static void InvokeEvent<T1, T2>(Action<T1, T2>? a, T1 arg1, T2 arg2) => a?.Invoke(arg1, arg2);
 }

@@ -80,9 +80,9 @@ namespace ixsavo.view.material
             base.style();
             var t = this.theme; 
 
-            this.steelButton.style(t, categorySelected: this.categoryFilter == material_category_filter.steel);
-            this.woodButton.style(t, categorySelected: this.categoryFilter == material_category_filter.wood);
-            this.otherButton.style(t, categorySelected: this.categoryFilter == material_category_filter.other);
+            this.steelButton.style(t, isSelected: this.categoryFilter == material_category_filter.steel);
+            this.woodButton.style(t, isSelected: this.categoryFilter == material_category_filter.wood);
+            this.otherButton.style(t, isSelected: this.categoryFilter == material_category_filter.other);
 
             this.summaryView.backgroundColor = this.backgroundColor;
         }

@@ -82,4 +82,10 @@ internal static class CrossSectionApi
     {
         return Glulam.getGlulamCuts(highLevelModel, material);
     }
+
+    /// <summary> The section's outline unturned, at drawing quality, for small pictures of it. </summary>
+    public static (rasterized_path[] pathsPreparedForDrawing, (point a, point b)[] cuts) rasterizeForDrawing(in CrossSectionModel model)
+    {
+        return rasterizeForDrawing(model, 0, RasterQuality.drawing_low);
+    }
 }

@@ -453,12 +453,12 @@ namespace ixsavo.view.crosssections.library
       this.displayColumnButton.Caption = this.columnKeyToString( this.modelContext.filter.displayColumn );
 
       var theme = Presentation.Current.lightThemeAlpha;
-      this.sortDirectionButton.style( theme, theme.iconStyle, isEmphasized: false );
-      this.abcButton.style( theme, theme.iconStyle, isEmphasized: ( this.modelContext.filter.sortColumn == null ) );
-      this.heightButton.style( theme, theme.iconStyle, isEmphasized: ( this.modelContext.filter.sortColumn == this.heightSortKey ) );
-      this.widthButton.style( theme, theme.iconStyle, isEmphasized: ( this.modelContext.filter.sortColumn == widthSortKey ) );
-      this.displayColumnButton.style( theme, stylesheet.@from( theme.accent ).coallesce( theme.baseStyle ), isEmphasized: ( this.modelContext.filter.displayColumn == this.modelContext.filter.sortColumn ) );
-      this.displayColumnOptionsButton.style( theme, theme.iconStyle, isEmphasized: false );
+      this.sortDirectionButton.style( theme, theme.iconStyle, useAccent: false );
+      this.abcButton.style( theme, theme.iconStyle, useAccent: ( this.modelContext.filter.sortColumn == null ) );
+      this.heightButton.style( theme, theme.iconStyle, useAccent: ( this.modelContext.filter.sortColumn == this.heightSortKey ) );
+      this.widthButton.style( theme, theme.iconStyle, useAccent: ( this.modelContext.filter.sortColumn == widthSortKey ) );
+      this.displayColumnButton.style( theme, stylesheet.@from( theme.accent ).coallesce( theme.baseStyle ), useAccent: ( this.modelContext.filter.displayColumn == this.modelContext.filter.sortColumn ) );
+      this.displayColumnOptionsButton.style( theme, theme.iconStyle, useAccent: false );
     }
 
     private void handleHeaderButtonClick()
@@ -466,9 +466,9 @@ namespace ixsavo.view.crosssections.library
       var options = this.displayableColumns.map( a => ( a.Item1, columnKeyToString( a.Item1 ) ) ).toArray();
       UIFramework.Current.showOptions(
         title: null,
-        status: null,
+        description: null,
         options: options,
-        isSplitButton: true,
+        showCancel: true,
         displayColumnButton.nativeView,
         handleColumnOptionSelected );
     }
