@@ -8,6 +8,7 @@ namespace jalrofen.app
         o,
         u,
         w,
-        Android = d
+        Android = d,
+        Desktop = u
     }
 }

@@ -247,18 +247,18 @@ namespace ixsavo.view.design.materialcard
             double contentWidth = columnWidth + margin + columnWidth;
             double leftX = Math.Round((me.Width - contentWidth) / 2.0);
 
-            double topOffset = VerticalStackLayout.layout(topColumn, pos: new(leftX, padding.top), width: contentWidth, spacing: 0).Y;
+            double topOffset = VerticalStackLayout.layout(topColumn, position: new(leftX, padding.top), width: contentWidth, spacing: 0).Y;
             double y = padding.top + topOffset;
 
             if (App.Current.isPlus)
             {
-                VerticalStackLayout.layout(leftColumn, pos: new(leftX, y + 0.5 * Presentation.Current.RowHeight), width: columnWidth, spacing: 0);
-                VerticalStackLayout.layout(rightColumn, pos: new(leftX + columnWidth + margin, y), width: columnWidth, spacing: 0);
+                VerticalStackLayout.layout(leftColumn, position: new(leftX, y + 0.5 * Presentation.Current.RowHeight), width: columnWidth, spacing: 0);
+                VerticalStackLayout.layout(rightColumn, position: new(leftX + columnWidth + margin, y), width: columnWidth, spacing: 0);
             }
             else
             {
-                y += VerticalStackLayout.layout(leftColumn, pos: new(leftX, y), width: contentWidth, spacing: 0).Y;
-                VerticalStackLayout.layout(rightColumn, pos: new(leftX, y), width: contentWidth, spacing: 0);
+                y += VerticalStackLayout.layout(leftColumn, position: new(leftX, y), width: contentWidth, spacing: 0).Y;
+                VerticalStackLayout.layout(rightColumn, position: new(leftX, y), width: contentWidth, spacing: 0);
             }
 
             var frame = designation.frame;

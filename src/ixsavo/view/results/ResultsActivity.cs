@@ -22,18 +22,13 @@ using ixsavo.view.client;
 using jalrofen.apps.nls;
 using ixsavo.view.material;
 using ixsavo.view.app;
-using materials.model.@enum;
-using frame.model.@enum;
 using frame.model.@file;
 using ixsavo.view.design.resultspanel;
 using ixsavo.view.settings;
 using ixsavo.view.design.numpad;
 using ixsavo.view.crosssections.library;
 using ixsavo.model.limitchecks;
-using beamer.model.set.@params;
-using beamer.model.set.@params.binding;
 using jalrofen.core;
-using frame.library.@calculation;
 using ixsavo.view.design.equations;
 using beamer.model;
 using jalrofen.util;
@@ -54,7 +49,7 @@ internal class ResultsActivity : PortableController<ResultsActivityView>
     public override void create()
     {
         base.create();
-        designViewController = new BeamDesignViewController(supportsSaving: true, supportsToggleMode: true, userContext: null, isMinForGuest: null, isDeckAsset: true)
+        designViewController = new BeamDesignViewController(true, true, null, null, true)
         {
             userContext = this.userContext,
         };
@@ -69,7 +64,7 @@ internal class ResultsActivity : PortableController<ResultsActivityView>
     {
         base.initView();
         var context = this.maybeGetContext<results_activity_context>().Value;
-        this.view.displayPage(context.viewName, animate: true);
+        this.view.displayPage(context.viewName);
     }
     public override void onUpdateViewModel()
     {
@@ -95,7 +90,7 @@ internal class ResultsActivity : PortableController<ResultsActivityView>
         designViewController.propagateToEquations.callback = this.view.receivePropsUpdate;
         designViewController.propagateToResultsPanel.callback = this.view.receivePropsUpdate;
         designViewController.updateRulerInResultsPanel.callback = this.view.receivePropsUpdate;
-        designViewController.updateVerticalDiagramsInResultsPanel.callback = this.view.receivePropsUpdate;
+        designViewController.updateVerticalDiagramsInResultsPanel.callback = u => this.view.receivePropsUpdate(u ?? default);
         designViewController.propagateVerticalDiagramRulerToResultsPanel.callback = this.view.receivePropsUpdate;
 
         base.wireEvents();
@@ -153,13 +148,13 @@ internal class ResultsActivityView : ResultsPanel
         base.LayoutSubviews();
 
         rectangle all_bounds = this.frame.OfSameSize();
-        NumpadLayout.layoutNumpad(this.numpad, all_bounds, this.controller.inputFocusController.isNumpadMode, BeamDesignViewController.isHorizontalPhoneWithRightEdgeNumpad);
+        NumpadLayout.layoutNumpad(this.numpad, all_bounds, this.controller.inputFocusController.isNumpadMode, BeamDesignViewController.isHorizontalPhoneWithRightEdgeNumpad, false);
 
         var selectedPage = this.selectedPage;
         if (this.controller.inputFocusController.isNumpadMode && selectedPage != null)
         {
             var existingBounds = selectedPage.frame;
-            selectedPage.frame = new rectangle(X: existingBounds.X, Y: existingBounds.Y, width: existingBounds.Width, height: existingBounds.Height - this.numpad.frame.Height);
+            selectedPage.frame = new rectangle(x: existingBounds.X, y: existingBounds.Y, width: existingBounds.Width, height: existingBounds.Height - this.numpad.frame.Height);
         }
     }
 

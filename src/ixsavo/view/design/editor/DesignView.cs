@@ -18,6 +18,7 @@ using ixsavo.view.design.controller;
 using ixsavo.view.design.numpad;
 using ixsavo.view.design.resultspanel;
 using ixsavo.view.material;
+using ixsavo.view.app;
 using ixsavo.view.min.plot;
 using ixsavo.view.results;
 using ixsavo.view.settings;
@@ -521,7 +522,7 @@ namespace ixsavo.view.design.editor
                     documentHandle = (controller.model.collection, controller.model.design.id)
                 };
 
-                _ = UIFrameworkUtils.leaveToController<DeflectionSettingsActivity>(args, focusContext, _=> UIFramework.Current.requestReview());
+                UIFrameworkUtils.leaveToController<DeflectionSettingsActivity>(args, focusContext, _=> UIFramework.Current.requestReview());
             }
         }
     }

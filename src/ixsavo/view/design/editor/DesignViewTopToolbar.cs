@@ -58,10 +58,10 @@ namespace ixsavo.view.design.editor
 
       var lightBackgroundTheme = theme;
       var blueSubTheme = blueTheme;
-      undoButton.style(lightBackgroundTheme, lightBackgroundTheme.iconStyle, disabled: !undoState.Item1);
-      redoButton.style(lightBackgroundTheme, lightBackgroundTheme.iconStyle, disabled: !undoState.Item2);
+      undoButton.style(lightBackgroundTheme, lightBackgroundTheme.iconStyle, isGrayedOut: !undoState.Item1);
+      redoButton.style(lightBackgroundTheme, lightBackgroundTheme.iconStyle, isGrayedOut: !undoState.Item2);
       menuButton.style(lightBackgroundTheme);
-      saveButton.style(blueSubTheme, blueSubTheme.iconStyle, drawShadow: false, disabled: !controller.externalFile.isFileModified());
+      saveButton.style(blueSubTheme, blueSubTheme.iconStyle, isGrayedOut: !controller.externalFile.isFileModified());
     }
 
     public override void wireEvents()
@@ -100,9 +100,9 @@ namespace ixsavo.view.design.editor
         var exportLinkButton = this.exportLinkButton;
         var revisionHandle = (controller.model.collection, controller.model.design.id, controller.model.design.revision, controller.model.design.title);
         UIFrameworkUtils.leaveToController<MenuActivity>(
-          intent: null,
+          context: null,
           focusContext: focusContext,
-          result: result => {
+          afterPop: result => {
             var maybeAction = result as string;
             if (maybeAction != null) {
               switch (maybeAction) {
@@ -117,11 +117,11 @@ namespace ixsavo.view.design.editor
               }
             }
           },
-          user: null);
+          userContext: null);
       };
 
       saveButton.actionAsync = () => {
-        return controller.externalFile.saveOpenFile(nativeView: saveButton.nativeView);
+        return controller.externalFile.saveOpenFile(view: saveButton.nativeView);
       };
 
       Action = _ => UIFrameworkUtils.clearAllFocus();

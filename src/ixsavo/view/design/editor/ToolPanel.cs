@@ -5,6 +5,7 @@ using ixsavo.view.crosssections;
 using ixsavo.view.design.controller;
 using ixsavo.view.material;
 using ixsavo.view.settings;
+using ixsavo.view.app;
 using jalrofen.app;
 using jalrofen.apps.nls;
 using jalrofen.config;
@@ -218,7 +219,7 @@ namespace ixsavo.view.design.editor
     void updateMaterialListView()
     {
       if (maybeSelectedView == materialLibraryView) {
-        materialLibraryView.materialListView.updateView(animated: false);
+        materialLibraryView.materialListView.updateView(false);
         return;
       }
 

@@ -1,4 +1,5 @@
 using System;
+using jalrofen.app;
 using jalrofen.drawing;
 using jalrofen.vectors;
 using jalrofen.view;
@@ -36,7 +37,7 @@ namespace ixsavo.view.design.editor
             }
             );
 
-            addButton = new RoundButtonUIViewEx { Caption = IconFonts.Fa.plus.code() };
+            addButton = new RoundButtonUIViewEx { Caption = AppIcons.plus };
             addSubviews(addButton);
         }
 
@@ -53,7 +54,7 @@ namespace ixsavo.view.design.editor
 
             addButton.Action = (IPortableView _) =>
             {
-                designViewController.beamInteractionController.displayAddLoadButtons(shouldDisplay: true);
+                designViewController.beamInteractionController.displayAddLoadButtons(true);
             };
 
             controller.invalidateFrontLayer = () =>
@@ -76,7 +77,7 @@ namespace ixsavo.view.design.editor
             };
             controller.onBeamLengthChanged = value =>
             {
-                Beam.handleBeamLengthWrite(value, designViewController);
+                Beam.handleBeamLengthWrite(value, designViewController, null);
             };
         }
 

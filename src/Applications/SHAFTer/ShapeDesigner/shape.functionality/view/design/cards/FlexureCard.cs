@@ -15,6 +15,7 @@ using ixtaro.drawing.structuredtext;
 using ixsavo.view.design.numpad;
 using ixsavo.view.numpad;
 using ixsavo.view.design.controller;
+using edit = ixsavo.view.design.controller.edit;
 using ixtaro.strings;
 
 namespace ixsavo.view.design.cards

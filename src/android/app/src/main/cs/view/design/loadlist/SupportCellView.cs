@@ -17,7 +17,6 @@ using ixsavo.view.min;
 using ixsavo.view.numpad;
 using static jalrofen.config.stylesheet_extensions;
 using static ixtaro.numerics.ValueWithUnitsExtensions;
-using static ixsavo.view.beam.EditableLoadBase;
 using static ixsavo.view.beam.SpringConstantLabelController;
 using static ixsavo.view.numpad.NumpadState;
 

@@ -105,7 +105,7 @@ class ResultsPanel : PortableGroupView
         controller.propagateToEquations.callback = receivePropsUpdate;
 
         controller.propagateRangeToResultsPanel.callback = receivePropsUpdate;
-        controller.updateVerticalDiagramsInResultsPanel.callback = receivePropsUpdate;
+        controller.updateVerticalDiagramsInResultsPanel.callback = u => receivePropsUpdate(u ?? default);
         controller.propagateVerticalDiagramRulerToResultsPanel.callback = receivePropsUpdate;
 
         topToolbar.onGoBack = () =>

@@ -26,7 +26,7 @@ namespace ixsavo.view.design.shapeeditor
                 value = value.displayUnits is not null
                     ? value
                     : value.losslessConvertToUserUnits("dimensions", designViewController.userUnits),
-                MinValue = 0.withUnitsOf(value.UserUnits)
+                MinValue = 0d.withUnitsOf(value.UserUnits)
             };
         }
 
