@@ -8,7 +8,6 @@ namespace jalrofen.app
         o,
         u,
         w,
-        Android = d,
-        Desktop = u
+        Android = d
     }
 }

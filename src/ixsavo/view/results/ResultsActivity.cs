@@ -161,7 +161,7 @@ internal class ResultsActivityView : ResultsPanel
     private void handleNumpadLayoutRequest()
     {
         // Suppress animation on Android because Android's animation engine doesn't match ours.
-        if (Platform.Current.Device.platform == DevicePlatform.Android || Platform.Current.Device.platform == DevicePlatform.Desktop)
+        if (Platform.Current.Device.platform == DevicePlatform.Android || Platform.Current.Device.platform == DevicePlatform.u)
         {
             relayout();
         }
