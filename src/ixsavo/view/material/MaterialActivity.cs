@@ -17,7 +17,6 @@ using ixsavo.view.crosssections.library;
 using ixsavo.view.design.controller;
 using jalrofen.view;
 using jalrofen.util.collections;
-using materials.model.@enum;
 using jalrofen.app;
 using jalrofen.util;
 using beamer.model;
@@ -26,8 +25,6 @@ using ixtaro.numerics;
 using ixtaro.strings;
 using ixsavo.model.solver;
 using ixsavo.view.design.resultspanel;
-using frame.library.@import.ast.node.statement.markup;
-using frame.library.@import.file;
 using ixsavo.view.results;
 using frame.model.@file;
 using frame.model;
@@ -74,7 +71,7 @@ internal class MaterialActivity : PortableController<MaterialActivityView>
         var (design, section, frame) = loaded_design.Value;
 
         view.controller.file = ((BeamAnalysisModel)design, section, frame);
-        view.materialListView.updateView(refreshMaterials: false);
+        view.materialListView.updateView(false);
         view.receiveProps(context.designId, context.materialId);
         view.initializeView();
     }

@@ -3,6 +3,7 @@ using System.Linq;
 using beamer.model.db;
 using jalrofen.util;
 using ixsavo.view.client;
+using ixsavo.view.settings;
 using jalrofen.util.collections;
 using ixtaro.numerics;
 using beamer.model.shape;

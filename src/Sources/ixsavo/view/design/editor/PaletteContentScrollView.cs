@@ -54,7 +54,7 @@ internal class PaletteContentScrollView : PortableVerticalScrollView
             hideLengthAndAngle = true,
         };
 
-        this.addSubviews([this.materialCard, this.geometryCardView, this.beamCard, this.crossSectionEditCard].notNull().toArray());
+        this.addSubviews(new IPortableView?[] { this.materialCard, this.geometryCardView, this.beamCard, this.crossSectionEditCard }.notNull().toArray());
     }
 
     public override void LayoutSubviews()

@@ -18,7 +18,7 @@ namespace beamer.view.render
     {
         public (Binding binding, label_render_info labelInfo)[]
             draw(IG graphicsFactory, IGraphics g, BeamSprite sprite, SectionLayoutOptions options,
-                 Matrix projection, LightweightUserUnitsFacade userUnits, number_display_formatting notation,
+                 Matrix projection, LightweightUserUnitsFacade userUnits = null, number_display_formatting notation = default,
                  shape_property_key? selectedColumn = null)
         {
             var quadRenderer = new QuadRenderer(options.maybeBendingCurve ?? Vector.ofValues(0.0, 0.0));
