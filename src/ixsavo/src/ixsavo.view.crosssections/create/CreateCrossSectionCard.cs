@@ -79,7 +79,7 @@ namespace ixsavo.view.crosssections.create
 
       renderOptions.clientRectangle = this.renderFrame;
       var transform = SectionRenderingService.instance.transformer.computeTransform( section, renderOptions );
-      SectionRenderingService.instance.drawer.draw( IGInstance.current, g, section, renderOptions, transform );
+      SectionRenderingService.instance.drawer.draw( IGInstance.current, g, section, renderOptions, transform, null, default );
     }
 
 

@@ -6,6 +6,7 @@ using ixsavo.view.client;
 using jalrofen.util.collections;
 using ixtaro.numerics;
 using beamer.model.shape;
+using ixsavo.view.settings;
 
 namespace ixsavo.view.crosssections.library
 {
