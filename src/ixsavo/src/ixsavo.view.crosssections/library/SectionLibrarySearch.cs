@@ -7,7 +7,6 @@ using ixsavo.view.settings;
 using jalrofen.util.collections;
 using ixtaro.numerics;
 using beamer.model.shape;
-using ixsavo.view.settings;
 
 namespace ixsavo.view.crosssections.library
 {
