@@ -7,8 +7,8 @@ namespace jalrofen.view
     {
         public Func<PortableListView<CATEGORY, T>, T, IPortableStrongReferenceView> CreateCell { get; set; }
         public Func<IPortableStrongReferenceView, T, int, bool> UpdateCell { get; set; }
-        public Func<CATEGORY, IPortableStrongReferenceView> HeaderGenerator { get; set; }
-        public Func<CATEGORY, IPortableStrongReferenceView> FooterGenerator { get; set; }
+        public Func<CATEGORY, IPortableStrongReferenceView> HeaderGenerator { get; set; } = _ => new PortableStrongReferenceView();
+        public Func<CATEGORY, IPortableStrongReferenceView> FooterGenerator { get; set; } = _ => new PortableStrongReferenceView();
         public Action<PortableCellView, T> onRowClicked { get; set; }
         public Action<IPortableView> UserInteracted { get; set; }
         public ContextAction[] contextHandlers { get; set; }
