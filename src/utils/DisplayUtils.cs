@@ -68,7 +68,7 @@ internal static class DisplayUtils {
     }
 
     /// <summary>
-    /// The value in the units the user prefers for <paramref name="semantic"/>, as the screens show numbers.
+    /// The value in the units the user prefers for <paramref name="semantic"/> (in its own units where there is none), as the screens show numbers.
     /// </summary>
     /// <param name="rounding">to the notation's significant figures; else to two more</param>
     /// <param name="prefix">a number far from 1 written with an exponent (as compactValueInValueUnits does); else in full</param>
@@ -78,7 +78,8 @@ internal static class DisplayUtils {
     /// <param name="includeResultUnits">the units after the number</param>
     /// <param name="abbreviatedUnits">the units by their symbol; else by their name</param>
     public static string valueInPreferredUnits(value_with_units value, string semantic, LightweightUserUnitsFacade userUnits, number_display_formatting notation, bool rounding = true, bool prefix = true, bool useShortForm = false, bool emptyIfZero = false, bool useShortPrefix = false, bool includeResultUnits = true, bool abbreviatedUnits = true) {
-        var inUserUnits = value.CopyWithNewUserUnits(userUnits, semantic);
+        // No semantic (an input that names none, a type with no default semantic): the value keeps the units it carries.
+        var inUserUnits = semantic == null ? value : value.CopyWithNewUserUnits(userUnits, semantic);
         if (emptyIfZero && inUserUnits.ValueInUserUnits == 0) {
             return "";
         }
