@@ -45,6 +45,9 @@ internal static class Host
 
     static bool ignoreGesture;
 
+    // Set by a view's Invalidate: the window is drawn again when the host settles.
+    public static bool Invalidated;
+
     public static Activity? Top => Stack.Count > 0 ? Stack[^1] : null;
     public static string PackageName => App?.GetType().Namespace ?? "app";
 
@@ -178,27 +181,37 @@ internal static class Host
         }
     }
 
-    // Runs the main queue until it and the thread pool are quiet, laying windows out between rounds.
+    // Runs the main queue until it, the thread pool and the short timers are quiet, laying windows out and drawing
+    // the next frame (off screen, as the display would) between rounds.
     public static void Settle()
     {
         for (var round = 0; round < 10; round++)
         {
             Drain();
-            if (!LayoutIfNeeded())
+            if (!LayoutIfNeeded() && !Invalidated)
             {
                 return;
             }
+            Invalidated = false;
+            using var frame = new SkiaSharp.SKNoDrawCanvas(WidthPixels, HeightPixels);
+            Draw(new Canvas(frame));
+            Invalidated = false;
         }
     }
+
+    // Timers that stay active when all is quiet are the ones that repeat; more than those are short timers pending.
+    static int repeatingTimers = int.MaxValue;
 
     static void Drain()
     {
         var looper = Looper.MainLooper;
         var clock = Stopwatch.StartNew();
+        long timersSince = -1;
         while (clock.ElapsedMilliseconds < MaxSettleMs)
         {
             if (looper.RunOne())
             {
+                timersSince = -1;
                 continue;
             }
             if (PoolBusy())
@@ -206,8 +219,21 @@ internal static class Host
                 looper.WaitForWork(10);
                 continue;
             }
-            if (!looper.WaitForWork(QuietMs) && !PoolBusy())
+            if (looper.WaitForWork(QuietMs) || PoolBusy())
             {
+                continue;
+            }
+            var timers = Timer.ActiveCount;
+            if (timers <= repeatingTimers)
+            {
+                repeatingTimers = (int)timers;
+                return;
+            }
+            // A timer still active a second after all else went quiet repeats.
+            timersSince = timersSince < 0 ? clock.ElapsedMilliseconds : timersSince;
+            if (clock.ElapsedMilliseconds - timersSince > 1000)
+            {
+                repeatingTimers = (int)timers;
                 return;
             }
         }

@@ -14,6 +14,7 @@ public class View : Java.Lang.Object
     internal ViewRoot? root;
     bool layoutRequested = true;
     ViewStates visibility = ViewStates.Visible;
+    float alpha = 1;
 
     public View(Context? context)
     {
@@ -50,7 +51,18 @@ public class View : Java.Lang.Object
             {
                 visibility = value;
                 RequestLayout();
+                Invalidate();
             }
+        }
+    }
+
+    public float Alpha
+    {
+        get => alpha;
+        set
+        {
+            alpha = value;
+            Invalidate();
         }
     }
 
@@ -106,10 +118,8 @@ public class View : Java.Lang.Object
         }
     }
 
-    // Every shot draws the whole window, so there is nothing to mark.
-    public void Invalidate()
-    {
-    }
+    // The whole window is drawn again when the host settles, as the next frame.
+    public void Invalidate() => Android.App.Host.Invalidated = true;
 
     public void ScrollTo(int x, int y)
     {

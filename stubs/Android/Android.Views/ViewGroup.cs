@@ -68,15 +68,23 @@ public abstract class ViewGroup : View, IViewParent
     {
         foreach (var child in children.ToArray())
         {
-            if (child.Visibility != ViewStates.Visible)
+            if (child.Visibility != ViewStates.Visible || child.Alpha <= 0)
             {
                 continue;
+            }
+            if (child.Alpha < 1)
+            {
+                canvas.SK.SaveLayer(new SkiaSharp.SKPaint { Color = SkiaSharp.SKColors.Black.WithAlpha((byte)(child.Alpha * 255)) });
             }
             canvas.Save();
             canvas.Translate(child.Left - ScrollX, child.Top - ScrollY);
             canvas.ClipRect(new RectF(0, 0, child.Width, child.Height));
             child.Draw(canvas);
             canvas.Restore();
+            if (child.Alpha < 1)
+            {
+                canvas.Restore();
+            }
         }
     }
 

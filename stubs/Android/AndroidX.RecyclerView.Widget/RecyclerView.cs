@@ -75,7 +75,8 @@ public class RecyclerView : ViewGroup
         if (pendingScrollPosition is int scrollPosition && scrollPosition < ChildCount)
         {
             pendingScrollPosition = null;
-            ScrollTo(0, GetChildAt(scrollPosition)!.Top);
+            var item = GetChildAt(scrollPosition)!;
+            ScrollTo(0, Math.Clamp(ScrollY, item.Bottom - Height, item.Top));
         }
         ScrollClamped(0);
     }
@@ -114,7 +115,7 @@ public class RecyclerView : ViewGroup
 
     int? pendingScrollPosition;
 
-    // Brings the item at the position to the top (clamped to the end of the list), now or after the next layout.
+    // Scrolls only as far as brings the item at the position into view (clamped to the list), after the next layout.
     public void ScrollToPosition(int position)
     {
         pendingScrollPosition = position;

@@ -25,8 +25,6 @@ namespace jalrofen.shafter.droid.view {
 			controller.initView();
 			controller.wireEvents();
 			SetContentView((View)portableView.nativeView);
-			controller.viewWillAppear();
-			controller.onUpdateViewModel();
 		}
 	}
 }

@@ -24,6 +24,8 @@ namespace jalrofen.shafter.droid.view {
 
 		public override bool OnKeyDown(Keycode keyCode, KeyEvent e) {
 			var current = text ?? "";
+			if (keyCode == Keycode.Enter)
+				return false;
 			if (keyCode == Keycode.Del) {
 				if (current.Length > 0)
 					text = current[..^1];

@@ -36,7 +36,15 @@ namespace jalrofen.shafter.droid.view {
 
 		static int px(double logical) => (int)System.Math.Round(logical * density);
 
-		public double alpha { get; set; } = 1;
+		// A view shown again after it was hidden (TransitionAnimation shows a panel by its alpha alone).
+		public double alpha {
+			get => Alpha;
+			set {
+				Alpha = (float)value;
+				if (value > 0)
+					hidden = false;
+			}
+		}
 
 		public bool hidden {
 			get => Visibility != ViewStates.Visible;
@@ -85,13 +93,31 @@ namespace jalrofen.shafter.droid.view {
 		}
 
 		protected bool capturePanning;
+		bool capturing;
+
+		// A view that captures panning keeps the touch from the scroll view around it when it says so for the touch.
+		void maybeCapture(IPortableView p, Vector location, Vector velocity) {
+			if (capturePanning && !capturing && p.shouldCaptureTouch(location, velocity) != false) {
+				capturing = true;
+				Parent?.RequestDisallowInterceptTouchEvent(true);
+			}
+		}
 
 		protected override void OnLayout(bool changed, int l, int t, int r, int b) {
 			if (px(_frame.Left) != l || px(_frame.Top) != t || px(_frame.Right) != r || px(_frame.Bottom) != b)
 				_frame = new rectangle(l / density, t / density, (r - l) / density, (b - t) / density);
-			var p = portableView;
-			p?.layoutListeners.listenersWrapperFromMainThread(p.onLayoutSubviews);
+			// As on iOS, a view lays its subviews out after its parent's layout has set all it sets (frames, padding).
+			pendingLayouts.Enqueue(this);
+			if (pendingLayouts.Count > 1)
+				return;
+			while (pendingLayouts.TryPeek(out var next)) {
+				var p = next.portableView;
+				p?.layoutListeners.listenersWrapperFromMainThread(p.onLayoutSubviews);
+				pendingLayouts.Dequeue();
+			}
 		}
+
+		static readonly Queue<NativeDroidView> pendingLayouts = new();
 
 		protected override void OnDraw(Canvas canvas) {
 			var g = DroidGraphics.create(canvas);
@@ -117,13 +143,15 @@ namespace jalrofen.shafter.droid.view {
 			var args = new touch_args { location = location, velocity = velocity, isMouse = false };
 			switch (e.ActionMasked) {
 				case MotionEventActions.Down:
-					if (p is LabelView && !Focusable)
+					if (p is LabelView && !Focusable || p.ReceivesDraggableTouch || p.clickThroughBackground && !p.isPointInside(location))
 						return false;
-					if (capturePanning)
-						Parent?.RequestDisallowInterceptTouchEvent(true);
+					capturing = false;
+					maybeCapture(p, location, velocity);
 					p.TouchesBegan(args);
 					return true;
 				case MotionEventActions.Move:
+					if (!capturing && (velocity.X != 0 || velocity.Y != 0))
+						maybeCapture(p, location, velocity);
 					p.TouchesMoved(args);
 					return true;
 				case MotionEventActions.Up:
