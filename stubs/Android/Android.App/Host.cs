@@ -239,12 +239,17 @@ internal static class Host
         }
     }
 
-    static bool PoolBusy()
+    // Pool threads already busy when the main thread was made (the process's own, not the app's) don't count.
+    internal static int IdleBusyThreads;
+
+    internal static int BusyThreads()
     {
         ThreadPool.GetAvailableThreads(out var available, out _);
         ThreadPool.GetMaxThreads(out var max, out _);
-        return max - available > 0 || ThreadPool.PendingWorkItemCount > 0;
+        return max - available;
     }
+
+    static bool PoolBusy() => BusyThreads() > IdleBusyThreads || ThreadPool.PendingWorkItemCount > 0;
 
     static bool LayoutIfNeeded()
     {

@@ -38,6 +38,7 @@ public sealed class Looper : Java.Lang.Object
         {
             main = new Looper(Thread.CurrentThread);
         }
+        Host.IdleBusyThreads = Host.BusyThreads();
         SynchronizationContext.SetSynchronizationContext(new SyncContext());
     }
 
