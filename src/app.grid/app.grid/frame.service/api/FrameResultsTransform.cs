@@ -48,7 +48,10 @@ internal static class FrameResultsTransform {
                 var absResults =
                     ReactionResultsAbsTransform.create(frame, index, _solution);
 
-                return (c.id, absResults, (frame_beam_plots?)null);
+                var plots = FrameSolverAdapter.createPlots(input.beams[index], input.loads[index], solution,
+                    NumericVector.approx(jalrofen.vectors.Vector.Linear(0, solution.computed.length.cleanValue(), plotPointCount)));
+
+                return (c.id, absResults, (frame_beam_plots?)new frame_beam_plots { deflectionX = plots.DeltasX.toCleanVector(), deflectionY = plots.Deltas.toCleanVector() });
             }).toArray()
         };
     }

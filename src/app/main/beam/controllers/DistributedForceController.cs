@@ -68,6 +68,7 @@ namespace ixsavo.view.beam.controller {
 		}
 
 		public void setButtonSpriteAtScreenLocation (Vector location) {
+			loadView.initialScreenDistanceBetweenOrigins = beamView.toScreenCoordinates (ModelAsLoadModelEx.position2.ValueInDefaultUnits) - beamView.toScreenCoordinates (ModelAsLoadModelEx.position1.ValueInDefaultUnits);
 			loadView2.ClickType = ClickTypes.Center;
 			beamView.loadViewModelController.updateDistributedForceViewStateDueToFingerUpdate (loadView2, ModelAsLoadModelEx, beamView, location, Vector.dim2);
 			loadView.commitViewState ();
