@@ -86,6 +86,7 @@ internal class ResultsActivity : PortableController<ResultsActivityView>
         designViewController.updateRulerInResultsPanel.fireImmediate();
         designViewController.updateVerticalDiagramsInResultsPanel.fireImmediate();
         designViewController.propagateVerticalDiagramRulerToResultsPanel.fireImmediate();
+        designViewController.propagateRangeToResultsPanel.fireImmediate();
 
         designViewController.propagateToEquations.callback = this.view.receivePropsUpdate;
         designViewController.propagateToResultsPanel.callback = this.view.receivePropsUpdate;

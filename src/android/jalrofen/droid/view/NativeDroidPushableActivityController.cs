@@ -22,8 +22,11 @@ namespace jalrofen.shafter.droid.view {
 			controller.create();
 			controller.createAndSetNativeView(new NativeDroidViewFactoryArguments { context = this });
 			PortableViewHelper.runRecursively(portableView, v => v.style());
-			controller.initView();
+			// The view is wired before its model loads and before it shows its first state (ResultsActivity's pages
+			// take the results its wired callbacks receive as the model loads).
 			controller.wireEvents();
+			controller.onUpdateViewModel();
+			controller.initView();
 			SetContentView((View)portableView.nativeView);
 		}
 	}
