@@ -87,6 +87,30 @@ public class AnalysisTests
     }
 
     [Fact]
+    public void TheDiagramsEndOfACantileverOnASoftSpringReadsWL4Over8EI()
+    {
+        TestPlatform.startApp();
+        double L = 8, w = 1;
+        var spring = support("spring", L);
+        spring.springConstantY = 1.0.withUnitsOf(MeasurementType.ForceDensity);
+        var setup = new minimal_beam_setup_model
+        {
+            beamLength = L.withUnitsOf(MeasurementType.Length),
+            material = new material_model { elasticModulus = E.withUnitsOf(MeasurementType.Pressure) },
+            crossSection = new geometry_model { momentOfInertia = I.withUnitsOf(MeasurementType.Inertia), area = A.withUnitsOf(MeasurementType.Area) },
+            limits = new limits_model(),
+            supports = new[] { support("fixed", 0), spring }, pointLoads = new LoadModel[0], distributedLoads = new[] { uniform(0, L, -w) }
+        };
+        var results = DesignCalculation.evaluate(setup, null, false, false, null).Item1;
+        // the value the diagram's readout gives at x = L
+        var end = Plots.computeShearMomentDeflection(NumericVector.approx(L), results.equations!, null).Item1;
+
+        Assert.Equal(-w * Math.Pow(L, 4) / (8 * EI), end.Deltas[0].value, 7);
+        Assert.Equal(-w * Math.Pow(L, 3) / (6 * EI), end.Thetas[0].value, 7);
+        Assert.Equal(end.Deltas[0].value, results.resultsSummary!.Value.rightDisplacementValue, 12);
+    }
+
+    [Fact]
     public void ContinuousBeamOverThreeSupportsGivesThreeEighthsTenEighthsThreeEighths()
     {
         double L = 4, w = 5e3;

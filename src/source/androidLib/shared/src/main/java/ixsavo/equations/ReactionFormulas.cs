@@ -70,7 +70,7 @@ namespace shafter.utils
             var T = (aY / 12 * length * length * length * length + qyA / 6 * length * length * length) / EI;
             var D = (aY / 60 * length * length * length * length * length + qyA / 24 * length * length * length * length) / EI;
 
-            return new[]
+            var pieces = new[]
             {
                 empty(left, position),
                 new coefficient_equations
@@ -94,6 +94,8 @@ namespace shafter.utils
                     deltaCoefficients = CoefficientEquationsUtils.toAbsoluteFrame(CoefficientEquationsUtils.fromCoefficients(D, T, M / 2 / EI, Q / 6 / EI, zero, zero), positionB)
                 }
             };
+            // a load that ends at the span's right end has no piece beyond it (the end's value is the load's own piece)
+            return NumericValue.areEqual(positionB, right) ? pieces[..2] : pieces;
         }
 
         /// <summary> No contribution left of the load (keeps the span covered from its left end). </summary>
