@@ -4,6 +4,8 @@ using jalrofen.drawing;
 using jalrofen.vectors;
 using jalrofen.view;
 using ixsavo.view.components;
+using beamer.common.render;
+using beamer.view.drawing;
 
 namespace ixsavo.view.crosssections.library
 {
@@ -20,6 +22,7 @@ namespace ixsavo.view.crosssections.library
     {
       this.autoSetClientRectangleOnSprite = true;
       this.clickThroughBackground = true;
+      this.BeamSprite.stylesheet = new SectionStylesheet { FrontFaceFill = MaterialRenderUtils.suggestedColorForShapeInfo( "steel" ), ShapeInset = Presentation.Current.MarginThird };
     }
 
     public override void paint( IGraphics g )
