@@ -4,7 +4,6 @@ using jalrofen.config;
 using jalrofen.core.config;
 using jalrofen.drawing;
 using jalrofen.util.collections;
-using jalrofen.vectors;
 using jalrofen.view;
 using ixsavo.view.app;
 using System;
@@ -94,11 +93,11 @@ namespace ixsavo.view.settings
             }
         }
 
-        public override Vector getMinimumSize()
+        public override double getMinimumHeight(double availableWidth)
         {
-            var perRow = buttonsPerRow(this.frame.Width);
+            var perRow = buttonsPerRow(availableWidth);
             var rows = (databaseButtons.Count + perRow - 1) / perRow;
-            return (0, rows * Presentation.Current.RowHeight);
+            return rows * Presentation.Current.RowHeight;
         }
 
         public override void onUpdateViewModel()
