@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using Android.Content;
@@ -31,5 +32,137 @@ public class ScreensTests
         var drawn = (SKBitmap)typeof(Android.Graphics.Bitmap).GetField("SK", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(bitmap)!;
         Assert.True(drawn.Pixels.Count(c => c.Alpha == 255 && c.Red + c.Green + c.Blue < 3 * 140) > 1000);
         TestPlatform.callHost("Finish", activity);
+    }
+
+    // A controller opened in the pushable activity with its context, as leaveToController opens it; the screen on top.
+    static T open<T>(object? context = null)
+    {
+        var intent = new Intent(NativeDroidUIFramework.currentApplication, typeof(NativeDroidPushableActivityController));
+        intent.PutExtra(NativeDroidUIFramework.controllerKey, typeof(T).FullName);
+        intent.PutExtra("ixtaroUserContext", jalrofen.util.JsonUtils.serialize(jalrofen.app.App.Current.mobileApp.userContext, false));
+        intent.PutExtra("ixtaroContext", jalrofen.util.JsonUtils.maybeSerialize(context));
+        TestPlatform.callHost("StartActivity", intent, null!, -1);
+        TestPlatform.callHost("Settle");
+        return (T)top.portableController;
+    }
+
+    static NativeDroidPushableActivityController top => (NativeDroidPushableActivityController)typeof(Android.App.Application).Assembly.GetType("Android.App.Host")!.GetProperty("Top")!.GetValue(null)!;
+
+    // A member the app keeps to itself, reached by reflection.
+    static object member(object o, string name)
+    {
+        for (var t = o.GetType(); t != null; t = t.BaseType)
+        {
+            if (t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) is { } f)
+                return f.GetValue(o)!;
+            if (t.GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) is { } p)
+                return p.GetValue(o)!;
+        }
+        throw new MissingMemberException(o.GetType().Name, name);
+    }
+
+    static ixsavo.model.design.BeamAnalysisModel newDesign(int template) =>
+        ixsavo.view.client.DesignFileClient.saveNewBeamAnalyisisFile(ixsavo.view.client.DesignFileClient.createTemplates()[template](), jalrofen.app.App.Current.mobileApp.userContext);
+
+    [Fact]
+    public void TheSignConventionSetForADesignFlipsItsMomentDiagramInTheEditor()
+    {
+        TestPlatform.startApp();
+        var design = newDesign(1);   // a cantilever with a point load
+        var settings = open<ixsavo.view.settings.DeflectionSettingsActivity>(new ixsavo.view.settings.document_settings_context { documentHandle = ("beam-analysis", design.id) });
+        settings.view.panel.signConventionSettingsView.onSettingsModified(true);
+        TestPlatform.callHost("Finish", top);
+        Assert.True(ixsavo.view.client.FormattingClient.getFormatting(jalrofen.app.App.Current.mobileApp.userContext, ("beam-analysis", design.id))!.Value.flipMomentDiagram);
+
+        var editor = open<ixsavo.view.design.DesignViewActivity>(new ixsavo.view.design.edit_design_context { beamDesign = ("beam-analysis", design.id) });
+        var moments = editor.view.controller.state.full!.Value.plots.Moments;
+        var helper = (ixsavo.view.min.diagrams.DiagramViewHelper)member(member(member(editor.view, "contentScrollView"), "momentDiagramView"), "helper");
+        var drawn = (((ixsavo.model.plots.plot_model, ixsavo.view.min.plot.plot_view_model)?)member(member(helper.group.plot, "state"), "plot"))!.Value.Item2.autoCriticalPoints;
+        Assert.NotEqual(0, moments.Aggregation.Min.value);
+        Assert.Equal(-moments.Aggregation.Min.value, drawn.Max(p => p.Y.value), 6);
+        TestPlatform.callHost("Finish", top);
+    }
+
+    [Fact]
+    public void TheLibraryTabsDrawTheirShapes()
+    {
+        TestPlatform.startApp();
+        var design = newDesign(0);
+        var library = open<ixsavo.view.crosssections.CrossSectionsActivity>(new ixsavo.view.crosssections.cross_sections_library_context(null, ("beam-analysis", design.id), design.revision, null, false));
+        var tabs = ((jalrofen.view.IPortableView)member(library.view, "indexView")).frame;
+
+        var bitmap = Android.Graphics.Bitmap.CreateBitmap(1080, 1920, Android.Graphics.Bitmap.Config.Argb8888);
+        TestPlatform.callHost("Draw", new Android.Graphics.Canvas(bitmap));
+        var drawn = (SKBitmap)typeof(Android.Graphics.Bitmap).GetField("SK", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(bitmap)!;
+        var steel = beamer.view.drawing.MaterialRenderUtils.suggestedColorForShapeInfo("steel");
+        var density = Android.App.Application.Context.Resources!.DisplayMetrics!.Density;
+        var shapePixels = Enumerable.Range((int)(tabs.Top * density), (int)(tabs.Height * density)).Sum(y => Enumerable.Range(0, 1080).Count(x => drawn.GetPixel(x, y) == new SKColor((byte)steel.R, (byte)steel.G, (byte)steel.B)));
+        Assert.True(shapePixels > 2000, $"{shapePixels} pixels of the tabs' shapes");
+        TestPlatform.callHost("Finish", top);
+    }
+
+    [Fact]
+    public void TheWoodHeadersOfTheMaterialsScreenReadInWords()
+    {
+        TestPlatform.startApp();
+        var design = newDesign(0);
+        var materials = open<ixsavo.view.material.MaterialActivity>(new ixsavo.view.material.material_activity_context { designId = ("beam-analysis", design.id) });
+        var wood = ixsavo.view.client.CrossSectionApi.listMaterials().Where(m => m.category is "wood" or "glulam").ToArray();
+        Assert.NotEmpty(wood);
+        foreach (var m in wood)
+        {
+            var header = (ixsavo.view.material.MaterialSectionHeader)materials.view.materialListView.HeaderGenerator((m.country!, m.category, m.speciesKey, m.gradingType));
+            Assert.NotEqual("", beamer.view.min.labels.MaterialCategoryLabel.toShortCategoryName(header.category!));
+            Assert.True(m.speciesKey == null || header.species is { Length: > 0 } s && s != m.speciesKey, header.species);
+            Assert.True(m.gradingType == null || header.gradingType is { Length: > 0 } g && g != m.gradingType, header.gradingType);
+        }
+        TestPlatform.callHost("Finish", top);
+    }
+
+    [Fact]
+    public void TheRegionTogglesTakeTheirRowsAndARegionToggledOffLeavesTheLibrarySearch()
+    {
+        TestPlatform.startApp();
+        var settings = open<ixsavo.view.settings.DeflectionSettingsActivity>();
+        var regions = (jalrofen.view.IPortableView)member(settings.view.panel, "databaseSettingsView");
+        var buttons = (System.Collections.Generic.List<(string, jalrofen.view.LabelButtonUIViewEx)>)member(regions, "databaseButtons");
+        var perRow = (int)Math.Floor((regions.frame.Width - 2 * jalrofen.app.Presentation.Current.Margin) / jalrofen.app.Presentation.Current.RowHeight);
+        Assert.Equal(Math.Ceiling(buttons.Count / (double)perRow) * jalrofen.app.Presentation.Current.RowHeight, regions.frame.Height);
+
+        var us = buttons.Single(b => b.Item1 == "us").Item2;
+        us.Action(us);
+        try
+        {
+            var found = ixsavo.view.crosssections.library.SectionLibrarySearch.runSearch("i_beam", "");
+            Assert.Contains(found, s => s.standards.Contains("eu"));
+            Assert.DoesNotContain(found, s => s.standards.Contains("us"));
+        }
+        finally
+        {
+            us.Action(us);
+        }
+        Assert.Contains(ixsavo.view.crosssections.library.SectionLibrarySearch.runSearch("i_beam", "W8x10"), s => s.designationFPS == "W8X10");
+        TestPlatform.callHost("Finish", top);
+    }
+
+    [Fact]
+    public void NotationSetOnTheAppSettingsScreenIsStoredAndTakenByANewDesign()
+    {
+        TestPlatform.startApp();
+        var settings = open<ixsavo.view.settings.DeflectionSettingsActivity>();
+        var before = jalrofen.app.App.Current.UserSettings.notation;
+        settings.view.panel.numberFormattingSettingsView.onSettingsModified(new jalrofen.app.number_display_formatting { significantFigures = 5, type = "scientific" });
+        try
+        {
+            var stored = new jalrofen.app.MobileApp().loadSettings().UserSettings.notation;
+            Assert.Equal((5, "scientific"), (stored.significantFigures, stored.type));
+            var format = newDesign(0).format!.Value;
+            Assert.Equal((5, "scientific"), (format.significantFigures, format.notation));
+        }
+        finally
+        {
+            settings.view.panel.numberFormattingSettingsView.onSettingsModified(before);
+        }
+        TestPlatform.callHost("Finish", top);
     }
 }
