@@ -4,6 +4,8 @@ using jalrofen.drawing;
 using jalrofen.vectors;
 using jalrofen.view;
 using ixsavo.view.components;
+using beamer.common.render;
+using beamer.view.drawing;
 
 namespace ixsavo.view.crosssections.library
 {
@@ -20,6 +22,7 @@ namespace ixsavo.view.crosssections.library
     {
       this.autoSetClientRectangleOnSprite = true;
       this.clickThroughBackground = true;
+      this.BeamSprite.stylesheet = new SectionStylesheet { FrontFaceFill = MaterialRenderUtils.suggestedColorForShapeInfo( "steel" ), ShapeInset = Presentation.Current.MarginThird };
     }
 
     public override void paint( IGraphics g )
@@ -34,7 +37,7 @@ namespace ixsavo.view.crosssections.library
       var bounds = new rectangle( r.Right - size.X - 2 * padding.X, r.Bottom - size.Y - 2 * padding.Y, size.X, size.Y );
       var fill = bounds.Outset( padding );
       g.FillRoundedRectangle( this.theme.subtle.foreground.asBrush(), fill, Presentation.Current.CornerRadius );
-      g.DrawString( this.OverlayText, font, this.theme.solidBackground.asBrush(), bounds );
+      g.DrawTopLeftAlignedString( this.OverlayText, font, this.theme.solidBackground.asBrush(), bounds.Left, bounds.Top );
     }
   }
 }
