@@ -13,6 +13,7 @@ static class NativeDroidOpenFile
         var path = Environment.GetEnvironmentVariable("DEFLECTION_OPEN_FILE");
         if (string.IsNullOrEmpty(path) || !File.Exists(path))
             return null;
-        return (Path.GetFileName(path), Path.GetExtension(path).TrimStart('.'), await File.ReadAllBytesAsync(path));
+        // As the picker does: the file's URI (where "save" writes back), its display name, its bytes.
+        return (Path.GetFullPath(path), Path.GetFileName(path), await File.ReadAllBytesAsync(path));
     }
 }

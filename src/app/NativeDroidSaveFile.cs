@@ -15,7 +15,7 @@ static class NativeDroidSaveFile
     public static async Task<bool> saveFileDialog(string title, string subtitle, byte[] data, string fileName, string fileType)
     {
         Directory.CreateDirectory(exportsDirectory);
-        await writeToFile(Path.Combine(exportsDirectory, Path.GetFileName(fileName)), data);
+        await writeToFile(Path.Combine(exportsDirectory, Path.GetFileName(fileName) + "." + fileType), data);
         return true;
     }
 
