@@ -74,7 +74,8 @@ public abstract class ViewGroup : View, IViewParent
             }
             if (child.Alpha < 1)
             {
-                canvas.SK.SaveLayer(new SkiaSharp.SKPaint { Color = SkiaSharp.SKColors.Black.WithAlpha((byte)(child.Alpha * 255)) });
+                using var layer = new SkiaSharp.SKPaint { Color = SkiaSharp.SKColors.Black.WithAlpha((byte)(child.Alpha * 255)) };
+                canvas.SK.SaveLayer(layer);
             }
             canvas.Save();
             canvas.Translate(child.Left - ScrollX, child.Top - ScrollY);

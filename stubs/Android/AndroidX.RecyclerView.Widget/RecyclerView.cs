@@ -76,7 +76,7 @@ public class RecyclerView : ViewGroup
         {
             pendingScrollPosition = null;
             var item = GetChildAt(scrollPosition)!;
-            ScrollTo(0, Math.Clamp(ScrollY, item.Bottom - Height, item.Top));
+            ScrollTo(0, Math.Min(item.Top, Math.Max(ScrollY, item.Bottom - Height)));
         }
         ScrollClamped(0);
     }
