@@ -165,4 +165,37 @@ public class ScreensTests
         }
         TestPlatform.callHost("Finish", top);
     }
+
+    [Fact]
+    public void ASectionChosenOnTheLibraryScreenIsTheDesignsSection()
+    {
+        TestPlatform.startApp();
+        var design = newDesign(0);
+        var library = open<ixsavo.view.crosssections.CrossSectionsActivity>(new ixsavo.view.crosssections.cross_sections_library_context(null, ("beam-analysis", design.id), design.revision, null, false));
+        var sections = new beamer.db.SectionSearchService().wireUp();
+        sections.loadSync(sections.dataServices.DataLoadingService.listDbFilesInDirectory());
+        var w8x10 = sections.rawList("i_beam", "W8x10", new[] { "us" })[0];
+
+        library.view.shapeSelected(w8x10, 0); // the summary's Select
+        TestPlatform.callHost("Settle");
+
+        var chosen = ixsavo.view.client.DesignFileLoadClient.maybeLoadBeamDesign(jalrofen.app.App.Current.mobileApp.userContext, ("beam-analysis", design.id), null);
+        Assert.Equal(30.8, chosen.crossSection.momentOfInertia.expressInUnits(ixtaro.numerics.InertiaUnits.Inch.key), 6);
+    }
+
+    [Fact]
+    public void AMaterialChosenOnTheMaterialsScreenIsTheDesignsMaterial()
+    {
+        TestPlatform.startApp();
+        var design = newDesign(0);
+        var materials = open<ixsavo.view.material.MaterialActivity>(new ixsavo.view.material.material_activity_context { designId = ("beam-analysis", design.id) });
+        var s355 = beamer.material.MaterialService.maybeGetById("hN77xkLYTSOemgtsdY3gQA")!;
+
+        materials.view.onMaterialSelected(new ixsavo.view.material.material_list_view_row { record = s355 }); // the summary's Select
+        TestPlatform.callHost("Settle");
+
+        var chosen = ixsavo.view.client.DesignFileLoadClient.maybeLoadBeamDesign(jalrofen.app.App.Current.mobileApp.userContext, ("beam-analysis", design.id), null);
+        Assert.Equal(210, chosen.material.elasticModulus.expressInUnits(ixtaro.numerics.PressureUnits.Gpa.key), 6);
+    }
+
 }
