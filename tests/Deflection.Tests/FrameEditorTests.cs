@@ -15,11 +15,11 @@ public class FrameEditorTests
 {
     /// <summary>
     /// The frame editor opened as the home screen opens it for a new frame; a portal frame drawn by touches on the
-    /// editor (two columns and a beam), its bases fixed and pinned, a distributed load dragged from its icon onto the
-    /// beam: the load keeps a span, the frame is solved and the editor's render state holds the beam's deflected shape.
+    /// editor (two columns and a beam), its bases fixed and pinned, a distributed load added by a tap on its icon (the
+    /// beam's middle, its 1 m span) and a point load dragged onto the beam: the frame is solved and the editor's render state holds the beam's deflected shape.
     /// </summary>
     [Fact]
-    public void APortalFrameDrawnByTouchesIsSolvedAndItsDeflectedShapeReachesTheRender()
+    public void APortalFrameDrawnAndLoadedByTouchesIsSolvedAndItsDeflectedShapeReachesTheRender()
     {
         TestPlatform.startApp();
         var user = jalrofen.app.App.Current.mobileApp.userContext;
@@ -64,12 +64,18 @@ public class FrameEditorTests
 
         var beamId = editor.router.selectedBeamId;
         var beam = editor.router.dom.beamControllers.Single(a => a.id == beamId).controller;
-        var icon = beam.view.buttonHitRegions.Single(a => a.Item1 is ixsavo.view.beam.buttons.DistributedForceButton).Item2.Single().Center;
-        touch(icon - beam.view.frame.Center + beam.view.maybeTargetCenter, at(3.5, 4));
+        Vector icon<T>() => beam.view.buttonHitRegions.Single(a => a.Item1 is T).Item2.Single().Center - beam.view.frame.Center + beam.view.maybeTargetCenter;
+        var distributedIcon = icon<ixsavo.view.beam.buttons.DistributedForceButton>();
+        editor.TouchesBegan(new touch_args { location = distributedIcon, velocity = Vector.dim2 });
+        editor.TouchesEnded(new touch_args { location = distributedIcon, velocity = Vector.dim2 });
+        paint();
+        touch(icon<ixsavo.view.beam.buttons.ForceButton>(), at(1, 4));
         TestPlatform.callHost("Settle");
 
         var load = Assert.Single(beam.view.designModel.distributedLoads);
-        Assert.Equal(1.0, load.position2.ValueInDefaultUnits - load.position1.ValueInDefaultUnits, 6);
+        Assert.Equal(2.0, load.position1.ValueInDefaultUnits, 6);
+        Assert.Equal(3.0, load.position2.ValueInDefaultUnits, 6);
+        Assert.Equal(1.0, Assert.Single(beam.view.designModel.pointLoads).position.ValueInDefaultUnits, 6);
         var dom = editor.router.dom;
         Assert.False(dom.message!.Value.fatalError || dom.message.Value.displayAddMoreSupports || dom.message.Value.displayAddOneLoad);
         var plots = dom.results!.Value.beams.Single(a => a.id == beamId).plots!.Value;
