@@ -51,7 +51,7 @@ namespace jalrofen.app {
 
 		internal string glPresistenceKey => namespacedKey("gl");
 
-		public static string persistenceServiceEndpoint => (Environment.GetEnvironmentVariable("DEFLECTION_SERVER") ?? "http://127.0.0.1:8480") + "/api";
+		public static string persistenceServiceEndpoint => Environment.GetEnvironmentVariable("DEFLECTION_SERVER") is { } server ? server + "/api" : "https://" + "api.service.example";
 
 		internal int TransitionLength = 175;
 		
@@ -89,7 +89,7 @@ namespace jalrofen.app {
 
 		internal double WallCollisionDamping = 0.5;
 
-		internal static string AnalyticsEndpoint = (Environment.GetEnvironmentVariable("DEFLECTION_SERVER") ?? "http://127.0.0.1:8480") + "/analytics";
+		internal static string AnalyticsEndpoint = Environment.GetEnvironmentVariable("DEFLECTION_SERVER") is { } server ? server + "/analytics" : "https://analytics.example";
 
 		public static font_handle fontAwesomeFont => new font_handle {
 			iosName = "FontAwesome6Pro-Light",

@@ -15,8 +15,8 @@ public class FrameEditorTests
 {
     /// <summary>
     /// The frame editor opened as the home screen opens it for a new frame; a portal frame drawn by touches on the
-    /// editor (two columns and a beam), its bases fixed and pinned, a distributed load added by a tap on its icon (the
-    /// beam's middle, its 1 m span) and a point load dragged onto the beam: the frame is solved and the editor's render state holds the beam's deflected shape.
+    /// editor (two columns and a beam), its bases fixed and pinned, a distributed load (its 1 m span) and a point load
+    /// dragged from their icons onto the beam: the frame is solved and the editor's render state holds the beam's deflected shape.
     /// </summary>
     [Fact]
     public void APortalFrameDrawnAndLoadedByTouchesIsSolvedAndItsDeflectedShapeReachesTheRender()
@@ -65,10 +65,7 @@ public class FrameEditorTests
         var beamId = editor.router.selectedBeamId;
         var beam = editor.router.dom.beamControllers.Single(a => a.id == beamId).controller;
         Vector icon<T>() => beam.view.buttonHitRegions.Single(a => a.Item1 is T).Item2.Single().Center - beam.view.frame.Center + beam.view.maybeTargetCenter;
-        var distributedIcon = icon<ixsavo.view.beam.buttons.DistributedForceButton>();
-        editor.TouchesBegan(new touch_args { location = distributedIcon, velocity = Vector.dim2 });
-        editor.TouchesEnded(new touch_args { location = distributedIcon, velocity = Vector.dim2 });
-        paint();
+        touch(icon<ixsavo.view.beam.buttons.DistributedForceButton>(), at(2.5, 4));
         touch(icon<ixsavo.view.beam.buttons.ForceButton>(), at(1, 4));
         TestPlatform.callHost("Settle");
 

@@ -8,9 +8,9 @@ namespace ixsavo.view.app
 {
 	class SHEndpoints
 	{
-        public static string repoEndpoint => (Environment.GetEnvironmentVariable("DEFLECTION_SERVER") ?? "http://127.0.0.1:8480") + "/repo";
-        public static string pdfEndpoint => (Environment.GetEnvironmentVariable("DEFLECTION_SERVER") ?? "http://127.0.0.1:8480") + "/pdf";
-        public static string webAppEndpoint => (Environment.GetEnvironmentVariable("DEFLECTION_SERVER") ?? "http://127.0.0.1:8480") + "/webapp";
+        public static string repoEndpoint => Environment.GetEnvironmentVariable("DEFLECTION_SERVER") is { } server ? server + "/repo" : "https://repo.backend.example";
+        public static string pdfEndpoint => Environment.GetEnvironmentVariable("DEFLECTION_SERVER") is { } server ? server + "/pdf" : "https://pdf.backend.example";
+        public static string webAppEndpoint => Environment.GetEnvironmentVariable("DEFLECTION_SERVER") is { } server ? server + "/webapp" : "https://webapp.example";
 
         public const string beam_analysis = "beam-analysis";
         public const string external__beam_analysis = "external:beam-analysis";

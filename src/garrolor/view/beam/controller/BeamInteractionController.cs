@@ -188,16 +188,13 @@ namespace ixsavo.view.beam.controller {
         public void touchesEnded(touch_args args) {
             args = _transform(args);
             autoInvalidateSpriteLayers(delegate {
-                // A tap on an add-load icon: the new load goes to the middle of the beam, as a drag there would put it.
-                var tappedNewLoad = hasDragged ? null : nonFinalizedLoad;
-                tappedNewLoad?.UpdateDrag(Vector.ofValues(0.5 * (view.beamA.X + view.beamB.X), view.screenBeamCenter), Vector.dim2);
                 nonFinalizedLoad = null;
                 isDragging = false;
-                if (hasDragged || tappedNewLoad != null) {
+                if (hasDragged) {
                     lastSelected?.endDraggingState();
                 }
 
-                var hit = tappedNewLoad ?? HitController.hitTest(view, args.location)?.Item1;
+                var hit = HitController.hitTest(view, args.location)?.Item1;
                 var endedOnSamePreselection = Preselection == hit ? Preselection : null;
                 var selectionController = lastSelected as AbstractLoadOrSupportInteractionController;
                 if (selectionController != null && triggerFallingLoadConditionally(selectionController)) {
