@@ -183,6 +183,30 @@ public class ScreensTests
         Assert.Equal(30.8, chosen.crossSection.momentOfInertia.expressInUnits(ixtaro.numerics.InertiaUnits.Inch.key), 6);
     }
 
+    // The summary of a material with no extreme-fibre values (S355), slid in by a tap on its row: the rows the
+    // summary's receiveProps sets to hide take no room and are not drawn.
+    [Fact]
+    public void TheMaterialSummaryLeavesOutTheRowsWithNoValue()
+    {
+        TestPlatform.startApp();
+        var design = newDesign(0);
+        var materials = open<ixsavo.view.material.MaterialActivity>(new ixsavo.view.material.material_activity_context { designId = ("beam-analysis", design.id) });
+        var s355 = beamer.material.MaterialService.maybeGetById("hN77xkLYTSOemgtsdY3gQA")!;
+
+        materials.view.materialListView.onRowClicked(null!, new ixsavo.view.material.material_list_view_row { record = s355 });
+        TestPlatform.callHost("Settle");
+
+        var content = (jalrofen.view.PortableVerticalScrollView)member(member(materials.view, "summaryView"), "scrollView");
+        var rows = ((jalrofen.view.IPortableView[])member(content, "children")).OfType<ixsavo.view.crosssections.summary.DetailsPropertyView>().ToArray();
+        var empty = rows.Where(r => r.caption == "").ToArray();
+        Assert.Equal(3, empty.Length);
+        Assert.All(empty, r => Assert.True(r.hidden));
+        var shown = rows.Except(empty).ToArray();
+        Assert.Equal(shown.Sum(r => r.frame.Height), shown[^1].frame.Bottom - shown[0].frame.Top, 6);
+        Assert.Equal(shown[^1].frame.Bottom + content.padding.Vertical, content.contentSize.Y, 6);
+        TestPlatform.callHost("Finish", top);
+    }
+
     [Fact]
     public void AMaterialChosenOnTheMaterialsScreenIsTheDesignsMaterial()
     {

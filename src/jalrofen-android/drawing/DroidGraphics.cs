@@ -305,7 +305,8 @@ namespace jalrofen.droid.drawing
 
         public void DrawString(string text, Font font, Brush brush, double x, double y, double width, double height)
         {
-            DrawString(text, font, brush as SolidBrush, x, y);
+            var fm = getCachedFontMetrics(font);
+            DrawString(text, font, brush as SolidBrush, x, y + (fm.descent - fm.ascent) / scale);
         }
 
         public void EndClip()

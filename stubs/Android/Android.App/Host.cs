@@ -267,7 +267,7 @@ internal static class Host
         Top?.Root.Draw(canvas);
         foreach (var dialog in Dialogs)
         {
-            canvas.SK.DrawColor(new SkiaSharp.SKColor(0, 0, 0, 0x80));
+            canvas.SK.DrawColor(new SkiaSharp.SKColor(0, 0, 0, 0x80), SkiaSharp.SKBlendMode.SrcOver);
             dialog.Root.Draw(canvas);
         }
     }

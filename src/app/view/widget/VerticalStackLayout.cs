@@ -5,7 +5,8 @@ using jalrofen.vectors;
 
 namespace jalrofen.view
 {
-    /// <summary>Stacks views top to bottom at their minimum heights; a missing (null) or hidden view takes no room.</summary>
+    /// <summary>Stacks views top to bottom at their minimum heights; a missing (null) or hidden view takes no room, and a
+    /// view whose hide is set is hidden or shown by it.</summary>
     internal static class VerticalStackLayout
     {
         /// <summary>Places the views one under the other from position, each width wide, spacing apart; returns the size taken.</summary>
@@ -15,6 +16,8 @@ namespace jalrofen.view
             var first = true;
             foreach (var view in views)
             {
+                if (view?.hide != null)
+                    view.hidden = view.hide.Value;
                 if (!takesRoom(view))
                     continue;
                 if (!first)
@@ -82,6 +85,6 @@ namespace jalrofen.view
         }
 
         static bool takesRoom(IPortableView view)
-            => view != null && !(view.nativeView != null && view.hidden);
+            => view != null && !(view.hide ?? (view.nativeView != null && view.hidden));
     }
 }

@@ -21,7 +21,6 @@ namespace ixsavo.view.crosssections.library
     public CrossSectionTabIcon()
     {
       this.autoSetClientRectangleOnSprite = true;
-      this.clickThroughBackground = true;
       this.BeamSprite.stylesheet = new SectionStylesheet { FrontFaceFill = MaterialRenderUtils.suggestedColorForShapeInfo( "steel" ), ShapeInset = Presentation.Current.MarginThird };
     }
 
@@ -37,7 +36,7 @@ namespace ixsavo.view.crosssections.library
       var bounds = new rectangle( r.Right - size.X - 2 * padding.X, r.Bottom - size.Y - 2 * padding.Y, size.X, size.Y );
       var fill = bounds.Outset( padding );
       g.FillRoundedRectangle( this.theme.subtle.foreground.asBrush(), fill, Presentation.Current.CornerRadius );
-      g.DrawTopLeftAlignedString( this.OverlayText, font, this.theme.solidBackground.asBrush(), bounds.Left, bounds.Top );
+      g.DrawString( this.OverlayText, font, this.theme.solidBackground.asBrush(), bounds );
     }
   }
 }
