@@ -183,15 +183,21 @@ public class ScreensTests
         Assert.Equal(30.8, chosen.crossSection.momentOfInertia.expressInUnits(ixtaro.numerics.InertiaUnits.Inch.key), 6);
     }
 
+    // A new design's materials screen, as its material card opens it, and the S355 row's record.
+    static (ixsavo.model.design.BeamAnalysisModel, ixsavo.view.material.MaterialActivity, beamer.model.material.material_db_record) openMaterialsScreenWithS355()
+    {
+        TestPlatform.startApp();
+        var design = newDesign(0);
+        var materials = open<ixsavo.view.material.MaterialActivity>(new ixsavo.view.material.material_activity_context { designId = ("beam-analysis", design.id) });
+        return (design, materials, beamer.material.MaterialService.maybeGetById("hN77xkLYTSOemgtsdY3gQA")!);
+    }
+
     // The summary of a material with no extreme-fibre values (S355), slid in by a tap on its row: the rows the
     // summary's receiveProps sets to hide take no room and are not drawn.
     [Fact]
     public void TheMaterialSummaryLeavesOutTheRowsWithNoValue()
     {
-        TestPlatform.startApp();
-        var design = newDesign(0);
-        var materials = open<ixsavo.view.material.MaterialActivity>(new ixsavo.view.material.material_activity_context { designId = ("beam-analysis", design.id) });
-        var s355 = beamer.material.MaterialService.maybeGetById("hN77xkLYTSOemgtsdY3gQA")!;
+        var (_, materials, s355) = openMaterialsScreenWithS355();
 
         materials.view.materialListView.onRowClicked(null!, new ixsavo.view.material.material_list_view_row { record = s355 });
         TestPlatform.callHost("Settle");
@@ -210,10 +216,7 @@ public class ScreensTests
     [Fact]
     public void AMaterialChosenOnTheMaterialsScreenIsTheDesignsMaterial()
     {
-        TestPlatform.startApp();
-        var design = newDesign(0);
-        var materials = open<ixsavo.view.material.MaterialActivity>(new ixsavo.view.material.material_activity_context { designId = ("beam-analysis", design.id) });
-        var s355 = beamer.material.MaterialService.maybeGetById("hN77xkLYTSOemgtsdY3gQA")!;
+        var (design, materials, s355) = openMaterialsScreenWithS355();
 
         materials.view.onMaterialSelected(new ixsavo.view.material.material_list_view_row { record = s355 }); // the summary's Select
         TestPlatform.callHost("Settle");
