@@ -169,6 +169,16 @@ public class AnalysisTests
         Assert.Equal(387e6 * 1e-5, F8.localBuckling(wall.ratio, Fy, E, 1e-5, 0.3, 0.003)!.Value, 3);
     }
 
+    // The nominal moments that AISC 360 caps at Mp, and the axis and element each check takes.
+
+    [Fact]
+    public void RectangularBarLateralTorsionalBucklingIsCappedAtMp()
+    {
+        const double Fy = 345e6, d = 0.1, t = 0.02, Sx = t * d * d / 6;
+        Assert.Equal(1.5 * Fy * Sx, F11.lateralTorsionalBuckling(E, Fy, Sx, d, t, 0.1 * E / Fy * t * t / d, true, false, 2.0)!.Value, 6);   // F11-3 ≤ Mp
+        Assert.Equal(1.5 * Fy * Sx, F11.lateralTorsionalBuckling(E, Fy, Sx, d, t, 2.0 * E / Fy * t * t / d, true, false, 3.0)!.Value, 6);   // F11-4 ≤ Mp
+    }
+
     // Load checks: the greatest demand along the beam over the allowed force.
 
     [Fact]

@@ -68,12 +68,15 @@ namespace ixsavo
                             double Mp_1;
                             Mp_1 = Fy * Sx;
                             Mp = Cb * (1.52 - 0.274 * Lb * depth / (width * width) * Fy / E) * Mp_1;
+                            // plastic moment of a rectangular bar: Fy * Z, with Z = 1.5 * Sx
+                            Mp = Math.Min(Mp, Fy * 1.5 * Sx);
                             return Mp;
                         }
                         else
                         {
                             double Mp;
                             Mp = 1.9 * E * Cb / (Lb * depth / (width * width)) * Sx;
+                            Mp = Math.Min(Mp, Fy * 1.5 * Sx);
                             return Mp;
                         }
                     }
