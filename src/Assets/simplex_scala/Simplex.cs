@@ -70,12 +70,12 @@ namespace jalrofen.structure.Solvers {
 				}
 
 				iterations += 2;
-				double yTry = extrapolate(p, y, psum, n, indexMax, STEP_BACK * initialStep);
+				double yTry = extrapolate(p, y, psum, n, indexMax, STEP_BACK);
 				if (yTry <= y[maxIndex])
-					yTry = extrapolate(p, y, psum, n, indexMax, STEP_FAST * initialStep);
+					yTry = extrapolate(p, y, psum, n, indexMax, STEP_FAST);
 				else if (yTry >= y[indexSecondMin]) {
 					double ySave = y[indexMax];
-					yTry = extrapolate(p, y, psum, n, indexMax, STEP_SLOW * initialStep);
+					yTry = extrapolate(p, y, psum, n, indexMax, STEP_SLOW);
 					if (yTry >= ySave) {
 						for (int i = 0; i < vertexCount; ++i) {
 							if (i != maxIndex) {
@@ -104,6 +104,7 @@ namespace jalrofen.structure.Solvers {
 			double[] x = (double[]) x0.Clone();
 			int length = x.Length;
 			double f0 = this.F(x);
+			double scale = f0 == 0.0 ? 1.0 : Math.Abs(f0);
 			int attempt = 0;
 			while (attempt < 50) {
 				double totalChange = 0.0;
@@ -114,9 +115,9 @@ namespace jalrofen.structure.Solvers {
 					x[i] = x0[i] - step;
 				}
 
-				if (totalChange / (double) length / f0 < 1.0)
+				if (totalChange / (double) length / scale < 1.0)
 					step *= 10.0;
-				else if (totalChange / (double) length / f0 > 10.0)
+				else if (totalChange / (double) length / scale > 10.0)
 					step /= 10.0;
 				++attempt;
 			}
@@ -138,8 +139,10 @@ namespace jalrofen.structure.Solvers {
 			y[0] = F(x);
 			for (int index = 0; index < length; ++index) {
 				x[index] = x0[index] + initialStep;
-				p[index + 1, index] = x[index];
+				for (int j = 0; j < length; ++j)
+					p[index + 1, j] = x[j];
 				y[index + 1] = F(x);
+				x[index] = x0[index];
 			}
 		}
 
