@@ -34,8 +34,8 @@ namespace jalrofen.droid.drawing
             var angle = endAngle - startAngle;
             if (angle < 0.0)
                 angle += 360.0;
-            if (!clockwise)
-                angle = -angle;
+            if (!clockwise && angle > 0.0)
+                angle -= 360.0;
 
             path.ArcTo(rect, (float)startAngle, (float)angle);
         }
