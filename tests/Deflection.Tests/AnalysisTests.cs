@@ -179,6 +179,18 @@ public class AnalysisTests
         Assert.Equal(1.5 * Fy * Sx, F11.lateralTorsionalBuckling(E, Fy, Sx, d, t, 2.0 * E / Fy * t * t / d, true, false, 3.0)!.Value, 6);   // F11-4 ≤ Mp
     }
 
+    [Fact]
+    public void TeeWithItsStemInTensionYieldsAtFyZx()
+    {
+        const double Fy = 345e6;
+        var tee = new section_properties { type = "t_beam", symmetry = symmetry.singly_symmetric, loadedAboutMajorAxis = true, hasPositiveBending = true,
+            elastic_modulus_E = E, yield_stress_Fy = Fy, elastic_section_modulus_Sx = 1.0e-4, elastic_section_modulus_Sxc = 3.0e-4,
+            plastic_modulus_Zx = 1.4e-4, plastic_modulus_Zy = 0.6e-4, torsional_constant_J = 5e-7, inertia_Iy = 1e-5, radius_of_gyration_r_yy = 0.04,
+            b = 0.1, full_flange_width_bf = 0.2, flange_thickness_tf = 0.015, depth = 0.2, h = 0.2, web_thickness_t_w = 0.01 };
+        var Mn = ixsavo.steelaisc.Flexure.nominalFlexuralStrength_Mn(tee, 0.1, F9.LTB(tee)!);
+        Assert.Equal(Fy * 1.4e-4, Mn.yielding!.value!.Value, 6);   // F9-1: Fy Zx ≤ 1.6 My
+    }
+
     // Load checks: the greatest demand along the beam over the allowed force.
 
     [Fact]

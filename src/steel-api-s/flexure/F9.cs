@@ -76,7 +76,7 @@ static class F9 // T shapes
         ); // Table 3-2
 
         var Mp = F9.yielding_Mp(profile.yield_stress_Fy!.Value, profile.elastic_section_modulus_Sx,
-            profile.plastic_modulus_Zy, axialStress);
+            profile.plastic_modulus_Zx, axialStress);
 
         return new a.ltb()
         {

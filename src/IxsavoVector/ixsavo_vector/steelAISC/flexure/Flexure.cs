@@ -110,7 +110,7 @@ namespace ixsavo.steelaisc
                         return flexure_cases.F9_tees;
                     }
 
-                    break;
+                    return null;
                 case "angle":
                     return flexure_cases.F10_single_angles;
                 case "rectangular_solid":
@@ -420,8 +420,8 @@ namespace ixsavo.steelaisc
                             lambda_r = 1.0 * Math.Sqrt(((double)profile.elastic_modulus_E) / ((double)profile.yield_stress_Fy))
                         };
                         var stemAxialStress = F9.teeStemAxialStress(profile);
-                        var Mp_yielding = F9.yielding_Mp(profile.yield_stress_Fy.Value, profile.elastic_section_modulus_Sx, profile.plastic_modulus_Zy, stemAxialStress);
-                        var LTB = F9.lateralTorsionalBuckling(profile.yield_stress_Fy.Value, profile.elastic_modulus_E, profile.inertia_Iy, profile.torsional_constant_J.Value, profile.elastic_section_modulus_Sx, profile.depth.Value, ltb, unbracedLength, profile.plastic_modulus_Zy, stemAxialStress);
+                        var Mp_yielding = F9.yielding_Mp(profile.yield_stress_Fy.Value, profile.elastic_section_modulus_Sx, profile.plastic_modulus_Zx, stemAxialStress);
+                        var LTB = F9.lateralTorsionalBuckling(profile.yield_stress_Fy.Value, profile.elastic_modulus_E, profile.inertia_Iy, profile.torsional_constant_J.Value, profile.elastic_section_modulus_Sx, profile.depth.Value, ltb, unbracedLength, profile.plastic_modulus_Zx, stemAxialStress);
 
                         var flangeYieldsInCompression = F9.flangeAxialStress(profile) switch
                         {
@@ -431,7 +431,7 @@ namespace ixsavo.steelaisc
                             _ => throw new System.Runtime.CompilerServices.SwitchExpressionException(F9.flangeAxialStress(profile))
                         };
 
-                        var compressionFlangeLocalBuckling = flangeYieldsInCompression ? F9.compressionFlangeLocalBuckling(profile.yield_stress_Fy.Value, profile.elastic_modulus_E, profile.elastic_section_modulus_Sx, profile.plastic_modulus_Zy, profile.elastic_section_modulus_Sxc, profile.full_flange_width_bf.Value, profile.flange_thickness_tf.Value, F9.teeStemAxialStress(profile), flangeSlenderness) : null;
+                        var compressionFlangeLocalBuckling = flangeYieldsInCompression ? F9.compressionFlangeLocalBuckling(profile.yield_stress_Fy.Value, profile.elastic_modulus_E, profile.elastic_section_modulus_Sx, profile.plastic_modulus_Zx, profile.elastic_section_modulus_Sxc, profile.full_flange_width_bf.Value, profile.flange_thickness_tf.Value, F9.teeStemAxialStress(profile), flangeSlenderness) : null;
 
                         var stemsCanYieldInCompression = stemAxialStress switch
                         {
