@@ -101,7 +101,7 @@ namespace ixsavo.steelaisc.flexure
                 double reduction = 0.7;
                 double? Fy = section.yield_stress_Fy;
                 Mn = modification_factor_C_b * (Mp - (Mp - reduction * (Fy).Value * section.elastic_section_modulus_Sx) * ((lambda - Lp) / (Lr - Lp)));
-                return Mn;
+                return Math.Min(Mn, Mp);
             }
             else
             {
@@ -111,7 +111,7 @@ namespace ixsavo.steelaisc.flexure
                 double lambda_ratio = Math.Pow(lambda / r_ts, 2);
                 double Mn;
                 Mn = modification_factor_C_b * Math.PI * Math.PI * section.elastic_modulus_E / lambda_ratio * Math.Sqrt(1 + 0.078 * JcSxh0 * lambda_ratio) * section.elastic_section_modulus_Sx;
-                return Mn;
+                return Math.Min(Mn, Mp);
             }
         }
     }
