@@ -63,10 +63,8 @@ public class CoreTests
         Assert.Equal(2, rows.Count);
         Assert.Equal("light, wide", rows[0][2]);
 
-        // a row with more cells than the header keeps the header's count
-        string[] cut = null;
-        new CsvReader().process(new MemoryStream(Encoding.UTF8.GetBytes("a,b\n1,2,3\n")), _ => { }, (row, _) => cut = row);
-        Assert.Equal(new[] { "1", "2" }, cut);
+        // a row with more cells than the header is refused
+        Assert.Throws<System.Exception>(() => new CsvReader().process(new MemoryStream(Encoding.UTF8.GetBytes("a,b\n1,2,3\n")), _ => { }, (row, _) => { }));
     }
 
     class sample_record

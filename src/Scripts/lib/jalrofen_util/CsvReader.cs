@@ -81,7 +81,7 @@ namespace jalrofen.util
 				{
 					parsed[columnIndex++] = readCell(src, columnStart, i - columnStart, anyQuotes);
 					columnStart = i + 1;
-					if(columnIndex >= expectedColumns) { break; }
+					if(columnIndex >= expectedColumns) { Array.Resize(ref parsed, columnIndex + 1); break; }
 				}
 				else if(rawChar == '"')
 				{
@@ -90,11 +90,12 @@ namespace jalrofen.util
 				}
 				i++;
 			}
-			if(columnIndex == 0) { return null; }
+			if(columnIndex == 0 && src.Length == 0) { return null; }
 			if(columnIndex < expectedColumns)
 			{
 				// clean-up line with leftover data more or fewer columns than expected
 				parsed[columnIndex] = readCell(src, columnStart, i - columnStart, anyQuotes);
+				Array.Resize(ref parsed, columnIndex + 1);
 			}
 
 			return parsed;
