@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 
 namespace jalrofen.util
 {
@@ -19,7 +20,7 @@ namespace jalrofen.util
 			return compare(parse(aSplit[2]), parse(bSplit[2]));
 		}
 
-		static int parse(string number) { return int.Parse(number); }
+		static int parse(string number) { var m = Regex.Match(number, @"\d+"); return int.Parse(m.Success ? m.Value : number); }
 		static int compare(int a, int b) { return a > b ? 1 : (a < b ? -1 : 0); }
 	}
 }
