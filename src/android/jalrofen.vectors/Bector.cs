@@ -88,7 +88,7 @@ namespace jalrofen.vectors
             return r;
         }
 		
-        public override bool Equals(Object obj) => obj is Bector b && (this == b).All;
+        public override bool Equals(Object obj) => obj is Bector b && Length == b.Length && (this == b).All;
 		
         public override int GetHashCode() {
             int l = Length;
