@@ -225,4 +225,22 @@ public class ScreensTests
         Assert.Equal(210, chosen.material.elasticModulus.expressInUnits(ixtaro.numerics.PressureUnits.Gpa.key), 6);
     }
 
+    // The question before a design is deleted ("Delete", Yes, No) shows its answers as the dialog's buttons, and Yes answers it.
+    [Fact]
+    public void TheDeleteQuestionIsAnsweredByItsYesButton()
+    {
+        TestPlatform.startApp();
+        var question = new ixsavo.view.home.DeleteFileMessageView().create();
+        question.wireEvents();
+        var answer = question.show();
+        var dialogs = (System.Collections.IList)typeof(Android.App.Application).Assembly.GetType("Android.App.Host")!.GetField("Dialogs")!.GetValue(null)!;
+        var dialog = Assert.Single(dialogs.Cast<Android.App.AlertDialog>());
+        var root = dialog.GetType().GetField("Root", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(dialog)!;
+        var panel = (Android.Views.ViewGroup)root.GetType().GetField("View")!.GetValue(root)!;
+        var yes = Enumerable.Range(0, panel.ChildCount).Select(panel.GetChildAt).OfType<Android.Widget.TextView>().Single(v => v.Text == "Yes");
+        yes.OnTouchEvent(Android.Views.MotionEvent.Obtain(0, 0, Android.Views.MotionEventActions.Up, 0, 0, Android.Views.MetaKeyStates.None));
+        TestPlatform.callHost("Settle");
+        Assert.Equal(jalrofen.view.dialog_message_response.accept, answer.Result);
+        Assert.Empty(dialogs);
+    }
 }

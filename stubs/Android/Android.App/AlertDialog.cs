@@ -1,6 +1,7 @@
 // Stand-in for the Android API (Xamarin.Android names): not the platform, only what the app calls.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
 using Android.Graphics;
 using Android.Views;
@@ -8,13 +9,17 @@ using Android.Widget;
 
 namespace Android.App;
 
-// Shown as a window over the activity: title, message and a list of items to tap.
+// Shown as a window over the activity: title, then the message or else the list of items to tap, then the buttons.
 public class AlertDialog : Java.Lang.Object
 {
     internal readonly ViewRoot Root = new();
     internal readonly bool Cancelable;
 
-    AlertDialog(Context context, string? title, string? message, string[]? items, EventHandler<DialogClickEventArgs>? handler, bool cancelable)
+    // The buttons' `which`, as Android's DialogInterface numbers them.
+    const int ButtonPositive = -1, ButtonNegative = -2, ButtonNeutral = -3;
+
+    AlertDialog(Context context, string? title, string? message, string[]? items, EventHandler<DialogClickEventArgs>? handler, bool cancelable,
+        SortedDictionary<int, (string text, EventHandler<DialogClickEventArgs> handler)> buttons)
     {
         Cancelable = cancelable;
         var panel = new Panel(context);
@@ -28,9 +33,13 @@ public class AlertDialog : Java.Lang.Object
         {
             panel.AddView(new TextView(context) { Text = message });
         }
-        for (var i = 0; i < (items?.Length ?? 0); i++)
+        for (var i = 0; message == null && i < (items?.Length ?? 0); i++)
         {
             panel.AddView(new Item(context, this, i, handler) { Text = items![i] });
+        }
+        foreach (var (which, button) in buttons.Reverse())
+        {
+            panel.AddView(new Item(context, this, which, button.handler) { Text = button.text });
         }
         Root.SetView(panel);
     }
@@ -55,6 +64,7 @@ public class AlertDialog : Java.Lang.Object
         string[]? items;
         EventHandler<DialogClickEventArgs>? handler;
         bool cancelable = true;
+        readonly SortedDictionary<int, (string text, EventHandler<DialogClickEventArgs> handler)> buttons = new();
 
         public Builder(Context context)
         {
@@ -80,6 +90,24 @@ public class AlertDialog : Java.Lang.Object
             return this;
         }
 
+        public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler)
+        {
+            buttons[ButtonPositive] = (text, handler);
+            return this;
+        }
+
+        public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler)
+        {
+            buttons[ButtonNegative] = (text, handler);
+            return this;
+        }
+
+        public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler)
+        {
+            buttons[ButtonNeutral] = (text, handler);
+            return this;
+        }
+
         public Builder SetCancelable(bool cancelable)
         {
             this.cancelable = cancelable;
@@ -88,7 +116,7 @@ public class AlertDialog : Java.Lang.Object
 
         public AlertDialog Show()
         {
-            var dialog = new AlertDialog(context, title, message, items, handler, cancelable);
+            var dialog = new AlertDialog(context, title, message, items, handler, cancelable, buttons);
             dialog.Show();
             return dialog;
         }
@@ -101,6 +129,7 @@ public class AlertDialog : Java.Lang.Object
 
         public Panel(Context context) : base(context)
         {
+            SetWillNotDraw(false);
         }
 
         protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
@@ -130,7 +159,7 @@ public class AlertDialog : Java.Lang.Object
         protected override void OnDraw(Canvas canvas) => canvas.DrawRect(new RectF(0, 0, Width, Height), background);
     }
 
-    // One of the items: a tap picks it and closes the dialog.
+    // One of the items or buttons: a tap picks it and closes the dialog.
     sealed class Item : TextView
     {
         readonly AlertDialog dialog;

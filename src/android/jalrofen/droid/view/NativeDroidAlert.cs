@@ -36,12 +36,22 @@ namespace jalrofen.shafter.droid.view {
 			var titles = new string[buttons.Count];
 			for (var i = 0; i < titles.Length; i++)
 				titles[i] = buttons[i].title;
-			new AlertDialog.Builder(ActivityEx.Current)
+			var builder = new AlertDialog.Builder(ActivityEx.Current)
 				.SetTitle(title)
 				.SetMessage(message)
-				.SetItems(titles, (sender, args) => result.TrySetResult(buttons[args.Which].response))
-				.SetCancelable(false)
-				.Show();
+				.SetCancelable(false);
+			if (message == null)
+				builder.SetItems(titles, (sender, args) => result.TrySetResult(buttons[args.Which].response));
+			else
+				foreach (var (text, response) in buttons) {
+					if (response == dialog_message_response.accept)
+						builder.SetPositiveButton(text, (sender, args) => result.TrySetResult(response));
+					else if (response == dialog_message_response.other)
+						builder.SetNeutralButton(text, (sender, args) => result.TrySetResult(response));
+					else
+						builder.SetNegativeButton(text, (sender, args) => result.TrySetResult(response));
+				}
+			builder.Show();
 			return result.Task;
 		}
 	}
