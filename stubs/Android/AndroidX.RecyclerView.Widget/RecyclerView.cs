@@ -7,10 +7,11 @@ using Android.Views;
 
 namespace AndroidX.RecyclerView.Widget;
 
-// A vertical list: one view holder per item, stacked, scrolled by dragging.
+// A vertical list: one view holder per item, stacked by its layout manager (none: no layout), scrolled by dragging.
 public class RecyclerView : ViewGroup
 {
     Adapter? adapter;
+    LayoutManager? layoutManager;
     bool dataChanged;
     int contentHeight;
     float downY;
@@ -41,6 +42,12 @@ public class RecyclerView : ViewGroup
 
     public Adapter? GetAdapter() => adapter;
 
+    public void SetLayoutManager(LayoutManager? layoutManager)
+    {
+        this.layoutManager = layoutManager;
+        RequestLayout();
+    }
+
     internal void DataChanged()
     {
         dataChanged = true;
@@ -52,6 +59,10 @@ public class RecyclerView : ViewGroup
 
     protected override void OnLayout(bool changed, int l, int t, int r, int b)
     {
+        if (layoutManager == null)
+        {
+            return;
+        }
         if (dataChanged)
         {
             dataChanged = false;
@@ -124,6 +135,10 @@ public class RecyclerView : ViewGroup
 
     // No animation here: jumps as ScrollToPosition does.
     public void SmoothScrollToPosition(int position) => ScrollToPosition(position);
+
+    public abstract class LayoutManager : Java.Lang.Object
+    {
+    }
 
     public abstract class Adapter : Java.Lang.Object
     {

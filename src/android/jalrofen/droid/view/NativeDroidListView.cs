@@ -17,6 +17,7 @@ namespace jalrofen.shafter.droid.view {
 			recycler = new RecyclerView(context);
 			adapter = new NativeListViewAdapter<CATEGORY, T> { parentListView = this };
 			AddView(recycler);
+			recycler.SetLayoutManager(new LinearLayoutManager(context));
 			recycler.SetAdapter(adapter);
 		}
 
@@ -41,7 +42,7 @@ namespace jalrofen.shafter.droid.view {
 
 		public void ReloadData() => adapter.NotifyDataSetChanged();
 
-		public void scrollToTop() => recycler.ScrollTo(0, 0);
+		public void scrollToTop() => recycler.ScrollToPosition(0);
 
 		public void deleteRow(string key) => adapter.deleteRow_UIThreadUnsafe(key);
 
