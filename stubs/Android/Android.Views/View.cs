@@ -67,6 +67,7 @@ public class View : Java.Lang.Object
     }
 
     public bool Focusable { get; set; }
+    public bool FocusableInTouchMode { get; set; }
     public bool IsFocused => root?.Focus == this;
     public bool IsLayoutRequested => layoutRequested;
     public IBinder? WindowToken => root?.Token;
@@ -154,9 +155,10 @@ public class View : Java.Lang.Object
 
     public virtual bool OnKeyUp(Keycode keyCode, KeyEvent? e) => false;
 
+    // A touch screen is in touch mode: only a view focusable in touch mode takes the focus.
     public bool RequestFocus()
     {
-        if (!Focusable || root == null)
+        if (!Focusable || !FocusableInTouchMode || root == null)
         {
             return false;
         }

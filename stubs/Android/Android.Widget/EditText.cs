@@ -18,6 +18,7 @@ public class EditText : TextView
     public EditText(Context? context, IAttributeSet? attrs) : base(context, attrs)
     {
         Focusable = true;
+        FocusableInTouchMode = true;
     }
 
     public override bool OnTouchEvent(MotionEvent e)

@@ -11,6 +11,7 @@ namespace jalrofen.shafter.droid.view {
 	class NativeDroidTextBox : NativeDroidView, INativeTextBox {
 		public NativeDroidTextBox(Context context, IAttributeSet attributeSet) : base(context, attributeSet) {
 			Focusable = true;
+			FocusableInTouchMode = true;
 		}
 
 		public string text { get; set; } = "";
