@@ -48,8 +48,17 @@ namespace jalrofen.shafter.droid.view {
 		}
 
 		public override bool OnTouchEvent(MotionEvent e) {
-			if (!dragging)
-				return base.OnTouchEvent(e);
+			if (!dragging) {
+				if (e.ActionMasked == MotionEventActions.Down) {
+					down = last = along(e);
+					base.OnTouchEvent(e);
+					return true;
+				}
+				if (e.ActionMasked != MotionEventActions.Move || Math.Abs(along(e) - down) <= 8 * density)
+					return base.OnTouchEvent(e);
+				dragging = true;
+				last = along(e);
+			}
 			if (e.ActionMasked == MotionEventActions.Move)
 				scrollBy((int)(last - along(e)));
 			last = along(e);
