@@ -130,9 +130,17 @@ public class View : Java.Lang.Object
 
     public void ScrollBy(int x, int y) => ScrollTo(ScrollX + x, ScrollY + y);
 
+    bool willNotDraw;
+
+    // A view that will not draw (a view group's default) skips its OnDraw and draws only its children.
+    public void SetWillNotDraw(bool willNotDraw) => this.willNotDraw = willNotDraw;
+
     public virtual void Draw(Canvas canvas)
     {
-        OnDraw(canvas);
+        if (!willNotDraw)
+        {
+            OnDraw(canvas);
+        }
         DispatchDraw(canvas);
     }
 

@@ -13,12 +13,13 @@ public abstract class ViewGroup : View, IViewParent
     View? touchTarget;
     bool disallowIntercept;
 
-    protected ViewGroup(Context? context) : base(context)
+    protected ViewGroup(Context? context) : this(context, null)
     {
     }
 
     protected ViewGroup(Context? context, IAttributeSet? attrs) : base(context, attrs)
     {
+        SetWillNotDraw(true);
     }
 
     public int ChildCount => children.Count;

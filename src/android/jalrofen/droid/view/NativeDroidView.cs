@@ -16,6 +16,7 @@ namespace jalrofen.shafter.droid.view {
 	/// </summary>
 	class NativeDroidView : ViewGroup, IPlainNativeView {
 		public NativeDroidView(Context context, IAttributeSet attributeSet) : base(context, attributeSet) {
+			SetWillNotDraw(false);
 		}
 
 		public IPortableView portableView { get; set; }
