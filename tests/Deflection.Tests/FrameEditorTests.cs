@@ -13,13 +13,11 @@ namespace Deflection.Tests;
 
 public class FrameEditorTests
 {
-    /// <summary>
-    /// The frame editor opened as the home screen opens it for a new frame; a portal frame drawn by touches on the
-    /// editor (two columns and a beam), its bases fixed and pinned, a distributed load (its 1 m span) and a point load
-    /// dragged from their icons onto the beam: the frame is solved and the editor's render state holds the beam's deflected shape.
-    /// </summary>
-    [Fact]
-    public void APortalFrameDrawnAndLoadedByTouchesIsSolvedAndItsDeflectedShapeReachesTheRender()
+    NativeDroidPushableActivityController activity = null!;
+    FrameEditor editor = null!;
+
+    // A new frame opened in the editor as the home screen opens it.
+    void openNewFrame()
     {
         TestPlatform.startApp();
         var user = jalrofen.app.App.Current.mobileApp.userContext;
@@ -31,22 +29,35 @@ public class FrameEditorTests
         intent.PutExtra(key("contextKey"), jalrofen.util.JsonUtils.serialize(new edit_frame_design_context { collection = "frame-design", frameDesignId = design.id }, false));
         TestPlatform.callHost("StartActivity", intent, null!, -1);
         TestPlatform.callHost("Settle");
-        var activity = (NativeDroidPushableActivityController)typeof(Android.App.Application).Assembly.GetType("Android.App.Host")!.GetProperty("Top")!.GetValue(null)!;
-        var editor = ((FrameDesignViewActivity)activity.portableController).view.frameEditor;
+        activity = (NativeDroidPushableActivityController)typeof(Android.App.Application).Assembly.GetType("Android.App.Host")!.GetProperty("Top")!.GetValue(null)!;
+        editor = ((FrameDesignViewActivity)activity.portableController).view.frameEditor;
 
-        // The host draws the window after each gesture, as its frames do (the editor lays out its world and hit regions as it paints).
-        void paint() => TestPlatform.callHost("Draw", new Android.Graphics.Canvas(Android.Graphics.Bitmap.CreateBitmap(1080, 1920, Android.Graphics.Bitmap.Config.Argb8888)));
-        void touch(Vector from, Vector to)
-        {
-            editor.TouchesBegan(new touch_args { location = from, velocity = Vector.dim2 });
-            editor.TouchesMoved(new touch_args { location = 0.5 * (from + to), velocity = Vector.dim2 });
-            editor.TouchesMoved(new touch_args { location = to, velocity = Vector.dim2 });
-            editor.TouchesEnded(new touch_args { location = to, velocity = Vector.dim2 });
-            paint();
-        }
-        Vector at(double x, double y) => (Vector.ofValues(x, y, 0) * editor.worldToScreen)._2d;
         paint();
+    }
 
+    // The host draws the window after each gesture, as its frames do (the editor lays out its world and hit regions as it paints).
+    void paint() => TestPlatform.callHost("Draw", new Android.Graphics.Canvas(Android.Graphics.Bitmap.CreateBitmap(1080, 1920, Android.Graphics.Bitmap.Config.Argb8888)));
+
+    void touch(Vector from, Vector to)
+    {
+        editor.TouchesBegan(new touch_args { location = from, velocity = Vector.dim2 });
+        editor.TouchesMoved(new touch_args { location = 0.5 * (from + to), velocity = Vector.dim2 });
+        editor.TouchesMoved(new touch_args { location = to, velocity = Vector.dim2 });
+        editor.TouchesEnded(new touch_args { location = to, velocity = Vector.dim2 });
+        paint();
+    }
+
+    Vector at(double x, double y) => (Vector.ofValues(x, y, 0) * editor.worldToScreen)._2d;
+
+    /// <summary>
+    /// The frame editor opened as the home screen opens it for a new frame; a portal frame drawn by touches on the
+    /// editor (two columns and a beam), its bases fixed and pinned, a distributed load (its 1 m span) and a point load
+    /// dragged from their icons onto the beam: the frame is solved and the editor's render state holds the beam's deflected shape.
+    /// </summary>
+    [Fact]
+    public void APortalFrameDrawnAndLoadedByTouchesIsSolvedAndItsDeflectedShapeReachesTheRender()
+    {
+        openNewFrame();
         var interaction = editor.router.interaction;
         interaction.startDrawingMode();
         touch(at(0, 0), at(0, 4));
@@ -77,6 +88,33 @@ public class FrameEditorTests
         Assert.False(dom.message!.Value.fatalError || dom.message.Value.displayAddMoreSupports || dom.message.Value.displayAddOneLoad);
         var plots = dom.results!.Value.beams.Single(a => a.id == beamId).plots!.Value;
         Assert.True(Math.Abs(plots.deflectionY.SignedMaxAbs) > 1e-9);
+        TestPlatform.callHost("Finish", activity);
+    }
+
+    // The hinge and fixed buttons of a selected beam end are a radio pair: each sets its state, neither toggles it back.
+    [Fact]
+    public void TheHingeAndFixedButtonsSetTheSelectedBeamEnd()
+    {
+        openNewFrame();
+        var interaction = editor.router.interaction;
+        interaction.startDrawingMode();
+        touch(at(0, 0), at(0, 4));
+        interaction.startMoveMode();
+        var connection = editor.router.dom.model.frame.connections.Single();
+        interaction.stateController.setHingeSelectedNode(connection.nodeA, connection.id);
+        bool hinged() => editor.router.dom.model.frame.connections.Single().hingeA;
+        void press(string button)
+        {
+            var b = (IPortableView)typeof(FrameEditor).GetField(button, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(editor)!;
+            b.Action(b);
+            TestPlatform.callHost("Settle");
+        }
+        press("fixedButton");
+        Assert.False(hinged());
+        press("hingeButton");
+        Assert.True(hinged());
+        press("hingeButton");
+        Assert.True(hinged());
         TestPlatform.callHost("Finish", activity);
     }
 }

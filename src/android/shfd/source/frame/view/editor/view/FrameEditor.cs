@@ -176,9 +176,17 @@ namespace frame.view.editor.view
 
             moveButton.Action = _ => interaction.startMoveMode();
 
-            hingeButton.Action = _ => interaction.toggleHinge();
+            hingeButton.Action = _ =>
+            {
+                if (selectedHinge() == false)
+                    interaction.toggleHinge();
+            };
 
-            fixedButton.Action = _ => interaction.toggleHinge();
+            fixedButton.Action = _ =>
+            {
+                if (selectedHinge() == true)
+                    interaction.toggleHinge();
+            };
 
             hingePaintButton.Action = _ => setHingePaint(true);
 
@@ -202,6 +210,17 @@ namespace frame.view.editor.view
         }
 
         public bool useHingePaint;
+
+        private bool? selectedHinge()
+        {
+            var d = router.dom;
+            var f = interaction.state.selection;
+            if (d.model.frame.connections.filter(a => a.id == f.selectedConnection)
+                .SingleOrDefault() is not { } connection)
+                return null;
+            var node = f.selectedHingeNode;
+            return connection.nodeA == node ? connection.hingeA : connection.nodeB == node ? connection.hingeB : null;
+        }
 
         private void setHingePaint(bool value)
         {
