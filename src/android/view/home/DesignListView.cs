@@ -369,7 +369,7 @@ namespace ixsavo.view.home
 					
 			}
 			
-			if ( id == previewDesignView.controller.model.design.id )
+			if ( id == previewDesignView.controller.model.design.id || ( activePreviewView == frameReadOnlyView && id == CardListView.selectedModelId?.Item2 ) )
 			{
 				var firstItem = _loadAllFiles ().first ();
 				if ( firstItem != null ) trySelectAndSetPreviewModel ( firstItem.Value );
