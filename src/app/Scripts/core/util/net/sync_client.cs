@@ -100,7 +100,7 @@ namespace jalrofen.util.net
                 }
             }
 
-            var response = await getResponseNoException(request);
+            using var response = await getResponseNoException(request);
             var responseHeaders = response.Headers;
             var parsedResponseHeaders = responseHeaders.AllKeys.map(a => (a, responseHeaders.Get(a))).toArray();
             byte[] resp = await readBytesToEndAsync(response.GetResponseStream());
