@@ -122,8 +122,8 @@ namespace ixsavo.view.beam.loads
             var drawPath = new List<point>();
             var (sign, sign2, maxScreenHeightSize) = getScreenEndpoints();
             
-            var min_x = Math.Max(x1, beamView?.frame.Left ?? x1);
-            var max_x = Math.Min(x2, beamView?.frame.Right ?? x2);
+            var min_x = Math.Max(x1, (beamView?.frame.Left - left) ?? x1);
+            var max_x = Math.Min(x2, (beamView?.frame.Right - left) ?? x2);
 
             var imin = arrowIndexForPos(min_x) - 2; // some padding
             var imax = arrowIndexForPos(max_x) + 2; // some padding
