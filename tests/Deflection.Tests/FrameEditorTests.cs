@@ -117,4 +117,15 @@ public class FrameEditorTests
         Assert.True(hinged());
         TestPlatform.callHost("Finish", activity);
     }
+
+    // A beam thinner than a row is hit within half a row of its axis.
+    [Fact]
+    public void AThinBeamIsHitWithinHalfARowOfItsAxis()
+    {
+        TestPlatform.startApp();
+        var row = jalrofen.app.Presentation.Current.RowHeight;
+        (jalrofen.drawing.rectangle, Matrix) hit = (new jalrofen.drawing.rectangle(0, -1, 500, 2), Matrix.Identity);
+        Assert.Equal(0.3 * row, HitMath.isBeamHit(hit, Matrix.Identity, Vector.ofValues(250, 0.3 * row))!.Value, 6);
+        Assert.Null(HitMath.isBeamHit(hit, Matrix.Identity, Vector.ofValues(250, 0.6 * row)));
+    }
 }

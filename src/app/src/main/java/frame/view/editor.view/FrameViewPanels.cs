@@ -414,9 +414,8 @@ static class HitMath
       // zero height selects always, error, force height when zero
       rectangle.ofPoints( (hit_.rect.A.X, -0.5 * thresholdHeightWorld), (hit_.rect.B.X, 0.5 * thresholdHeightWorld) ):
       hit_.rect;
-    var expandHeight = Math.Max( thresholdHeightWorld - hit_.rect.Height, 0 );
-    hit_.rect.A.Y -= 0.5 * expandHeight;
-    hit_.rect.B.Y += 0.5 * expandHeight;
+    var expandHeight = Math.Max( thresholdHeightWorld - rect.Height, 0 );
+    rect = rect.Outset( 0, 0.5 * expandHeight );
     if( ! rect.contains( pt._2d ) ) {
       return null;
     }
