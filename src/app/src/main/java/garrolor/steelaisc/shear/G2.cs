@@ -110,7 +110,8 @@ namespace ixsavo.steelaisc.shear
             else
             {
                 var Cv2 = G2.Cv2(Fy, E, h/t_w, kv);
-                var a = stiffener_clear_distance_a!.Value / h;
+                if (stiffener_clear_distance_a == null) return null;
+                var a = stiffener_clear_distance_a.Value / h;
                 var h_2_over_t_2 = profile.flange_1!.Value;
                 var h_3_over_t_3 = profile.flange_2!.Value;
                 var Af2 = h_2_over_t_2.Item1 * h_2_over_t_2.Item2;
