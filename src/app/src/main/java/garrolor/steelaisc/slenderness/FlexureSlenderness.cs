@@ -47,7 +47,7 @@ namespace ixsavo.steelaisc.slenderness
             table_b4_1b_input _) =>
             new ()
             {
-                lambda = _.d.Value / _.flange_thickness_tf.Value,
+                lambda = _.d.Value / _.t_w.Value,
                 lambda_p = 0.84*Math.Sqrt(_.E/_.Fy),
                 lambda_r = 1.52*Math.Sqrt((_.E/_.Fy))
             };
