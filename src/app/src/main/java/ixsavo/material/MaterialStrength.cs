@@ -17,7 +17,8 @@ namespace ixsavo.material
 
       var yieldStrength = material.yieldStrength.map( a => (a, true ) );
       (value_with_units resultingValue, bool isExact)? ysFind = null;
-      if ( yieldStrength == null && shapeSelection != null && thickness != null && material.yieldStrengths != null )
+      if ( yieldStrength == null && shapeSelection != null && thickness != null && material.yieldStrengths != null
+           && material.yieldStrengths.Any( a => a.Item1 == shapeSelection.Value || a.Item1 == ShapeSelector.any ) )
         ysFind = find1dRow( shapeSelection.Value, thickness.Value, material.yieldStrengths );
 
       yieldStrength = (yieldStrength ?? ysFind );
@@ -28,7 +29,8 @@ namespace ixsavo.material
       var us = material.ultimateStrengthTension.map( a => (a, true ) );
       if ( us == null ) us = (material.ultimateStrengthTensionRange?.minimum).map( a => (a, true ) );
       
-      var results = (us == null && shapeSelection != null && thickness != null && material.ultimateStrengths != null) ?
+      var results = (us == null && shapeSelection != null && thickness != null && material.ultimateStrengths != null
+                     && material.ultimateStrengths.Any( a => a.Item1 == shapeSelection.Value || a.Item1 == ShapeSelector.any )) ?
         find1dRow( shapeSelection.Value, thickness.Value, material.ultimateStrengths ) : us;
       
       var ucs = material.ultimateStrengthCompression;
