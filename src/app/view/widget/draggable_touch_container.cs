@@ -39,8 +39,11 @@ namespace jalrofen.view
         protected override void touchesCancelled(touch_args args)
         {
             findTouchedView(args.location, (subview, locationInView) => {
-                subview.TouchesCancelled(new touch_args() { location = locationInView, velocity = args.velocity, isMouse = args.isMouse });
+                if (subview != lastInteracted)
+                    subview.TouchesCancelled(new touch_args() { location = locationInView, velocity = args.velocity, isMouse = args.isMouse });
             });
+            lastInteracted?.TouchesCancelled(new touch_args() { location = this.convertPointToView(args.location, lastInteracted), velocity = args.velocity, isMouse = args.isMouse });
+            lastInteracted = null;
         }
 
         private bool findTouchedView(Vector location, Action<IPortableView, Vector> action)
