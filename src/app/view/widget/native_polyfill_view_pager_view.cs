@@ -28,14 +28,14 @@ namespace jalrofen.view
             get {
                 if (Count == 0)
                     return null;
-                var page = (int)Math.Floor(scrollView.nativeView.contentOffset.X / this.frame.Width + 0.5);
+                var page = (int)Math.Floor(scrollView.nativeView.contentOffset.X / scrollView.frame.Width + 0.5);
                 return page.clamp(0, Count - 1);
             }
         }
         public double FractionScrolled
         {
             get {
-                var fullWidth = scrollView.nativeView.contentSize.X - this.frame.Width;
+                var fullWidth = scrollView.nativeView.contentSize.X - scrollView.frame.Width;
                 return (int)fullWidth != 0 ? scrollView.nativeView.contentOffset.X / fullWidth : 0;
             }
         }
@@ -139,7 +139,7 @@ namespace jalrofen.view
 
         private void setOffsetForContentView(int tabIndex, bool animated)
         {
-            var contentXOffset = frame.Width * tabIndex;
+            var contentXOffset = scrollView.frame.Width * tabIndex;
             this.scrollView.nativeView.SetContentOffset(new Vector(contentXOffset, 0), animated, false);
         }
 
@@ -188,7 +188,7 @@ namespace jalrofen.view
 
         private void contentScrolledHandler()
         {
-            if ((int)this.frame.Width == (int)(this.lastLayoutFrame?.Width ?? -1))
+            if ((int)this.scrollView.frame.Width == (int)(this.lastLayoutFrame?.Width ?? -1))
                 this.currentPage = InstantaneousPage;
             if (currentPage == targetPage)
             {
