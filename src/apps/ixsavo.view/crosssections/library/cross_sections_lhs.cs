@@ -156,7 +156,7 @@ internal class CrossSectionsActivity : PortableController<CrossSectionsView>
     void onTemplateSelected(string renderHint)
     {
         var context = getContext<cross_sections_library_context>();
-        if (context is {frameId: var (fuid, fdesign, frevision)})
+        if (context is {isPalette: false, frameId: var (fuid, fdesign, frevision)})
             FrameDesignEditClient.setCrossSectionFromTemplate(userContext, (fuid, fdesign, frevision), context.designId, renderHint);
         else
             DesignFileEditClient.setCrossSectionFromTemplate(userContext, context.designId, renderHint);
