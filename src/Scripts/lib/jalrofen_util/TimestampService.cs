@@ -29,7 +29,7 @@ namespace jalrofen.util
 		/// <summary> Slow </summary>
 		internal static string toZuluString(DateTime date)
 		{
-			return date.ToString("yyyy'-'MM'-'ddTHH':'mm':'ss'Z'");
+			return date.ToString("yyyy'-'MM'-'ddTHH':'mm':'ss'Z'", System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		internal static string toZuluString(long javaTimestamp)

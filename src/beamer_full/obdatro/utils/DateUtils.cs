@@ -32,12 +32,12 @@ internal class DateUtils
 
   public static string toJavaZuluString(DateTime dateTime)
   {
-    return dateTime.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'Z'");
+    return dateTime.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'Z'", CultureInfo.InvariantCulture);
   }
 
   public static string toSimpleDateOnly(DateTime dateTime)
   {
-    return dateTime.ToString("yyyy-MM-dd");
+    return dateTime.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
   }
 
   public static string todayTag {
