@@ -913,10 +913,12 @@ namespace jalrofen.vectors {
         [JsonIgnore]
         public double Median {
             get {
+                double[] sorted = (double[])this.values.Clone();
+                Array.Sort(sorted);
                 if (this.Length % 2 == 0) {
-                    return 0.5 * (this.values[this.Length / 2 - 1] + this.values[this.Length / 2]);
+                    return 0.5 * (sorted[this.Length / 2 - 1] + sorted[this.Length / 2]);
                 } else {
-                    return this.values[this.Length / 2];
+                    return sorted[this.Length / 2];
                 }
             }
         }
