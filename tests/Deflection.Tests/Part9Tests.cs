@@ -12,6 +12,8 @@ public class Part9Tests
         var user = new jalrofen.app.user_context { installIdBase64 = "frame-file-tests" };
 
         var design = global::frame.service.api.FrameDesignStoreService.createNewFile(global::frame.service.api.FrameDesignFileService.createBlankModel(), user)!;
+        // A frame whose template beam was never asked for is copied as well.
+        Assert.NotNull(global::frame.service.api.FrameDesignFileService.copyFile("frame-design", design.id, user));
         // The editor makes the frame's template beam (IPE 200 in A36) when it first asks for it.
         var template = global::frame.service.api.FrameDesignLoadService.loadTemplateBeam("frame-design", design.id, user).Item1;
         var copy = global::frame.service.api.FrameDesignFileService.copyFile("frame-design", design.id, user)!;

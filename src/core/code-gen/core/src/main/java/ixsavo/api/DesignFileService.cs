@@ -59,6 +59,7 @@ namespace ixsavo.api {
 
 	public static (BeamAnalysisModel, PersistedCrossSectionModel) copyFile(user_context userContext, (string, string) src, string newCollection, string maybeRevision=null, string newId=null) {
             (BeamAnalysisFile design, PersistedCrossSectionModel section) = _copyFile(userContext, src, maybeRevision, newId);
+            if (design == null) return (null, null);
             
             if (section != null) CrossSectionStore.save($"{newCollection}/{design.id}/cross-section", section, userContext);
             BeamDesignStore.save(newCollection, design, userContext);
