@@ -39,4 +39,17 @@ public class ResultsPageTests
         TestPlatform.callHost("Finish", activity);
         TestPlatform.callHost("Settle");
     }
+
+    // A diagram keeps the ruler's marker beside the markers of a selected load.
+    [Fact]
+    public void ADiagramKeepsItsRulerMarkerBesideTheSelectedLoadsMarkers()
+    {
+        TestPlatform.startApp();
+        var plot = new ixsavo.view.design.diagrams.PlotView();
+        plot.maybeSetSpecialValues((ixtaro.numerics.NumericValue.approx(1), ixtaro.numerics.NumericValue.approx(2)), new[] { (ixtaro.numerics.NumericValue.approx(3), ixtaro.numerics.NumericValue.approx(4)) });
+        var markers = (((ixtaro.numerics.NumericValue pos, ixtaro.numerics.NumericValue val)[] ruler, (ixtaro.numerics.NumericValue pos, ixtaro.numerics.NumericValue val)[] other)?)
+            typeof(ixsavo.view.design.diagrams.PlotView).GetProperty("specialMarkers", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(plot);
+        Assert.Equal(1.0, Assert.Single(markers!.Value.ruler).pos.value);
+        Assert.Equal(3.0, Assert.Single(markers.Value.other).pos.value);
+    }
 }

@@ -61,7 +61,7 @@ namespace ixsavo.view.design.diagrams {
     public void maybeSetSpecialValues((NumericValue pos, NumericValue val)? ruler, (NumericValue pos,NumericValue val)[] others) {
       if(others==null && ruler==null) specialMarkers=null;
       else if(others==null || others.Length==0) specialMarkers=(ruler.asStream().toArray(), Array.Empty<(NumericValue pos,NumericValue val)>());
-      else specialMarkers=(Array.Empty<(NumericValue pos,NumericValue val)>(),others);
+      else specialMarkers=(ruler.asStream().toArray(),others);
     }
     
     public PlotViewRenderState layout(Vector TopLeft,Vector Size) {
