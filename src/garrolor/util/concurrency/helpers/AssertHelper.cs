@@ -172,6 +172,7 @@ namespace jalrofen.system
             if (expected == null || actual == null)
             {
                 _throw(String.Format(message, expected, actual));
+                return actual;
             }
 
             if (expected.Length != actual.Length)
@@ -186,7 +187,7 @@ namespace jalrofen.system
                     var x = expected[i];
                     var y = actual[i];
 
-                    if (x == null || !x.Equals(y))
+                    if (x == null ? y != null : !x.Equals(y))
                     {
                         _throw(String.Format(message, x, y));
                     }
