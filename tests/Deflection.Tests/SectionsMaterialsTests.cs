@@ -71,6 +71,17 @@ public class SectionsMaterialsTests
         assertClose(internalUnits((Math.Pow(4.5, 3) - Math.Pow(4.058, 3)) / 6, VolumeUnits.Inch), props.plastic_section_modulus_xx, 1e-3);
     }
 
+    // A lipped C is singly symmetric about x: its shear centre lies on that axis, so the flexural-torsional constants exist.
+    [Fact]
+    public void LippedChannelShearCentreLiesOnItsAxisOfSymmetry()
+    {
+        var lipped = new LippedCChannelCrossSection { totalHeight = 8 * LengthUnits.Inch, thickness = 0.1 * LengthUnits.Inch, flange_width = 2.5 * LengthUnits.Inch, lip_length = 0.75 * LengthUnits.Inch };
+        var props = new properties_source(null, lipped, 0);
+        Assert.Equal(0.0, props.shear_center_y0);
+        Assert.NotNull(props.polar_radius_of_gyration);
+        Assert.InRange(props.flexural_constant!.Value, 0.0, 1.0);
+    }
+
     static SectionSearchService loadSectionLibrary()
     {
         TestPlatform.start();

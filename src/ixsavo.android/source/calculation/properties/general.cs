@@ -114,6 +114,8 @@ namespace ixsavo.calculation.properties
                     if (source.symmetry == ixsavo.model.calculation.symmetry.singly_symmetric)
                         return 0.0;
                     break;
+                case "lipped_c_channel":
+                    return 0.0;
                 case "t_beam":
                     return source.centroid_y - 0.5 * (double)source.t_beam.topSectionThickness;
                 case "angle":
