@@ -115,6 +115,10 @@ namespace jalrofen.apps.persistence
                 latest = null;
             }
 
+            if (head == null && latest == null) {
+                return null;
+            }
+
             return (head!,latest ?? head!);
         }
 
@@ -154,7 +158,7 @@ namespace jalrofen.apps.persistence
         }
 
         public (string, long)[] listAllKeys(user_context context, string rawCollectionPath) {
-            string key = iiPath(context) + removeRemote(rawCollectionPath);
+            string key = iiPath(context) + getCollection(rawCollectionPath);
             var path = Path.Combine(getBasePath(headStore(rawCollectionPath)), key);
 
             FileSystem.ensurePath(path);
@@ -178,7 +182,7 @@ namespace jalrofen.apps.persistence
             => userContext.installIdBase64 != null ? "ii/"+userContext.installIdBase64+"/" : "";
         
         internal void moveHeadToDeletedStore(user_context context, String rawCollectionPath, string id) {
-            string headKey = iiPath(context) + removeRemote(rawCollectionPath) + "/" + id;
+            string headKey = iiPath(context) + getCollection(rawCollectionPath) + "/" + id;
     
             var srcPath = Path.Combine(getBasePath(headStore(rawCollectionPath)), headKey);
             var dstPath = Path.Combine(getBasePath(deletedHeadStore), headKey);
