@@ -252,7 +252,7 @@ public class AnalysisTests
         jalrofen.apps.persistence.PersistenceServiceInstance.current = new jalrofen.apps.persistence.AppPersistenceService();
         var user = new jalrofen.app.user_context { installIdBase64 = "analysis-tests" };
 
-        var design = new BeamAnalysisFile { version = "6.1", id = jalrofen.util.UuidService.randomBase64Uuid(), title = "Lintel", beamLength = 4.0.withUnitsOf(MeasurementType.Length), limits = new limits_model { deflectionLimitDenominator = 360 } };
+        var design = new BeamAnalysisFile { version = "6.1", id = jalrofen.util.UuidService.randomBase64Uuid(), title = "Lintel } over door", beamLength = 4.0.withUnitsOf(MeasurementType.Length), limits = new limits_model { deflectionLimitDenominator = 360 } };
         design.supports.Add(support("pin", 0));
         design.pointLoads.Add(force(2, -5e3));
         design = jalrofen.apps.persistence.PersistedModelUtils.commit(design);

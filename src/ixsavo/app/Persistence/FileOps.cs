@@ -79,8 +79,16 @@ namespace jalrofen.apps.persistence {
         internal static string trimJsonTrailingCharacters(string s){
             int indentation = 0;
             int i = -1;
+            bool inString = false, escaped = false;
             foreach (var c in s) {
                 i++;
+                if (inString) {
+                    if (escaped) {escaped = false;}
+                    else if (c=='\\') {escaped = true;}
+                    else if (c=='"') {inString = false;}
+                    continue;
+                }
+                if (c=='"') {inString = true;}
                 if (c=='{') {indentation += 1;}
                 if (c=='}') {indentation -= 1;}
                 if (indentation==0) {
