@@ -64,7 +64,8 @@ namespace ixsavo.view.numpad
                 MinValue = this.MinValue,
                 MaxValue = this.MaxValue,
                 minValueIsExclusive = this.minValueIsExclusive,
-                semantic = this.semantic
+                semantic = this.semantic,
+                onValidate = this.onValidate
             };
         }
 
