@@ -32,7 +32,7 @@ namespace ixsavo.steelaisc.compression
                     // TableB4_1a / case 12
                     var case12 = new
                     {
-                        lambda = (double)profile.b / (double)profile.web_thickness_t_w,
+                        lambda = (double)profile.h / (double)profile.web_thickness_t_w,
                         lambda_r = 1.49 * Math.Sqrt(profile.elastic_modulus_E / (double)profile.yield_stress_Fy),
                     };
 
