@@ -389,7 +389,7 @@ namespace jalrofen.droid.drawing
 
         public void Shear(double x, double y)
         {
-            NativeGraphics.Matrix.SetSkew((float)x, (float)y);
+            NativeGraphics.Skew((float)x, (float)y);
         }
 
 

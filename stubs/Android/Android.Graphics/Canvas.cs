@@ -17,8 +17,6 @@ public class Canvas : Java.Lang.Object
     {
     }
 
-    public Matrix Matrix => new(SK.TotalMatrix);
-
     public int Save() => SK.Save();
 
     public void Restore() => SK.Restore();
@@ -34,6 +32,8 @@ public class Canvas : Java.Lang.Object
     public void Rotate(float degrees) => SK.RotateDegrees(degrees);
 
     public void Scale(float sx, float sy) => SK.Scale(sx, sy);
+
+    public void Skew(float sx, float sy) => SK.Skew(sx, sy);
 
     public void DrawArc(RectF oval, float startAngle, float sweepAngle, bool useCenter, Paint paint) =>
         SK.DrawArc(oval.ToSK(), startAngle, sweepAngle, useCenter, paint.SK);
