@@ -78,16 +78,27 @@ namespace jalrofen.view
 
 		public ListViewSource<CATEGORY, ENTRY> insertAt(int index, (string key, ENTRY data) entry)
 		{
-			var targetEntry = flattenedEntries[index];
+			var isEnd = index == Count;
+			var targetEntry = flattenedEntries[isEnd ? index - 1 : index];
+			var position = isEnd ? targetEntry.indexInCategory + 1 : targetEntry.indexInCategory;
 			return new (
 				data
 					.map(categoryList =>
 						(categoryList.Key,
 							(!Equals(categoryList.Key, targetEntry.category))
 								? categoryList.Value
-								: categoryList.Value.prepend(entry))
+								: insertInto(categoryList.Value, position, entry))
 					)
 					.toDictionary());
+		}
+
+		private static (string key, ENTRY data)[] insertInto((string key, ENTRY data)[] source, int position, (string key, ENTRY data) entry)
+		{
+			var result = new (string key, ENTRY data)[source.Length + 1];
+			System.Array.Copy(source, 0, result, 0, position);
+			result[position] = entry;
+			System.Array.Copy(source, position, result, position + 1, source.Length - position);
+			return result;
 		}
 
 	}
