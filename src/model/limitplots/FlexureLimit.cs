@@ -107,7 +107,10 @@ namespace ixsavo.model.limitplots
             breakdown.flangeLocalBuckling?.value,
             breakdown.compressionFlangeLocalBuckling?.value,
             breakdown.webLocalBuckling?.value,
-            breakdown.compressionStemLocalBuckling?.value
+            breakdown.compressionStemLocalBuckling?.value,
+            breakdown.compressionFlangeYielding?.value,
+            breakdown.tensionFlangeYielding?.value,
+            breakdown.legLocalBuckling?.value
         }.flatMap<double>().min<double>();
     }
 }
