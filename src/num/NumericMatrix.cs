@@ -45,7 +45,7 @@ internal class NumericMatrix
 
     public static NumericVector operator *(NumericVector v, NumericMatrix T)
     {
-        assert.equals(v.Length, T.Width, "Vector length does not match Matrix width.", 0, "nm-mult1");
+        assert.equals(v.Length, T.Height, "Vector length does not match Matrix height.", 0, "nm-mult1");
         return (v.toRowMatrix() * T).ToRowVector(0);
     }
 

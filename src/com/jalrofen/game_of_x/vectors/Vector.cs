@@ -409,7 +409,7 @@ namespace jalrofen.vectors {
         }
 
         public static Vector operator *(Vector v, Matrix T) {
-            if (v.Length == T.Width) {
+            if (v.Length == T.Height) {
                 return (v.ToRowMatrix() * T).ToRowVector(0);
             }
             if ((v.Length == 2 || v.Length == 3) && T.Width == 4) {
