@@ -58,14 +58,14 @@ internal static class ShapePropertiesCalculator {
         var area_properties = combine((area_outer, area_inner));
 
         // Compute second moments for outside and combine. Both layers are summed
-        // about the center of mass of the outer layer.
-        var ix_iy_outer = computeMomentsOfInertia(outer, area_outer.centerOfMass);
+        // about the combined center of mass.
+        var ix_iy_outer = computeMomentsOfInertia(outer, area_properties.centerOfMassInAbsoluteCoordinates);
 
         // Compute the Ix Iy
         var Ix = ix_iy_outer.Ix;
         var Iy = ix_iy_outer.Iy;
         if (inner != null) {
-            var ix_iy_inner = computeMomentsOfInertia(inner, area_outer.centerOfMass);
+            var ix_iy_inner = computeMomentsOfInertia(inner, area_properties.centerOfMassInAbsoluteCoordinates);
             Ix += ix_iy_inner.Ix;
             Iy += ix_iy_inner.Iy;
         }
