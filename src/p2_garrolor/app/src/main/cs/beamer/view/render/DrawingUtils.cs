@@ -89,7 +89,7 @@ internal static class DrawingUtils {
             var point = path[i];
 
             var a = lastPoint - midPoint;
-            var b = midPoint - (Vector) point;
+            var b = (Vector) point - midPoint;
 
             Vector u1, u2;
             if(!a.tryUnit(out u1)) return false;
