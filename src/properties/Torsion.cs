@@ -246,10 +246,10 @@ internal static class Torsion
 		var tw = tmodel.middleSectionThickness;
 
 		var dk = 0.16666666666666669;
-		var t1 = t - dk * (dst2 - tw) / 4;
-		var t2 = t + dk * (dst2 - tw) / 4;
-		var x1 = dk * dst2 / 2 + t1;
-		var x0 = dk * (r * Math.Sqrt(1 / (dk * dk) + 1) - r - tw / 2);
+		var t1 = t - delta * (dst2 - tw) / 4;
+		var t2 = t + delta * (dst2 - tw) / 4;
+		var x1 = delta * dst2 / 2 + t1;
+		var x0 = delta * (r * Math.Sqrt(1 / (delta * delta) + 1) - r - tw / 2);
 
 		var x = (Math.Pow(x0 + x1, 2) + tw * (r + tw / 4)) / (x0 + r + x1);
 
@@ -258,7 +258,7 @@ internal static class Torsion
 
 		var a3 = MathUtils.interpolate(delta / dk, a1, a2);
 
-		var t3 = 0.105 + 0.100 * dk + 0.848e-1 * dk * dk + 0.675e-1 * dk * dk * dk + 0.515e-1 * dk * dk * dk * dk;
+		var t3 = 0.105 + 0.100 * delta + 0.848e-1 * delta * delta + 0.675e-1 * delta * delta * delta + 0.515e-1 * delta * delta * delta * delta;
 
 		var result = (dst2 - tw) / 12.0 * (t1 + t2) * (t1 * t1 + t2 * t2) +
 		             1.0 / 3.0 * tw * Math.Pow(t2, 3) +
