@@ -167,7 +167,7 @@ namespace frame.view.editor.view {
 					}
 				} else {
 					if (hit.node != null) {
-						this.stateController.setSelectedNode(hit.node?.id, hit.connection.id);
+						this.stateController.setSelectedNode(hit.node?.id, hit.connection?.id);
 						return hit;
 					} else {
 						this.stateController.clearInteractionState();
