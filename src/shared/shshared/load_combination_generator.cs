@@ -101,7 +101,7 @@ namespace limitstate {
 					limitStateType = LimitStateType.sls,
 					loadCaseTerms = variableByCategory
 						.SelectMany(@_ => @_.Item2.Select(groupB => new load_case_term(1.0, groupB.category == groupA.Item1 ? 1.0 : combinationFactors.data[@_.Item1].combinationPsi1, groupB)))
-						.ToArray().Where(a => a.psi > 0).ToArray()
+						.ToArray().Concat(permanentLoadTerms).Where(a => a.psi > 0).ToArray()
 				};
 			});
 
@@ -123,7 +123,7 @@ namespace limitstate {
 			var qGroupByCategory = LoadCombinationsGenerator.groupByCategory(LoadCombinationsGenerator.filterByTimeClass(loadGroups, ActionCategoryTimeClass.variable));
 
 			for (int categoryGroupIndex = 0; categoryGroupIndex < qGroupByCategory.Count; categoryGroupIndex++) {
-				var loadCaseTerms = new List<load_case_term>();
+				var loadCaseTerms = new List<load_case_term>(permanentLoadTerms);
 				var principal = qGroupByCategory[categoryGroupIndex].Item2
 					.Select(groupIndex => new load_case_term(1.0, combinationFactors.data[qGroupByCategory[categoryGroupIndex].Item1].frequentPsi2, groupIndex))
 					.ToArray().Where(a => a.psi > 0).ToArray();
