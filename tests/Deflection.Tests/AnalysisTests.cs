@@ -191,6 +191,17 @@ public class AnalysisTests
         Assert.Equal(Fy * 1.4e-4, Mn.yielding!.value!.Value, 6);   // F9-1: Fy Zx ≤ 1.6 My
     }
 
+    [Fact]
+    public void AnIBeamWithASlenderWebIsSlenderInCompressionAndLosesWebArea()
+    {
+        const double Fy = 345e6;
+        var p = new section_properties { type = "i_beam", elastic_modulus_E = E, yield_stress_Fy = Fy, b = 0.1, full_flange_width_bf = 0.2,
+            flange_thickness_tf = 0.012, h = 0.4, web_thickness_t_w = 0.005, gross_area = 2 * 0.2 * 0.012 + 0.4 * 0.005 };
+        Assert.Equal(slenderness.slender, CompressionSlenderness.evaluate(p));   // h/tw = 80 > 1.49√(E/Fy) = 35.9
+        double lr = 1.49 * Math.Sqrt(E / Fy), c1 = 0.18, c2 = (1 - Math.Sqrt(1 - 4 * c1)) / (2 * c1), r = c2 * lr / 80;   // √(Fel/Fy)
+        Assert.Equal(p.gross_area - 0.4 * (1 - (1 - c1 * r) * r) * 0.005, E7.Ae(p, Fy)!.Value, 9);   // E7-3 with Fcr = Fy
+    }
+
     // Load checks: the greatest demand along the beam over the allowed force.
 
     [Fact]

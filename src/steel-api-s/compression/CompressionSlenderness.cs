@@ -31,7 +31,7 @@ static class CompressionSlenderness
                 // Case 2
                 var criterion_2 = new width_thickness_ratio()
                 {
-                    lambda = profile.b!.Value / profile.web_thickness_t_w!.Value,
+                    lambda = profile.h!.Value / profile.web_thickness_t_w!.Value,
                     lambda_r = 1.49 * Math.Sqrt(profile.elastic_modulus_E /
                         profile.yield_stress_Fy!.Value)
                 };
