@@ -57,7 +57,8 @@ namespace jalrofen.system
 			{
 				try
 				{
-					if (Interlocked.Add(ref threadsOfSameType, 1) == 1)
+					if (Interlocked.Add(ref threadsOfSameType, 1) == 1 &&
+					    Interlocked.Read(ref _flag) == desiredInitialFlagState)
 					{
 						Interlocked.Add(ref _flagTransitioning, 1);
 						var numFlagHolds = Interlocked.Add(ref _flagHolds, 1);
