@@ -208,10 +208,14 @@ internal class GatedPromise : Promise {
     }
 
     protected override void runThisAndNext(Promise? prev) {
-        if (prev is not null) {
-            pending.Remove(prev);
+        bool ready;
+        lock (pending) {
+            if (prev is not null) {
+                pending.Remove(prev);
+            }
+            ready = pending.Count == 0;
         }
-        if (pending.Count == 0) {
+        if (ready) {
             base.runThisAndNext(this);
         }
     }
