@@ -39,7 +39,7 @@ namespace ixsavo.view.controllers {
             if (isNumpadMode) {
                 requestViewsToClearInteraction(excludedView);
                 this.numpad.unwireSelectionFromNumpad();
-                onPersist?.Invoke();
+                _currentPersistCallback?.Invoke();
             }
 
             if (viewWithinScrollview != null) {
@@ -71,7 +71,7 @@ namespace ixsavo.view.controllers {
         {
             isNumpadMode = false;
             this.numpad.unwireSelectionFromNumpad();
-            _currentPersistCallback!();
+            _currentPersistCallback?.Invoke();
             updateNumpadLayout();
         }
 
