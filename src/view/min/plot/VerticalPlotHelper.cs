@@ -47,7 +47,7 @@ namespace ixsavo.view.min.plot
                 Width = frame2.Height - 2 * sideMargin,
                 DiagramHeight = diagramHeight,
             };
-            var totalPos = plots.filter(a => a.Item3).map(a => a.pos + 1).Max();
+            var totalPos = plots.filter(a => a.Item3).map(a => a.pos + 1).DefaultIfEmpty(0).Max();
 
             var length = libLayout.TopDiagramSpacing + libLayout.DiagramHeight*totalPos + (totalPos - 1)*libLayout.DiagramSpacing;
 
