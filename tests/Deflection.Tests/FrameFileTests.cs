@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Deflection.Tests;
 
-public class Part9Tests
+public class FrameFileTests
 {
     [Fact]
     public void AFrameDesignCreatedThroughTheFrameServicesIsSavedCopiedReadBackAndSolved()
