@@ -69,15 +69,15 @@ internal static class BeamEquilibriumChecks
                 var (nodeB_f, nodeB_m) = transform(beamResult.b, beamLength);
 
                 var reactions = new[] { nodeA_f, nodeA_m, nodeB_f, nodeB_m, };
-                var (ok, error) =
+                var (forceAnomaly, momentAnomaly) =
                     BeamResultsVerify.checkEquilibriums(beamLength,
                         nodeALoad.concat(nodeBLoad).concat(loadsOnBeam)
                             .toArray(),
                         reactions);
 
-                return (ok, error, "fix for android aot+llvm bug");
+                return (forceAnomaly, momentAnomaly, "fix for android aot+llvm bug");
             })
             .toArray()
-            .any(a => a.ok || a.error);
+            .any(a => a.forceAnomaly || a.momentAnomaly);
     }
 }
