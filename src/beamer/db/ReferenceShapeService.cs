@@ -6,12 +6,12 @@ using beamer.model.shape;
 namespace beamer.db;
 
 internal class ReferenceShapeService {
-    private readonly Dictionary<string, ((double width, double height), (double width, double height))> maxReferenceShapeCache = new();
+    private readonly Dictionary<string, ((double min, double max) width, (double min, double max) depth)> referenceShapeCache = new();
 
     public SectionInfoDatabaseService sectionInfoDatabaseService;
 
-    public ((double width, double height), (double width, double height)) getReferenceShapeView(string industryShapeType) {
-        return maxReferenceShapeCache[industryShapeType];
+    public ((double min, double max) width, (double min, double max) depth) getReferenceShapeView(string industryShapeType) {
+        return referenceShapeCache[industryShapeType];
     }
 
     public void determineReferenceShapesNonThreadSafe() {
@@ -28,7 +28,7 @@ internal class ReferenceShapeService {
                 minWidth = Math.Min(minWidth, (double)w);
                 minDepth = Math.Min(minDepth, (double)d);
             }
-            maxReferenceShapeCache[sectionType] = ((minWidth, width), (minDepth, depth));
+            referenceShapeCache[sectionType] = ((minWidth, width), (minDepth, depth));
         }
     }
 }

@@ -13,7 +13,7 @@ internal class BeamSprite {
 	public Vector centroid = Vector.dim2;
 	public (CrossSectionModel props,Binding[] columns) binding;
 	public rasterized_path[]? referenceRasterizedPath;
-	public ((double width,double height) size, (double width,double height) sizeOrNull)? referenceDimensions;
+	public ((double min,double max) width, (double min,double max) depth)? referenceDimensions;
 	public bool drawCenterline;
 	public bool drawAxes;
 	public int degreesClockwise;

@@ -45,7 +45,7 @@ internal static class CrossSectionApi
         return PropertyToColumnMappingService.instance.getRenderInfo(col, renderHint, db, userContext);
     }
 
-    public static ((double width, double height), (double width, double height)) getReferenceShapeView(string industryShapeType)
+    public static ((double min, double max) width, (double min, double max) depth) getReferenceShapeView(string industryShapeType)
     {
         return SectionSearchService.instance.dataServices.ReferenceShapeService.getReferenceShapeView(industryShapeType);
     }
