@@ -10,11 +10,11 @@ static class F9 // T shapes
 {
     static double My(double Fy, double Sx) => Fy * Sx;
 
-    public static double yielding_Mp(double Fy, double Sx, double Zy, axialStressType teeStem) // F9-1
+    public static double yielding_Mp(double Fy, double Sx, double Zx, axialStressType teeStem) // F9-1
     {
         var Mp = My(Fy, Sx);
 
-        var maj = Math.Min(Fy * Zy, 1.6 * Mp);
+        var maj = Math.Min(Fy * Zx, 1.6 * Mp);
 
         return teeStem switch
         {
@@ -108,7 +108,7 @@ static class F9 // T shapes
 
         var Lp = args.o.Lp;
         var Lr = args.o.Lr;
-        var Mp = yielding_Mp(args.Fy, args.Sx, args.Zy, args.teeStem);
+        var Mp = yielding_Mp(args.Fy, args.Sx, args.Zx, args.teeStem);
 
         // Equation F9-2
         if (args.Lb <= Lp)
@@ -126,7 +126,7 @@ static class F9 // T shapes
     static double stemInCompression(ref LtbArgs args) =>
         Math.Min(elasticBuckling(-2.3 * args.tee_height_d / args.Lb * Math.Sqrt(args.Iy / args.J), ref args), args.My);
 
-    public static double? lateralTorsionalBuckling(double Fy, double E, double Iy, double J, double Sx, double tee_height_d, ltb o, double Lb, double Zy, axialStressType teeStem)
+    public static double? lateralTorsionalBuckling(double Fy, double E, double Iy, double J, double Sx, double tee_height_d, ltb o, double Lb, double Zx, axialStressType teeStem)
     {
         LtbArgs args = new LtbArgs()
         {
@@ -137,7 +137,7 @@ static class F9 // T shapes
             o = o,
             Fy = Fy,
             Sx = Sx,
-            Zy = Zy,
+            Zx = Zx,
             teeStem = teeStem,
             My = My(Fy, Sx),
             tee_height_d = tee_height_d
@@ -153,12 +153,12 @@ static class F9 // T shapes
     }
 
     public static double? compressionFlangeLocalBuckling(double Fy, double E, double Sx,
-        double Zy, double Sxc, double bf, double tf, axialStressType teeStem,
+        double Zx, double Sxc, double bf, double tf, axialStressType teeStem,
         table_b4_1b_result flange) // F9-3
     {
         var My = F9.My(Fy, Sx);
 
-        var Mp = yielding_Mp(Fy, Sx, Zy, teeStem);
+        var Mp = yielding_Mp(Fy, Sx, Zx, teeStem);
 
         switch (flange.ratio)
         {
@@ -216,7 +216,7 @@ static class F9 // T shapes
         public ltb o;
         public double Fy;
         public double Sx;
-        public double Zy;
+        public double Zx;
         public axialStressType teeStem;
         public double My;
         public double tee_height_d;
