@@ -82,6 +82,17 @@ public class SectionsMaterialsTests
         Assert.InRange(props.flexural_constant!.Value, 0.0, 1.0);
     }
 
+    // A tee's Sxc is Ix over the distance from its elastic neutral axis (the centroid) to the flange, not from the plastic one.
+    [Fact]
+    public void TeeCompressionFlangeModulusIsTakenFromItsCentroid()
+    {
+        // bf = 6, tf = 0.5, d = 6, tw = 0.25 (in): centroid 1.193 in below the top, Ix = 12.01 in⁴
+        var tee = new TBeamCrossSection { totalHeight = 6 * LengthUnits.Inch, topSectionLength = 6 * LengthUnits.Inch, topSectionThickness = 0.5 * LengthUnits.Inch, middleSectionThickness = 0.25 * LengthUnits.Inch };
+        var material = new material_model { elasticModulus = 200e9.withUnitsOf(MeasurementType.Pressure) };
+        var props = SteelProfile.create(material, null!, tee, 0);
+        assertClose(internalUnits(12.014 / 1.1929, VolumeUnits.Inch), props.elastic_section_modulus_Sxc, 1e-3);
+    }
+
     static SectionSearchService loadSectionLibrary()
     {
         TestPlatform.start();

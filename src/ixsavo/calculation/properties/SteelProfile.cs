@@ -55,7 +55,7 @@ internal static class SteelProfile
 			inertia_Iy = source.inertia_yy,
 			warping_constant_C_w = source.warping_constant,
 			elastic_section_modulus_Sx = source.elastic_section_modulus_xx,
-			elastic_section_modulus_Sxc = source.inertia_xx / source.plastic_neutral_axis_xx,
+			elastic_section_modulus_Sxc = source.inertia_xx / source.centroid_y,
 			elastic_section_modulus_Sy = source.elastic_section_modulus_yy,
 			elastic_section_modulus_S = source.elastic_section_modulus_S,
 			torsional_constant_J = source.torsional_constant_J,
