@@ -45,7 +45,7 @@ public class EditorTouchTests
         TestPlatform.callHost("Settle");
     }
 
-    static IEnumerable<View> views(View view) =>
+    internal static IEnumerable<View> views(View view) =>
         new[] { view }.Concat(view is ViewGroup g ? Enumerable.Range(0, g.ChildCount).SelectMany(i => views(g.GetChildAt(i)!)) : Enumerable.Empty<View>());
 
     // A view's centre on the screen: its place in each parent, less the parent's scroll.

@@ -352,7 +352,7 @@ namespace ixsavo.view.design.editor
 			momentDiagramView.hidden = !full.HasValue || !full.Value.outputFlags.displayMoment;
 			momentDiagramView.isMultiColumn = multiColumnActive;
 			momentDiagramView.drawSeparator = multiColumnEnabled;
-			slopeDiagramView.hidden = !full.HasValue || !full.Value.outputFlags.displaySlopeResults || App.Current.isPlus;
+			slopeDiagramView.hidden = !full.HasValue || !full.Value.outputFlags.displaySlopeResults;
 			slopeDiagramView.isMultiColumn = multiColumnActive;
 			deflectionDiagramView.hidden = !full.HasValue || !full.Value.outputFlags.displayDeflectionResults;
 			deflectionDiagramView.isMultiColumn = multiColumnActive;
