@@ -96,6 +96,7 @@ namespace ixsavo.view.design.resultspanel.panels {
             formatStrength(flexuralBucklingXX!, strengthResults?.flexuralBucklingXX);
             formatStrength(flexuralBucklingYY!, strengthResults?.flexuralBucklingYY);
             formatStrength(torsionalBuckling!, strengthResults?.torsionalBuckling);
+            relayout();
 
             string? format(NumericValue? value, string? fallback = null) => LimitUtils.format(controller, value, "force", fallback);
             void formatStrength(DetailsPropertyView view, strength_result? result) {

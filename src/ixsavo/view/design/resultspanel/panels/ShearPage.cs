@@ -113,6 +113,8 @@ namespace ixsavo.view.design.resultspanel.panels
 			var strength = limit? .allowedBreakdown;
 			assign (websWithoutTensionFieldAction, strength? .websWithoutTensionFieldAction, theme);
 			assign (interiorWebPanelsWithFieldAction, strength? .interiorWebPanelsWithFieldAction, theme);
+
+			relayout ();
 		}
 
 		protected override (object, (string, SumArray), EquationPartition)? getEquationRow (
