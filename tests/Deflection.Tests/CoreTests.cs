@@ -49,6 +49,9 @@ public class CoreTests
 
         // a row vector times a matrix: [1 2] * [[4 7] [2 6]] = [8 19]
         Assert.Equal(new[] { 8.0, 19.0 }, (a * m).values);
+
+        // exp(-a x² - b y²) with the coefficients given once, as with a coefficient for each element
+        Assert.Equal(new[] { System.Math.Exp(-10), System.Math.Exp(-29) }, Vector.negexpAxxBxx(1.0, a, 1.0, b).values);
     }
 
     [Fact]

@@ -1117,7 +1117,7 @@ namespace jalrofen.vectors {
             for (int i = 0; i < length; ++i) {
                 double xVal = xval[i];
                 double yVal = yval[i];
-                rval[i] = Math.Exp(a * xVal * xVal + b * yVal * yVal);
+                rval[i] = Math.Exp(-a * xVal * xVal - b * yVal * yVal);
             }
             return result;
         }
