@@ -24,7 +24,15 @@ public class ResultsPageTests
         // The cantilever template: 8 m, fixed at 0, 1 N at 4 m.
         var design = DesignFileClient.saveNewBeamAnalyisisFile(DesignFileClient.createTemplates()[1](), user);
         var context = new results_activity_context { viewName = "moment", collection = "beam-analysis", designId = design.id, revisionId = design.revision };
-        var activity = push(typeof(ResultsActivity), context);
+        string key(string name) => (string)typeof(NativeDroidUIFramework).GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static)!.GetRawConstantValue()!;
+        var intent = new Intent(NativeDroidUIFramework.currentApplication, typeof(NativeDroidPushableActivityController));
+        intent.PutExtra(key("controllerKey"), typeof(ResultsActivity).FullName);
+        intent.PutExtra(key("userContextKey"), jalrofen.util.JsonUtils.serialize(user, false));
+        intent.PutExtra(key("contextKey"), jalrofen.util.JsonUtils.serialize(context, false));
+        TestPlatform.callHost("StartActivity", intent, null!, -1);
+        TestPlatform.callHost("Settle");
+
+        var activity = Assert.IsType<NativeDroidPushableActivityController>(typeof(Android.App.Application).Assembly.GetType("Android.App.Host")!.GetProperty("Top")!.GetValue(null));
         var page = Assert.IsType<ResultsActivity>(activity.portableController).view;
         // The page's results as the panel holds them (private to it: reached by reflection).
         var update = (diagrams_update)typeof(ResultsPanel).GetField("latestUpdate", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(page)!;
@@ -32,19 +40,6 @@ public class ResultsPageTests
         Assert.Equal(4, Math.Max(Math.Abs(moments.Max), Math.Abs(moments.Min)), 3);
         TestPlatform.callHost("Finish", activity);
         TestPlatform.callHost("Settle");
-    }
-
-    // A controller pushed in the pushable activity as UIFramework.pushp pushes it, with the user and its context.
-    static NativeDroidPushableActivityController push(Type controller, object context)
-    {
-        string key(string name) => (string)typeof(NativeDroidUIFramework).GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static)!.GetRawConstantValue()!;
-        var intent = new Intent(NativeDroidUIFramework.currentApplication, typeof(NativeDroidPushableActivityController));
-        intent.PutExtra(key("controllerKey"), controller.FullName);
-        intent.PutExtra(key("userContextKey"), jalrofen.util.JsonUtils.serialize(jalrofen.app.App.Current.mobileApp.userContext, false));
-        intent.PutExtra(key("contextKey"), jalrofen.util.JsonUtils.serialize(context, false));
-        TestPlatform.callHost("StartActivity", intent, null!, -1);
-        TestPlatform.callHost("Settle");
-        return Assert.IsType<NativeDroidPushableActivityController>(typeof(Android.App.Application).Assembly.GetType("Android.App.Host")!.GetProperty("Top")!.GetValue(null));
     }
 
     // The plus edition's editor shows the slope diagram of a design whose results have it, as the other editions do.
@@ -56,7 +51,8 @@ public class ResultsPageTests
         jalrofen.app.IxtaroProduct.current = jalrofen.app.IxtaroProducts.XtructPlusDroid;
         try
         {
-            var activity = push(typeof(DesignViewActivity), new edit_design_context { beamDesign = ("beam-analysis", design.id) });
+            ScreensTests.open<DesignViewActivity>(new edit_design_context { beamDesign = ("beam-analysis", design.id) });
+            var activity = ScreensTests.top;
             var slope = EditorTouchTests.views((Android.Views.View)activity.portableView.nativeView).OfType<NativeDroidView>().Single(v => v.portableView is ixsavo.view.design.diagrams.SlopeDiagramView);
             Assert.False(slope.portableView.hidden);
             TestPlatform.callHost("Finish", activity);

@@ -35,7 +35,7 @@ public class ScreensTests
     }
 
     // A controller opened in the pushable activity with its context, as leaveToController opens it; the screen on top.
-    static T open<T>(object? context = null)
+    internal static T open<T>(object? context = null)
     {
         var intent = new Intent(NativeDroidUIFramework.currentApplication, typeof(NativeDroidPushableActivityController));
         intent.PutExtra(NativeDroidUIFramework.controllerKey, typeof(T).FullName);
@@ -46,7 +46,7 @@ public class ScreensTests
         return (T)top.portableController;
     }
 
-    static NativeDroidPushableActivityController top => (NativeDroidPushableActivityController)typeof(Android.App.Application).Assembly.GetType("Android.App.Host")!.GetProperty("Top")!.GetValue(null)!;
+    internal static NativeDroidPushableActivityController top => (NativeDroidPushableActivityController)typeof(Android.App.Application).Assembly.GetType("Android.App.Host")!.GetProperty("Top")!.GetValue(null)!;
 
     // A member the app keeps to itself, reached by reflection.
     static object member(object o, string name)
